@@ -1,0 +1,21 @@
+using Android.App;
+using Android.Content;
+
+namespace ALNERA.Android.Common
+{
+    public class MyApplication : Application
+    {
+        static  Context context;
+
+        public void onCreate()
+        {
+            base.OnCreate();
+            context = Application.Context;
+        }
+
+        public static Context getAppContext()
+        {
+            return MyApplication.context;
+        }
+    }
+}

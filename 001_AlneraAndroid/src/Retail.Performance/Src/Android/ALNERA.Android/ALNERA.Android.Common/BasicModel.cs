@@ -1,0 +1,7 @@
+namespace ALNERA.Android.Common
+{
+    public class BasicModel
+    {
+        public string value { get; set; }
+    }
+}

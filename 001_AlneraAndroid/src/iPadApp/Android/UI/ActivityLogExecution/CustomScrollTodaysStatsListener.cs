@@ -1,0 +1,13 @@
+using Android.Support.V7.Widget;
+
+namespace ALNERA.Android.Common
+{
+    public class CustomScrollTodaysStatsListener:RecyclerView.OnScrollListener
+    {
+        private RecyclerviewOffSet offsetManager;
+        public CustomScrollTodaysStatsListener():base()
+        {
+            this.offsetManager = RecyclerviewOffSet.Instance;
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using Android.Support.V7.Widget;
+using Android.App;
+using ALNERA.Services;
+using Android.Content;
+using Android.Views;
+
+namespace ALNERA.Android.Common
+{
+   public class TodaysStatsHorizotalAdapter : RecyclerView.Adapter
+    {
+        public event EventHandler<int> ItemClick;
+        private bool _isHeader = false;
+        public List<string> allStoreModels = new List<string>();
+        public int selectedIndex;
+        public override int ItemCount => allStoreModels.Count;
+
+        public TodaysStatsHorizotalAdapter(List<string> allStoreModels, int selectedIndex, bool isHeader = false)
+        {
+            _isHeader = isHeader;
+            this.allStoreModels = allStoreModels;
+            this.selectedIndex = selectedIndex;
+        }
+
+
+        public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
+        {
+            View itemView = LayoutInflater.From(parent.Context).
+                             Inflate(Resource.Layout.cell_horizontal_recyclerview, parent, false);
+            TodaysStatsHorizotalViewHolder vholder = new TodaysStatsHorizotalViewHolder(itemView, OnClick);
+            return vholder;
+        }
+
+        void OnClick(int position)
+        {
+            if (ItemClick != null)
+                ItemClick(this, position);
+        }
+
+        public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
+        {
+            var vHolder = holder as TodaysStatsHorizotalViewHolder;
+            if (_isHeader)
+            {
+                vHolder.preferenceLabel.SetTextColor(global::Android.Graphics.Color.White);
+            }
+            vHolder.preferenceLabel.Text = allStoreModels[position];
+        }
+    }
+
+    
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ALNERA.Services
+{
+    public class CommentDetails : ServiceDetails
+    {
+        public List<CommentModel> Comments { get; set; }
+    }
+}

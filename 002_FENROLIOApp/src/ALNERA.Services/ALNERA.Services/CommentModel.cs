@@ -1,0 +1,8 @@
+namespace ALNERA.Services
+{
+    public class CommentModel
+    {
+        public int CommentId { get; set; }
+        public string CommentName { get; set; }
+    }
+}

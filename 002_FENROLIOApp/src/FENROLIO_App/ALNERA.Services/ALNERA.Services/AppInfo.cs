@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ALNERA.Services
+{
+    public class AppInfo : ServiceDetails
+    {        
+        public List<AppInfoDetail> AppInfoDetail { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ALNERA.Services
+{
+    public class SerialKey : ServiceDetails
+    {
+        public SerialKey() { }
+        public string SerialKeyValue { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ALNERA.Services
+{
+    public class LoginViewModel
+    {
+    }
+}
