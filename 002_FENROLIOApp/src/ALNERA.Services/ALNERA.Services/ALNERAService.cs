@@ -23,7 +23,7 @@ namespace ALNERA.Services
 
         public ALNERAService()
         {
-            ServiceURL = "https://enterprisewebapi.example";
+            ServiceURL = Environment.GetEnvironmentVariable("ALNERA_SERVICE_URL") ?? "https://enterprisewebapi.example";
             httpClient = new HttpClientWrapper();
         }
 

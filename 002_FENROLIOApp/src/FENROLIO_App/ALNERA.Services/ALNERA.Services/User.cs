@@ -1,4 +1,3 @@
-using ALNERA.Services.Converter;
 
 namespace ALNERA.Services
 {
