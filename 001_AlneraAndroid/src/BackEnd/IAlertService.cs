@@ -2,6 +2,7 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
+using Android.Views;
 using Android.Widget;
 using ALNERA;
 

@@ -10,7 +10,6 @@ using Android.Support.V7.Widget;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using ALNERA.Android.Utils;
 using ALNERA.Services;
 
 

@@ -728,20 +728,20 @@ namespace ALNERA.Android.Activities
         private string GetDayFromDateString(string dateString)
         {
             var day = DateTime.Parse(dateString).DayOfWeek.ToString();
-            if (day.ToUpper() == ALNERAService.EnumResourceLabels.sunday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.sunday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.monday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.monday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.tuesday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.tuesday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.wednesday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.wednesday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.thursday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.thursday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.friday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.friday.ToString());
-            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.saturday.ToString())
-                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.saturday.ToString());
+            if (day.ToUpper() == ALNERAService.EnumResourceLabels.SUNDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.SUNDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.MONDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.MONDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.TUESDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.TUESDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.WEDNESDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.WEDNESDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.THURSDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.THURSDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.FRIDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.FRIDAY.ToString());
+            else if (day.ToUpper() == ALNERAService.EnumResourceLabels.SATURDAY.ToString())
+                day = service.GetResourceValue(ALNERAService.EnumResourceLabels.SATURDAY.ToString());
             return day;
         }
 

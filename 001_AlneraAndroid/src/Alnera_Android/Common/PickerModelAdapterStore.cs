@@ -20,7 +20,6 @@ using Entry = Microcharts.Entry;
 using SkiaSharp;
 using Microcharts;
 using Android.Text;
-using ALNERA.Views;
 
 namespace ALNERA.Android.Common
 {

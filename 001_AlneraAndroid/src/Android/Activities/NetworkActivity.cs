@@ -14,8 +14,7 @@ using Debug = System.Diagnostics.Debug;
 
 namespace ALNERA.Android.Activities
 {
-    [Activity(Label = "NetworkActivity", ScreenOrientation = ScreenOrientation.Portrait)]
-    public class NetworkActivity : Activity
+    public partial class NetworkActivity : Activity
     {
         private Button retryButton;
 
@@ -25,20 +24,6 @@ namespace ALNERA.Android.Activities
 
         private TextView networkMessageTv;
 
-        private IInternetAvailability internetAvailability;
-
-        protected override void OnCreate(Bundle savedInstanceState)
-        {
-            base.OnCreate(savedInstanceState);
-            this.Window.AddFlags(WindowManagerFlags.Secure | WindowManagerFlags.Fullscreen);
-
-            this.SetContentView(Resource.Layout.LayoutNetwork);
-            this.internetAvailability = new InternetAvailability();
-
-            LoadControlDetails();
-
-        }
-         
         private void LoadControlDetails()
         {
             UIService service = new UIService();
@@ -65,12 +50,6 @@ namespace ALNERA.Android.Activities
             };
         }
 
-        
-        public override void OnBackPressed()
-        {
-
-        }
-
         private void BackButtonHandler(bool negative)
         {
             if (!this.internetAvailability.IsHostReachable())
@@ -91,8 +70,8 @@ namespace ALNERA.Android.Activities
                         {
                             if (AppSession.LaunchLanguageDetail == null)
                             {
-                                var launchLanguageDetail = sercice.LoadLaunchLanguages();
-                                if (service.ValidateObject(launchLanguageDetail))
+                                var launchLanguageDetail = sercice.GetInitialLanguage().Result;
+                                if (service.ValidateObject(launchLanguageDetail, this))
                                 {
                                     if (launchLanguageDetail.Languages.Count > 0)
                                     {
@@ -109,7 +88,7 @@ namespace ALNERA.Android.Activities
                                             AppSession.SelectedLanguageID = obj.LanguageID.ToString();
                                         }
                                         progressDialog.Dismiss();
-                                        Intent intent = new Intent(Application.Context, typeof(LaunchLanguageActivity));
+                                        Intent intent = new Intent(Application.Context, typeof(SplashscreenActivity));
                                         intent.AddFlags(ActivityFlags.ClearTop);
                                         StartActivity(intent);
                                         OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
@@ -118,7 +97,7 @@ namespace ALNERA.Android.Activities
                             }
                             else
                             {
-                                Debug.WriteLine(AppSession.LaunchLanguageDetail.DefaultMessage);
+                                Debug.WriteLine(AppSession.LaunchLanguageDetail.Message);
                                 progressDialog.Dismiss();
                                 return;
                             }

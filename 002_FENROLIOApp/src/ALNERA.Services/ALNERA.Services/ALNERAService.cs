@@ -578,6 +578,17 @@ namespace ALNERA.Services
             FRIDAY,
             SATURDAY,
             SUNDAY,
+            AC_Fusionhub, AC_SubmitButton, ActivityButtonBack, ActivityButtonUpdate, AllStore, AppUpdateInformation, ApplicationPreferenceSelectLocationValidation, Back, CHANGE_URL,
+            CN_RATE, CORRESPONDENTCONVERSIONHOUR, COS_COUNT, COS_RATE, COS_VALUE, DA_Add, DA_Date, DA_FromTIme, DA_InvalidNote, DA_NoteButton, DA_ToTime, Day, DayFilterDefaultLabel,
+            EMPTYUSERORPASSWORD, EMesg_BlankFusion, EMesg_DiaryAdded, EMesg_Diary_Enter_AllFields, EMesg_Diary_Enter_Time_difference, EMesg_Diary_FromTime_Mandatory, ENTERBETWEEN0_100, Email,
+            FIX_Category, FIX_Category_Select, FIX_Comment, FooterDateHeader, FooterHeader, Group, Header_Store, HierarchyLabelsSingular, INVALIDVALUE, LOCALSTORE, LOGIN_HEADER_DESCRIPTION,
+            Last28Days, Last7Days, LastHour, Last_7_Days, Last_7_days, LeftNav_Trending_All, Location, MTDLW, Measure, MeasuresLayoutBottomLabel, MeasuresLayoutTopLabel,
+            NA_ChangeMultilingualConnectButton, NA_ConnectProperlyMessage, NA_RetryConnectButton, NA_UnableToConnectionMessage, NOCONVERSIONDATAISAVAILABLE, NOSTORESFOUND, NOTE, NOT_SELECTED,
+            Outlets, OutlookForToday, PASSWORD_LOGIN_DESCRIPTION, PreferenceMeasure, PreferenceMenu, PreferenceOutlook, Progress_Please_Wait, REMEMBER_PASSWORD, REPORTDATE, SELECTALL,
+            STORELEVELVALIDATION, STORESELECTION, SUBMIT, ScoreCardAll, Select, SelectHint, SummaryView, TODAY, TODAY_ACTIVITES, Today, TopTraffic, Traffic_Title4, UIPeriod,
+            UPDATESERVERADDRESS, USERNAME_LOGIN_DESCRIPTION, UpdateText, WebrptLocationLabel, WeekToDate, YESTERDAY_ACTIVITES, comments, comparison, day, displayDate, email, lastWeek,
+            lblsessionexpire, location, measure, sameDayLastWeek, selectStore, strAllStores, strAppHeaderLogin, strChangeService, strForceAppVersionUpdateMsg, strno_stores_found,
+            this_Week, this_month, totalNumberOfNonReportableInvalids, totalNumberOfReportableInvalids, totalNumberOfStoresOpen, weekDay, yesterday,
         }
         public async Task<User> SaveMenus(User user, string Ids)
         {

@@ -33,7 +33,7 @@ namespace ALNERA.Android.Activities
             Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
             base.OnCreate(savedInstanceState);
 
-            var rootView = (FrameLayout)FindViewById(Android.Resource.Id.Content);
+            var rootView = (FrameLayout)FindViewById(global::Android.Resource.Id.Content);
             LayoutInflater.Inflate(Resource.Layout.preferencemenu, rootView);
             service = new UIService();
             if (GetMenuDetails())

@@ -40,7 +40,7 @@ namespace ALNERA.Android.Activities
             Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
             base.OnCreate(savedInstanceState);
 
-            var rootView = (FrameLayout)FindViewById(Android.Resource.Id.Content);
+            var rootView = (FrameLayout)FindViewById(global::Android.Resource.Id.Content);
             LayoutInflater.Inflate(Resource.Layout.preferenceoutlook, rootView);
             service = new UIService();
             try

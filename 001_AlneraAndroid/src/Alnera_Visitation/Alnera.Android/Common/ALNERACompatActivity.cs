@@ -19,7 +19,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using ALNERA.Services;
-using ALNERA.Services.Client;
 using ALNERA.Services.Common;
 using RecyclerView = Android.Support.V7.Widget.RecyclerView;
 
@@ -309,7 +308,7 @@ namespace ALNERA.Android.Common
                 PackageInfo info = manager.GetPackageInfo(context.PackageName, 0);
                 var appVersion = info.VersionName;
 
-                var appInfo = service.CheckForceUpdate(appVersion, ALNERAService.MobilePlatform.ANDROID.ToString());
+                var appInfo = service.CheckForceUpdate(appVersion, ALNERAService.MobilePlatform.Android.ToString());
                 if (appInfo.AppInfoDetail != null && appInfo.AppInfoDetail.Count > 0 && appInfo.AppInfoDetail[0].isActive)
                 {
                     isForceToUpdate = ForceToUpdate(appInfo.AppInfoDetail[0], appVersion, info.PackageName);
@@ -422,7 +421,7 @@ namespace ALNERA.Android.Common
                             userDetail.UserName = AppSession.User.UserName;
                             userDetail.SerialKey = AppSession.User.SerialKey;
                             userDetail.Token = AppSession.User.Token;
-                            PreferedSelectedMeasureModel preferedSelectedMeasureModel = mainservice.GetPreferredSelectedMeasure(userDetail).Result;
+                            User preferedSelectedMeasureModel = mainservice.GetPreferredSelectedMeasure(userDetail).Result;
                             AppSession.User.PreferredSelectedMeasure = preferedSelectedMeasureModel.PreferredSelectedMeasure;
 
                             App.SessionValid = true;                           

@@ -12,7 +12,7 @@ using Android.Runtime;
 namespace ALNERA.Android.Activities
 {
     [Activity(Label = "NetworkActivity", ScreenOrientation = ScreenOrientation.Portrait)]
-    public class NetworkActivity : Activity
+    public partial class NetworkActivity : Activity
     {
         Button refreshBtn;
         IInternetAvailability internetAvailability;
@@ -42,6 +42,7 @@ namespace ALNERA.Android.Activities
                     alertService.ShowAlert("No internet connection please try again later!", this);
                 }
             };
+            LoadControlDetails();
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ using Android.Widget;
 using ALNERA.Android.Common;
 using ALNERA.Services;
 using ALNERA.Services.Common;
-using ALNERA.Services.ALNERAService;
+using static ALNERA.Services.ALNERAService;
 using Microcharts;
 
 namespace ALNERA.Android.Activities

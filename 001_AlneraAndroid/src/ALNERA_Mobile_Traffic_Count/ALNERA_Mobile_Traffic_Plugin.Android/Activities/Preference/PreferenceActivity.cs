@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Android.Support.V7.Widget;
 using System;
 using ALNERA.Services;
-using static ALNERA.Android.Common.ReceiveAppLaunchStatus;
 
 namespace ALNERA.Android.Activities
 {

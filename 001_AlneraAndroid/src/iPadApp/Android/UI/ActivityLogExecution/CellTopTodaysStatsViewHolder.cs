@@ -1,7 +1,6 @@
 using System;
 using Android.Support.V7.Widget;
 using Android.App;
-using ALNERA.Services.Share;
 using Android.Views;
 using Android.Content;
 using Android.OS;

@@ -1,6 +1,5 @@
 using System;
 using Android.App;
-using ALNERA.Services.Share;
 using Android.Views;
 using Android.Content;
 using Android.OS;

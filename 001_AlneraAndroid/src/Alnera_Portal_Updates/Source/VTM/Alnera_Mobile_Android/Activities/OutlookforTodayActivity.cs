@@ -11,6 +11,7 @@ namespace ALNERA.Android.Activities
     using global::ALNERA.Services;
     using global::ALNERA.Services.Common;
     using EnumResourceLabels = global::ALNERA.Services.ALNERAService.EnumResourceLabels;
+    using Resource = global::ALNERA.Android.Resource;
 
     [Activity(Label = "Outlook for Today", ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class OutlookforTodayActivity : ALNERACompatActivity

@@ -15,6 +15,7 @@ namespace ALNERA.Android.Activities
     using global::ALNERA.Services;
     using global::ALNERA.Services.Common;
     using EnumResourceLabels = global::ALNERA.Services.ALNERAService.EnumResourceLabels;
+    using Resource = global::ALNERA.Android.Resource;
 
     /// <summary>
     /// Prefered store selection.
