@@ -135,37 +135,21 @@ namespace Android.App
 
         public Dialog(Context context) { Owner = context; }
 
-        public bool IsShowing { get; private set; }
+        public void Show() { Device.Of(Owner).ShowDialog(this); }
 
-        public void SetCancelable(bool flag) { Cancelable = flag; }
-
-        public void SetTitle(string title) { TitleText = title; }
-
-        public void Show()
-        {
-            IsShowing = true;
-            Device.Of(Owner).ShowDialog(this);
-        }
-
-        public void Dismiss()
-        {
-            IsShowing = false;
-            Device.Of(Owner).DismissDialog(this);
-        }
+        public void Dismiss() { Device.Of(Owner).DismissDialog(this); }
 
         /// <summary>Presses a button of the dialog: its handler runs and the dialog closes.</summary>
         internal virtual void Press(int index)
         {
             Dismiss();
-            Buttons[index].Value?.Invoke(this, new DialogClickEventArgs(-1 - index));
+            Buttons[index].Value?.Invoke(this, new DialogClickEventArgs());
         }
     }
 
     public class AlertDialog : Dialog
     {
         public AlertDialog(Context context) : base(context) { }
-
-        public void SetMessage(string message) { MessageText = message; }
 
         public class Builder : Java.Lang.Object
         {
@@ -196,7 +180,7 @@ namespace Android.App
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
+    public enum ProgressDialogStyle { Spinner = 0 }
 
     public class ProgressDialog : AlertDialog
     {
@@ -293,8 +277,6 @@ namespace Android.Speech.Tts
 
     public enum QueueMode { Flush = 0, Add = 1 }
 
-    public enum LanguageAvailableResult { Available = 0 }
-
     /// <summary>Speaks by writing what it says on the device screen.</summary>
     public class TextToSpeech : Java.Lang.Object
     {
@@ -308,7 +290,7 @@ namespace Android.Speech.Tts
 
         public bool IsSpeaking { get { return false; } }
 
-        public LanguageAvailableResult SetLanguage(Java.Util.Locale loc) { return LanguageAvailableResult.Available; }
+        public void SetLanguage(Java.Util.Locale loc) { }
         public OperationResult SetPitch(float pitch) { return OperationResult.Success; }
         public OperationResult SetSpeechRate(float speechRate) { return OperationResult.Success; }
         public OperationResult PlaySilence(long durationInMs, QueueMode queueMode, IDictionary<string, string> parameters) { return OperationResult.Success; }

@@ -72,7 +72,7 @@ namespace Android.Content
 
         public string Action { get; set; }
         public Android.Net.Uri Data { get; set; }
-        public ActivityFlags Flags { get; set; }
+        internal ActivityFlags Flags;
 
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent SetType(string type) { MimeType = type; return this; }
@@ -111,9 +111,6 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public DialogClickEventArgs(int which) { Which = which; }
-
-        public int Which { get; }
     }
 
     public interface ISharedPreferences

@@ -192,7 +192,7 @@ namespace Android.StandIn
         }
 
         /// <summary>Waits until the app is idle: UI queue empty, no progress dialog, no pending requests or delays, for a quiet moment.</summary>
-        public void WaitIdle(int timeoutMillis = 30000)
+        public void WaitIdle(int timeoutMillis = 20000)
         {
             var watch = Stopwatch.StartNew();
             long quietSince = 0;
@@ -330,9 +330,17 @@ namespace Android.StandIn
         public string Run(string command)
         {
             var words = command.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int needed;
             if (words.Length == 0)
                 return Screen();
-            if (words[0] == "wait")
+            if (words[0] == "quit")
+            {
+                Stop();
+                return "";
+            }
+            if (Arguments.TryGetValue(words[0], out needed) && words.Length < needed)
+                Note("error " + words[0] + " needs " + (needed - 1) + " argument(s)");
+            else if (words[0] == "wait")
                 Thread.Sleep(int.Parse(words[1]));
             else if (words[0] == "network")
                 NetworkOn = words[1] == "on";
@@ -342,6 +350,10 @@ namespace Android.StandIn
                     try
                     {
                         Execute(words, command);
+                    }
+                    catch (CommandException e)
+                    {
+                        Note("error " + e.Message);
                     }
                     catch (Exception e)
                     {
@@ -361,9 +373,22 @@ namespace Android.StandIn
             return rest;
         }
 
+        static readonly Dictionary<string, int> Arguments = new Dictionary<string, int>
+        {
+            { "tap", 2 }, { "item", 3 }, { "type", 3 }, { "ime", 3 }, { "dialog", 2 }, { "time", 2 }, { "swipe", 3 }, { "drag", 4 },
+            { "drawer", 2 }, { "option", 2 }, { "start", 2 }, { "wait", 2 }, { "network", 2 }
+        };
+
+        class CommandException : Exception
+        {
+            public CommandException(string message) : base(message) { }
+        }
+
         void Execute(string[] words, string command)
         {
             var top = Top;
+            if (top == null && words[0] != "start")
+                throw new CommandException("no activity");
             switch (words[0])
             {
                 case "tap":
@@ -375,28 +400,31 @@ namespace Android.StandIn
                         break;
                     }
                 case "item":
-                    ((RecyclerView)Find(words[1], 0)).Holders[int.Parse(words[2])].ItemView.PerformClick();
+                    Item(List(words[1]), int.Parse(words[2])).PerformClick();
                     break;
                 case "type":
                     {
-                        var view = words[1] == "dialog" ? TopDialog().View.Tree().OfType<EditText>().First() : (TextView)Find(words[1], 0);
+                        var view = words[1] == "dialog" ? Must(TopDialog().View?.Tree().OfType<EditText>().FirstOrDefault(), "no text field in the dialog") : Must(Find(words[1], 0) as TextView, words[1] + " takes no text");
                         view.RequestFocus();
                         view.Type(Rest(command, 2));
                         break;
                     }
                 case "ime":
-                    ((TextView)Find(words[1], 0)).OnEditorAction(words[2] == "next" ? ImeAction.Next : ImeAction.Done);
+                    Must(Find(words[1], 0) as TextView, words[1] + " takes no text").OnEditorAction(words[2] == "next" ? ImeAction.Next : ImeAction.Done);
                     break;
                 case "dialog":
                     {
                         var dialog = TopDialog();
                         var text = Rest(command, 1);
-                        dialog.Press(dialog.Buttons.FindIndex(b => string.Equals(b.Key, text, StringComparison.OrdinalIgnoreCase)));
+                        int index = dialog.Buttons.FindIndex(b => string.Equals(b.Key, text, StringComparison.OrdinalIgnoreCase));
+                        if (index < 0)
+                            throw new CommandException("no dialog button " + text);
+                        dialog.Press(index);
                         break;
                     }
                 case "time":
                     {
-                        var picker = (TimePickerDialog)TopDialog();
+                        var picker = Must(TopDialog() as TimePickerDialog, "no time picker");
                         var time = words[1].Split(':');
                         picker.Hour = int.Parse(time[0]);
                         picker.Minute = int.Parse(time[1]);
@@ -407,7 +435,7 @@ namespace Android.StandIn
                     Swipe(Find(words[1], 0), words[2]);
                     break;
                 case "drag":
-                    Drag((RecyclerView)Find(words[1], 0), int.Parse(words[2]), int.Parse(words[3]));
+                    Drag(List(words[1]), int.Parse(words[2]), int.Parse(words[3]));
                     break;
                 case "back":
                     {
@@ -431,11 +459,11 @@ namespace Android.StandIn
                     break;
                 case "drawer":
                     {
-                        var navigation = top.Window.Content.Tree().OfType<NavigationView>().First();
+                        var navigation = Must(top.Window.Content.Tree().OfType<NavigationView>().FirstOrDefault(), "no drawer");
                         var title = Rest(command, 1);
                         IMenuItem item;
                         lock (navigation.NavMenu.Items)
-                            item = navigation.NavMenu.Items.First(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase));
+                            item = Must(navigation.NavMenu.Items.FirstOrDefault(i => string.Equals(i.Title, title, StringComparison.OrdinalIgnoreCase)), "no drawer item " + title);
                         navigation.Select(item);
                         break;
                     }
@@ -444,11 +472,11 @@ namespace Android.StandIn
                         Note("menu " + Package.Name("Id", item.ItemId) + " \"" + item.Title + "\"");
                     break;
                 case "option":
-                    top.OnOptionsItemSelected(OptionsMenu(top).FindItem(Package.IdOf(words[1])));
+                    top.OnOptionsItemSelected(Must(OptionsMenu(top).FindItem(Package.IdOf(words[1])), "no option " + words[1]));
                     break;
                 case "start":
                     {
-                        var type = Package.ActivityType(words[1]);
+                        var type = Must(Package.ActivityType(words[1]), "no activity " + words[1]);
                         var intent = new Intent(ApplicationContext, type).AddFlags(ActivityFlags.NewTask);
                         foreach (var pair in words.Skip(2).Select(w => w.Split(new[] { '=' }, 2)))
                         {
@@ -461,9 +489,26 @@ namespace Android.StandIn
                         break;
                     }
                 default:
-                    Note("unknown command: " + words[0]);
-                    break;
+                    throw new CommandException("unknown command " + words[0]);
             }
+        }
+
+        static T Must<T>(T value, string error) where T : class
+        {
+            if (value == null)
+                throw new CommandException(error);
+            return value;
+        }
+
+        RecyclerView List(string idName)
+        {
+            return Must(Find(idName, 0) as RecyclerView, idName + " is no list");
+        }
+
+        static View Item(RecyclerView list, int n)
+        {
+            lock (list.Holders)
+                return Must(n >= 0 && n < list.Holders.Count ? list.Holders[n].ItemView : null, "no item " + n);
         }
 
         Menu OptionsMenu(Activity activity)
@@ -481,7 +526,7 @@ namespace Android.StandIn
         {
             var top = Top;
             lock (dialogs)
-                return dialogs.Last(d => d.Owner == top || !(d.Owner is Activity));
+                return Must(dialogs.LastOrDefault(d => d.Owner == top || !(d.Owner is Activity)), "no dialog");
         }
 
         /// <summary>The n-th visible view (from 0) with that id, in the open dialogs and then the activity.</summary>
@@ -490,7 +535,7 @@ namespace Android.StandIn
             int id = Package.IdOf(idName);
             var view = Roots().SelectMany(VisibleTree).Where(v => v.Id == id).Skip(n).FirstOrDefault();
             if (view == null)
-                throw new InvalidOperationException("no visible view " + idName + (n > 0 ? " " + n : ""));
+                throw new CommandException("no visible view " + idName + (n > 0 ? " " + n : ""));
             return view;
         }
 
@@ -537,7 +582,7 @@ namespace Android.StandIn
         void Drag(RecyclerView list, int from, int to)
         {
             dragView = null;
-            list.Holders[from].ItemView.PerformLongClick();
+            Item(list, from).PerformLongClick();
             if (dragView == null)
                 return;
             View target = list;
@@ -615,7 +660,7 @@ namespace Android.StandIn
             if (content == null && (view is ViewGroup || name == null) && state.Length == 0)
                 return null;
             var type = inItem ? "" : " " + view.GetType().Name;
-            return ((name ?? "") + type).Trim() + (content == null ? "" : " " + content) + state;
+            return (((name ?? "") + type).Trim() + (content == null ? "" : " " + content) + state).Trim();
         }
         #endregion
 
@@ -630,9 +675,11 @@ namespace Android.StandIn
                 else if (args[i] == "--script")
                     script = args[i + 1];
             }
+            var screen = Console.Out;
+            Console.SetOut(Console.Error);
             var device = new Device(launcherActivity, data);
             device.Start();
-            Console.Write(device.Screen());
+            screen.Write(device.Screen());
             var inputs = new List<TextReader>();
             if (script != null)
                 inputs.Add(File.OpenText(script));
@@ -646,13 +693,10 @@ namespace Android.StandIn
                     if (line.Length == 0 || line.StartsWith("#"))
                         continue;
                     if (input != Console.In || Console.IsInputRedirected)
-                        Console.WriteLine("> " + line);
+                        screen.WriteLine("> " + line);
+                    screen.Write(device.Run(line));
                     if (line == "quit")
-                    {
-                        device.Stop();
                         Environment.Exit(0);
-                    }
-                    Console.Write(device.Run(line));
                 }
             }
             device.Stop();
@@ -707,10 +751,11 @@ namespace Android.StandIn
         public string PackageName { get; }
         public string VersionName { get; }
 
+        /// <summary>The id of a name, also written as in layouts (@+id/name).</summary>
         public int IdOf(string name)
         {
             int id;
-            return ids["Id"].TryGetValue(name, out id) ? id : 0;
+            return ids["Id"].TryGetValue(name.Substring(name.IndexOf('/') + 1), out id) ? id : 0;
         }
 
         public string Name(string kind, int id)
@@ -730,7 +775,7 @@ namespace Android.StandIn
 
         public Type ActivityType(string name)
         {
-            return app.GetTypes().First(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
+            return app.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Activity).IsAssignableFrom(t));
         }
 
         public string ResourceFile(string kind, string name)

@@ -3,17 +3,11 @@ using System;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object
     {
-        public void Dispose() { }
     }
 
-    public interface IRunnable
-    {
-        void Run();
-    }
-
-    public class Runnable : Object, IRunnable
+    public class Runnable : Object
     {
         readonly Action action;
 

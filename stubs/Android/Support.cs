@@ -81,14 +81,8 @@ namespace Android.Support.V7.Widget
             var list = new List<ViewHolder>();
             for (int i = 0; adapter != null && i < adapter.ItemCount; i++)
             {
-                int type = adapter.GetItemViewType(i);
                 ViewHolder holder;
-                lock (Holders) holder = i < Holders.Count && Holders[i].ItemViewType == type ? Holders[i] : null;
-                if (holder == null)
-                {
-                    holder = adapter.OnCreateViewHolder(this, type);
-                    holder.ItemViewType = type;
-                }
+                lock (Holders) holder = i < Holders.Count ? Holders[i] : adapter.OnCreateViewHolder(this, 0);
                 holder.Position = i;
                 list.Add(holder);
                 adapter.OnBindViewHolder(holder, i);
@@ -131,7 +125,6 @@ namespace Android.Support.V7.Widget
             public abstract int ItemCount { get; }
             public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
             public abstract void OnBindViewHolder(ViewHolder holder, int position);
-            public virtual int GetItemViewType(int position) { return 0; }
 
             public void NotifyDataSetChanged()
             {
@@ -153,7 +146,6 @@ namespace Android.Support.V7.Widget
             protected ViewHolder(View itemView) { ItemView = itemView; }
 
             public View ItemView { get; }
-            public int ItemViewType { get; internal set; }
             public int LayoutPosition { get { return Position; } }
             public int AdapterPosition { get { return Position; } }
         }
@@ -175,7 +167,6 @@ namespace Android.Support.V7.Widget
     public class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Horizontal = 0;
-        public const int Vertical = 1;
 
         public LinearLayoutManager(Context context) { }
 
@@ -264,6 +255,12 @@ namespace Android.Support.Design.Widget
         public ColorStateList ItemIconTintList { get; set; }
 
         public event EventHandler<NavigationItemSelectedEventArgs> NavigationItemSelected;
+
+        public override string Describe()
+        {
+            lock (NavMenu.Items)
+                return string.Join(" | ", NavMenu.Items.Select(i => i.Title + (i.IsChecked ? " (checked)" : "")));
+        }
 
         internal void Select(IMenuItem item)
         {

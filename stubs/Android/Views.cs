@@ -29,12 +29,12 @@ namespace Android.Views
     public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
     [Flags]
-    public enum GravityFlags { Left = 3, Right = 5, Center = 17, CenterVertical = 16, CenterHorizontal = 1 }
+    public enum GravityFlags { Center = 17 }
 
     [Flags]
-    public enum WindowManagerFlags { Secure = 0x2000, Fullscreen = 0x400, TurnScreenOn = 0x200000 }
+    public enum WindowManagerFlags { Fullscreen = 0x400, TurnScreenOn = 0x200000 }
 
-    public enum FocusSearchDirection { Up = 33, Down = 130 }
+    public enum FocusSearchDirection { Up = 33 }
 
     [Flags]
     public enum SoftInput { AdjustPan = 0x20, StateAlwaysHidden = 3 }
@@ -132,7 +132,7 @@ namespace Android.Views
                     yield return v;
         }
 
-        public virtual bool PerformClick()
+        internal virtual bool PerformClick()
         {
             if (!Enabled)
                 return false;
@@ -215,24 +215,20 @@ namespace Android.Views
 
         internal override IEnumerable<View> Children { get { lock (children) return children.ToList(); } }
 
-        public int ChildCount { get { lock (children) return children.Count; } }
-
-        public View GetChildAt(int index) { lock (children) return children[index]; }
-
-        public void AddView(View child)
+        internal void AddView(View child)
         {
             child.Parent?.RemoveView(child);
             lock (children) children.Add(child);
             child.Parent = this;
         }
 
-        public void RemoveView(View child)
+        internal void RemoveView(View child)
         {
             lock (children) children.Remove(child);
             child.Parent = null;
         }
 
-        public void RemoveAllViews()
+        internal void RemoveAllViews()
         {
             foreach (var child in Children)
                 RemoveView(child);
@@ -250,9 +246,9 @@ namespace Android.Views
 
         internal Window(Context context) { Content = new DecorView(context); }
 
-        public WindowManagerFlags Flags { get; private set; }
+        WindowManagerFlags flags;
 
-        public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
+        public void AddFlags(WindowManagerFlags flags) { this.flags |= flags; }
     }
 
     public class MotionEvent : Java.Lang.Object
@@ -261,7 +257,7 @@ namespace Android.Views
 
         readonly float x_, y_;
         public MotionEventActions Action { get; }
-        public long EventTime { get; }
+        internal readonly long EventTime;
         public float GetX() { return x_; }
         public float GetY() { return y_; }
     }
@@ -317,7 +313,6 @@ namespace Android.Views
     public interface IMenuItem
     {
         int ItemId { get; }
-        bool IsChecked { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetChecked(bool isChecked);
         IMenuItem SetIcon(Drawable icon);
@@ -338,7 +333,7 @@ namespace Android.Views
         public MenuItem(int id, string title) { ItemId = id; Title = title; }
 
         public int ItemId { get; }
-        public bool IsChecked { get; private set; }
+        internal bool IsChecked;
         public IMenuItem SetTitle(string title) { Title = title; return this; }
         public IMenuItem SetChecked(bool isChecked) { IsChecked = isChecked; return this; }
         public IMenuItem SetIcon(Drawable icon) { return this; }
@@ -410,7 +405,7 @@ namespace Android.Views
             var view = ctor != null ? (View)ctor.Invoke(new object[] { context }) : (View)Activator.CreateInstance(type, context, null);
             var id = Attr(element, "id");
             if (id != null)
-                view.Id = package.IdOf(id.Substring(id.IndexOf('/') + 1));
+                view.Id = package.IdOf(id);
             var visibility = Attr(element, "visibility");
             if (visibility != null)
                 view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
@@ -443,13 +438,13 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum ImeAction { None = 1, Go = 2, Next = 5, Done = 6 }
+    public enum ImeAction { Next = 5, Done = 6 }
 
     [Flags]
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { NotAlways = 2 }
 
     [Flags]
-    public enum ShowFlags { Implicit = 1, Forced = 2 }
+    public enum ShowFlags { Implicit = 1 }
 
     public class InputMethodManager : Java.Lang.Object
     {

@@ -14,7 +14,7 @@ using Android.Views.InputMethods;
 
 namespace Android.Widget
 {
-    public enum ToastLength { Short = 0, Long = 1 }
+    public enum ToastLength { Short = 0 }
 
     public class TextView : View
     {
@@ -65,8 +65,7 @@ namespace Android.Widget
 
         public override string Describe()
         {
-            var text = TransformationMethod is PasswordTransformationMethod ? new string('*', Text.Length) : Text;
-            return "\"" + text + "\"" + (string.IsNullOrEmpty(Hint) ? "" : " hint \"" + Hint + "\"");
+            return "\"" + Text + "\"" + (string.IsNullOrEmpty(Hint) ? "" : " hint \"" + Hint + "\"");
         }
 
         public interface IOnEditorActionListener
@@ -103,7 +102,7 @@ namespace Android.Widget
 
         public bool Checked { get; set; }
 
-        public override bool PerformClick()
+        internal override bool PerformClick()
         {
             if (Enabled)
                 Checked = !Checked;
@@ -129,7 +128,7 @@ namespace Android.Widget
 
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-        public override bool PerformClick()
+        internal override bool PerformClick()
         {
             if (Enabled && Checked)
                 Checked = false;
@@ -147,7 +146,6 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) { image = Device.Of(Context).Package.Name("Drawable", resId) ?? Device.Of(Context).Package.Name("Mipmap", resId); }
         public void SetImageBitmap(Bitmap bitmap) { image = "bitmap " + bitmap.Width + "x" + bitmap.Height; }
-        public void SetImageDrawable(Drawable drawable) { image = drawable == null ? null : drawable.ToString(); }
 
         public override string Describe() { return image == null ? null : "image " + image; }
     }
@@ -242,10 +240,6 @@ namespace Android.Text.Method
     public interface ITransformationMethod
     {
     }
-
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-    }
 }
 
 namespace Android.Util
@@ -285,8 +279,7 @@ namespace Android.Graphics
     {
         internal Bitmap(int width, int height) { Width = width; Height = height; }
 
-        public int Width { get; }
-        public int Height { get; }
+        internal readonly int Width, Height;
     }
 
     public static class BitmapFactory

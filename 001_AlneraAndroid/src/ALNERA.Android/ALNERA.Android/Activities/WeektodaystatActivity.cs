@@ -14,6 +14,7 @@ using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using SpreadsheetGear;
+using Color = Android.Graphics.Color;
 using ALNERA.Services;
 
 using Android.Content.PM;
