@@ -255,6 +255,8 @@ namespace AlneraServer
                 if (day.Date >= DateTime.Today && h >= DateTime.Now.Hour)
                     break;
                 int traffic = data.Sum(node.Id, day, day, x => x == h).Traffic;
+                if (traffic == 0)
+                    continue;
                 total += traffic;
                 last = Hours(h);
                 rows.Add(new { time = last, traffic = traffic.ToString(Inv), hourorder = h.ToString(Inv) });
@@ -361,7 +363,7 @@ namespace AlneraServer
                 for (int i = 0; i < ranked.Count; i++)
                     rows.Add(new { POSITION = i + 1, STORE = ranked[i].Name, CNRATE = Pct(ranked[i].Sum.Transactions, ranked[i].Sum.Traffic), TRAFFIC = Value("Traffic", ranked[i].Sum), ATV = Value("ATV_GBP", ranked[i].Sum), TYPE = type });
             }
-            var header = new[] { ("STORE", "STORE"), ("CNRATE", "CN_RATE"), ("TRAFFIC", "COS_COUNT"), ("ATV", "COS_VALUE") };
+            var header = new[] { ("POSITION", L(Lang(q, s), "POSITION")), ("STORE", L(Lang(q, s), "STORE")), ("CNRATE", "CN_RATE"), ("TRAFFIC", "COS_COUNT"), ("ATV", "COS_VALUE") };
             return new { leagueHeader = header.Select(h => new { measurename = h.Item1, measuretext = h.Item2 }), leagueMeasure = rows };
         }
 

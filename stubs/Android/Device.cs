@@ -851,7 +851,8 @@ namespace Android.StandIn
         protected override void OnEventWritten(EventWrittenEventArgs e)
         {
             long started;
-            if (e.EventName == "TraceOperationBegin" && "Task.Delay".Equals(e.Payload[1]))
+            // A test host polls its parent process with short delays (ProcessWaitState): those are not the app's.
+            if (e.EventName == "TraceOperationBegin" && "Task.Delay".Equals(e.Payload[1]) && !Environment.StackTrace.Contains("ProcessWaitState"))
                 delays[(int)e.Payload[0]] = Environment.TickCount64;
             else if (e.EventName == "TraceOperationEnd")
                 delays.TryRemove((int)e.Payload[0], out started);

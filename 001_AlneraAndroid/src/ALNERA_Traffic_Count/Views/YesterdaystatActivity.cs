@@ -489,7 +489,7 @@ namespace ALNERA.Android.Activities
             
             Dictionary<string, string> myHash = new Dictionary<string, string>();
             myHash.Add("utteranceId", "done");
-            string[] Sentences = wordsToSay.Split('|');
+            string[] Sentences = (wordsToSay ?? string.Empty).Split('|');
             for (int i = 0; i < Sentences.Length; i++)
             {
                 if (i == 0)
@@ -567,6 +567,8 @@ namespace ALNERA.Android.Activities
             }
 
             storeLevels = overallStoreDetails.Stores.Select(row => row.levelID).Distinct().ToList();
+            dictionary.Clear();
+            filteredDictionary.Clear();
             foreach (var level in storeLevels)
             {
                 var currentStores = new List<StoreModel>();
@@ -718,6 +720,7 @@ namespace ALNERA.Android.Activities
 
         private bool LoadDetails(ALNERAService.EnumResourceLabels TabName, int storeId)
         {
+            statusDetails = service.GetYesterdaysStatus(AppSession.User, storeId);
             if (service.ValidateObject(statusDetails, this))
             {
                 LoadStatus(TabName);

@@ -178,6 +178,7 @@ namespace ALNERA.Android.Activities
                         {
                             languageNameTv.Text = languageAdapter.SelectedItem.DisplayName;
                             App.LastLoggedInLanguage = languageAdapter.SelectedItem.LanguageID.ToString();
+                            AppSession.ResourceDetail = service.GetInitialResources(languageAdapter.SelectedItem.LanguageID);
                             LoadControlsforLanguage();
                         }
                     }
@@ -329,6 +330,9 @@ namespace ALNERA.Android.Activities
                         AppSession.User.StoreId = response.HierarchyID;
                         AppSession.User.LevelId = response.LevelID;
                         AppSession.User.FilterData = response;
+                        if (prferencialStore == null)
+                            StartActivity(new Intent(this, typeof(PreferedStoreSelectionActivity)));
+                        else
                         service.NavigateToLandingPage(Application.Context, this,string.Empty);
                     }
                     else

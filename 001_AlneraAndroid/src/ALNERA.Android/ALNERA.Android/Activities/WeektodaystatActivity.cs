@@ -544,6 +544,7 @@ namespace ALNERA.Android.Activities
         //Load Records
         private bool LoadDetails(EnumResourceLabels TabName, int storeId)
         {
+            statusDetails = service.GetWeekToDateStats(AppSession.User, storeId);
             if (service.ValidateObject(this.statusDetails, this))
             {
                 LoadStatus(TabName);

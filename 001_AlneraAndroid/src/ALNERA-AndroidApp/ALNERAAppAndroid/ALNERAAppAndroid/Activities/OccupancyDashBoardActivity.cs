@@ -211,8 +211,8 @@ namespace ALNERA.Android.Activities
                             TotalZones = 0;
                         }
 
-                        LoadoccupansiDetails();
                         LoadStatus();
+                        LoadoccupansiDetails();
                         if (!timerRuns)
                         {
                             StartTimer();
@@ -474,6 +474,7 @@ namespace ALNERA.Android.Activities
                     showPageData=1;
                     TotalZones = zoneDet.Zones.Count;
                     CurrentOrdNo = 1;
+                    SetZoneCode();
                 }
                 else
                 {

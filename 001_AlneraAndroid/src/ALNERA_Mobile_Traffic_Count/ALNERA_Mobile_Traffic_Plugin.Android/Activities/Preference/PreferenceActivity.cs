@@ -52,7 +52,8 @@ namespace ALNERA.Android.Activities
                 {
                     service.GetResourceValue(ALNERAService.EnumResourceLabels.PreferenceMeasure.ToString()),
                     service.GetResourceValue(ALNERAService.EnumResourceLabels.PreferenceOutlook.ToString()),
-                    service.GetResourceValue(ALNERAService.EnumResourceLabels.PreferenceMenu.ToString())
+                    service.GetResourceValue(ALNERAService.EnumResourceLabels.PreferenceMenu.ToString()),
+                    service.GetResourceValue(ALNERAService.EnumResourceLabels.CHANGETHEPREFERREDSTORE.ToString())
                 };
 
                 preferenceAdapter = new PreferenceAdapter(prfList, lastIndex);
@@ -86,6 +87,13 @@ namespace ALNERA.Android.Activities
                 else if (preferenceAdapter.allStoreModels[position] == prfList[2])
                 {
                     Intent intent = new Intent(this, typeof(PreferenceMenuActivity));
+                    StartActivity(intent);
+                    OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
+                }
+
+                else if (preferenceAdapter.allStoreModels[position] == prfList[3])
+                {
+                    Intent intent = new Intent(this, typeof(PreferenceLocationActivity));
                     StartActivity(intent);
                     OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
                 }

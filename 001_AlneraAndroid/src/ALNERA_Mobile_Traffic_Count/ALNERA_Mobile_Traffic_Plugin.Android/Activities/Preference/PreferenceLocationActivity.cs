@@ -1,4 +1,5 @@
 using Android.App;
+using Android.Content;
 using Android.OS;
 using System;
 using System.Linq;
@@ -104,6 +105,9 @@ namespace ALNERA.Android.Activities
 					service.UpdatePreferableStore(AppSession.User, SelectedStore.hierarchyID);
 					/// Update user storeid with preferred value
 					AppSession.User.StoreId = mPickerAdapter != null ? mPickerAdapter.SelectedItem.hierarchyID : SelectedStore.hierarchyID;
+					ISharedPreferences preferences = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
+					preferences.Edit().PutString("StoreId", AppSession.User.StoreId.ToString()).Commit();
+					preferences.Edit().PutString("LevelId", SelectedStore.levelID.ToString()).Commit();
 
 					/// Get preference names inside prefernce activity
 					/// and update the new list

@@ -382,6 +382,8 @@ namespace ALNERA.Android.Activities
               locationValueTv.Text = locationSelected;
             }
             storeLevels = overallStoreDetails.Stores.Select(row => row.levelID).Distinct().ToList();
+            dictionary.Clear();
+            filteredDictionary.Clear();
 
             foreach (var level in storeLevels)
             {
@@ -443,6 +445,7 @@ namespace ALNERA.Android.Activities
 
         private bool LoadDetails(ALNERAService.EnumResourceLabels TabName, int storeId)
         {
+            statusDetails = service.GetMonthToDateStats(AppSession.User, storeId);
             if (service.ValidateObject(statusDetails, this))
             {
                 LoadStatus(TabName);

@@ -1,0 +1,174 @@
+using System;
+using System.IO;
+using System.Linq;
+using AlneraServer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
+using Xunit;
+
+namespace ALNERA.Tests
+{
+    /// <summary>Launch, company ID, login, preferred-store onboarding and back, on the device (issue 4).</summary>
+    [Collection(ServerCollection.Name)]
+    public class LaunchLoginTests : DeviceTests
+    {
+        public LaunchLoginTests(ServerFixture server) : base(server) { }
+
+        string Label(string key, string language = "1")
+        {
+            return server.SavedData().Labels[language].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
+        void WithServer(Action<Data> change, Action<string> test)
+        {
+            string path = server.FreshDataCopy();
+            Data data = Data.Load(path);
+            change(data);
+            data.Save(path);
+            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
+            other.Start();
+            try
+            {
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
+                test(path);
+            }
+            finally
+            {
+                device?.Stop();
+                device = null;
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
+                other.StopAsync().Wait();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void LaunchOpensTheScreenOfWhatIsSavedAndRememberedLoginSurvivesRestart()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "alnera-device-" + Guid.NewGuid().ToString("N"));
+            Assert.Contains("== FussionhuburlActivity ==", Start(dir));
+            device.Run("type fussionhuburlEdt " + Company);
+            device.Run("tap submitBtn");
+
+            string screen = Start(dir);
+            Assert.Contains("== LoginActivity ==", screen);
+            Assert.DoesNotContain("language_picker_done_button", screen);
+            Assert.Contains("== FussionhuburlActivity ==", device.Run("tap newserverAddressBtn"));
+            Assert.Contains("== FussionhuburlActivity ==", Start(dir));
+
+            device.Run("type fussionhuburlEdt " + Company);
+            device.Run("tap submitBtn");
+            device.Run("type login_UserNameEditText manager");
+            device.Run("type login_PasswordEditText manager1");
+            device.Run("tap login_rememberpassword_checkboxs");
+            Assert.Contains("== OutlookforTodayActivity ==", device.Run("tap loginBtn"));
+
+            screen = Start(dir);
+            Assert.Contains("== OutlookforTodayActivity ==", screen);
+            Assert.Contains("tvMenuValue TextView \"" + Label("OUTLOOKFORTODAY") + "\"", screen);
+        }
+
+        [Fact]
+        public void ForcedVersionOtherThanTheManifestsAsksToUpdateAndHandsOutMarketLink()
+        {
+            WithServer(data => data.Versions.Single(v => v.Platform == "Android" && v.IsActive).VersionNo = "9.9", path =>
+            {
+                string screen = Start();
+                Assert.Contains("== SplashscreenActivity ==", screen);
+                Assert.Contains(Label("AppUpdateInformation"), screen);
+                Assert.Contains("-- intent android.intent.action.VIEW market://details?id=com.alnera.trafficcount", device.Run("dialog Ok"));
+            });
+        }
+
+        [Fact]
+        public void UnknownCompanyIdIsRefusedAndKnownOneByImeDoneOpensLogin()
+        {
+            Start();
+            device.Run("type fussionhuburlEdt NOSUCHCOMPANY");
+            string screen = device.Run("tap submitBtn");
+            Assert.Contains(Label("INVALIDCOMPANYID"), screen);
+            Assert.Contains("== FussionhuburlActivity ==", screen);
+
+            device.Run("dialog OK");
+            device.Run("type fussionhuburlEdt " + Company);
+            screen = device.Run("ime fussionhuburlEdt done");
+            Assert.Contains("== LoginActivity ==", screen);
+            Assert.Contains("loginBtn Button \"" + Label("LOGIN_HEADER_DESCRIPTION") + "\"", screen);
+        }
+
+        [Fact]
+        public void LoginInPickedLanguageRefusesEmptyAndWrongPasswordThenLands()
+        {
+            Start();
+            device.Run("type fussionhuburlEdt " + Company);
+            device.Run("tap submitBtn");
+            device.Run("tap language_layout");
+            int french = server.SavedData().Languages.FindIndex(l => l.Id == 2);
+            device.Run("item language_mPickerRecyclerView " + french);
+            string screen = device.Run("tap language_picker_done_button");
+            Assert.Contains("login_TitleTextView TextView \"" + Label("LOGIN_HEADER_DESCRIPTION", "2") + "\"", screen);
+            Assert.Contains("hint \"" + Label("USERNAME_LOGIN_DESCRIPTION", "2") + "\"", screen);
+            Assert.Contains("newserverAddressBtn Button \"" + Label("CHANGE_URL", "2") + "\"", screen);
+            Assert.DoesNotContain("language_picker_done_button", screen);
+
+            Assert.Contains(Label("EMPTYUSERORPASSWORD", "2"), device.Run("tap loginBtn"));
+            device.Run("dialog OK");
+            device.Run("type login_UserNameEditText manager");
+            device.Run("type login_PasswordEditText wrong");
+            Assert.Contains(Label("INVALIDUSERNAMEORPASSWORD", "2"), device.Run("tap loginBtn"));
+            device.Run("dialog OK");
+            device.Run("type login_PasswordEditText manager1");
+            screen = device.Run("tap loginBtn");
+            Assert.Contains("== OutlookforTodayActivity ==", screen);
+            Assert.Contains("tvMenuValue TextView \"" + Label("OUTLOOKFORTODAY", "2") + "\"", screen);
+        }
+
+        [Fact]
+        public void UserWithoutPreferredStorePicksOneAtStoreLevelThenLandsDirectly()
+        {
+            WithServer(data =>
+            {
+                var north = data.Users.Single(u => u.Name == "north");
+                north.Menus = "11:1,1:0," + north.Menus;
+            }, path =>
+            {
+                string screen = Login("north", "north1");
+                Assert.Contains("== PreferedStoreSelectionActivity ==", screen);
+                Assert.Contains(Label("STORELEVELVALIDATION"), device.Run("tap submit"));
+                device.Run("dialog OK");
+
+                device.Run("item storeSelectionRecyclerview 0");
+                device.Run("item pickerRecyclerview 1");
+                screen = device.Run("tap pickerDone");
+                Assert.Contains("StoreName \"North\"", screen);
+                Assert.Contains(Label("STORELEVELVALIDATION"), device.Run("tap submit"));
+                device.Run("dialog OK");
+
+                screen = device.Run("item storeSelectionRecyclerview 1");
+                Data data = Data.Load(path);
+                var stores = data.StoresUnder(2).Select(n => n.Name).ToList();
+                Assert.Equal(stores.Count + 1, screen.Split('\n').Count(line => line.Contains("radioTV")));
+                foreach (string name in stores)
+                    Assert.Contains("radioTV \"" + name + "\"", screen);
+                string picked = screen.Split('\n').First(line => line.Contains("[1]")).Split('"')[3];
+                device.Run("item pickerRecyclerview 1");
+                Assert.Contains("StoreName \"" + picked + "\"", device.Run("tap pickerDone"));
+                Assert.Contains("== YesterdaystatActivity ==", device.Run("tap submit"));
+                Assert.Equal(data.Nodes.Single(n => n.Name == picked).Id, Data.Load(path).Users.Single(u => u.Name == "north").PreferredStore);
+
+                Assert.Contains("== YesterdaystatActivity ==", Login("north", "north1"));
+            });
+        }
+
+        [Fact]
+        public void BackOnceWarnsAndTwiceClosesTheScreen()
+        {
+            Start();
+            string screen = device.Run("back");
+            Assert.Contains("== FussionhuburlActivity ==", screen);
+            Assert.Contains("-- toast \"Press to exit\"", screen);
+            Assert.Contains("== (no activity) ==", device.Run("back"));
+        }
+    }
+}

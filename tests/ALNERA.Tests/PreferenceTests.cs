@@ -1,0 +1,172 @@
+using System;
+using System.IO;
+using System.Linq;
+using AlneraServer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
+using Xunit;
+
+namespace ALNERA.Tests
+{
+    /// <summary>Preferences: the list, measures, outlook, menus and preferred store, on the device (issue 8).</summary>
+    [Collection(ServerCollection.Name)]
+    public class PreferenceTests : DeviceTests
+    {
+        public PreferenceTests(ServerFixture server) : base(server) { }
+
+        string Label(string key)
+        {
+            return server.SavedData().Labels["1"][key];
+        }
+
+        /// <summary>Logs in as manager against a second replacement on a fresh data copy and opens Preferences; the test saves there.</summary>
+        void OnFreshServer(Action<Func<User>> test)
+        {
+            string path = server.FreshDataCopy();
+            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
+            other.Start();
+            try
+            {
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
+                Login("manager", "manager1");
+                device.Run("drawer " + Label("PREFERENCES"));
+                test(() => Data.Load(path).Users.First(u => u.Name == "manager"));
+            }
+            finally
+            {
+                device?.Stop();
+                device = null;
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
+                other.StopAsync().Wait();
+                File.Delete(path);
+            }
+        }
+
+        static string Drawer(string screen)
+        {
+            return screen.Split('\n').First(l => l.StartsWith("nvView NavigationView ")).Substring("nvView NavigationView ".Length);
+        }
+
+        [Fact]
+        public void PreferencesListOpensEachScreenAndBackReturns()
+        {
+            Login("manager", "manager1");
+            string screen = device.Run("drawer " + Label("PREFERENCES"));
+            Assert.Contains("== PreferenceActivity ==", screen);
+            string[] keys = { "PreferenceMeasure", "PreferenceOutlook", "PreferenceMenu", "CHANGETHEPREFERREDSTORE" };
+            string[] screens = { "PreferenceMeasureActivity", "PreferenceOutlookActivity", "PreferenceMenuActivity", "PreferenceLocationActivity" };
+            string[] backs = { "measureOrderBack", "backOutlook", "backReorder", "locationBack" };
+            for (int i = 0; i < keys.Length; i++)
+            {
+                Assert.Contains("[" + i + "] bg #00000000, PreferenceTV \"" + Label(keys[i]) + "\"", screen);
+                Assert.Contains("== " + screens[i] + " ==", device.Run("item preferenceRecyclerView " + i));
+                Assert.Contains("== PreferenceActivity ==", device.Run("tap " + backs[i]));
+            }
+        }
+
+        [Fact]
+        public void MeasuresCountAndOrderAreSavedAndShownInTheSummary()
+        {
+            OnFreshServer(user =>
+            {
+                var measures = server.SavedData().Measures;
+                string[] order = user().Measures.Split(',');
+                string[] names = order.Select(id => Label(measures.First(m => m.Id == int.Parse(id)).Label)).ToArray();
+                string screen = device.Run("item preferenceRecyclerView 0");
+                Assert.Contains("measureOrderRecycler RecyclerView " + user().MeasureCount + " items", screen);
+                screen = device.Run("tap measureorderTopLayout");
+                Assert.Contains("movableRecyclerView RecyclerView " + measures.Count + " items", screen);
+                device.Run("item movableRecyclerView 3");
+                screen = device.Run("tap pickerDone_measureorder");
+                Assert.Contains("measureOrderRecycler RecyclerView 4 items", screen);
+                Assert.Contains("[3] menuTV \"" + names[3] + "\"", screen);
+                Assert.Contains("[0] menuTV \"" + names[3] + "\"", device.Run("drag measureOrderRecycler 3 0"));
+
+                Assert.Contains("== PreferenceActivity ==", device.Run("tap measureOrderUpdate"));
+                Assert.Equal(4, user().MeasureCount);
+                Assert.StartsWith(string.Join(",", order[3], order[0], order[1], order[2]) + ",", user().Measures);
+
+                screen = device.Run("drawer " + Label("SUMMARY"));
+                Assert.Contains("recycler_view RecyclerView 4 items\n  [0] summaryCellLabel \"" + names[3] + "\"\n  [1] summaryCellLabel \"" + names[0]
+                    + "\"\n  [2] summaryCellLabel \"" + names[1] + "\"\n  [3] summaryCellLabel \"" + names[2] + "\"", screen.Replace("\r", ""));
+            });
+        }
+
+        [Fact]
+        public void OutlookChoiceIsSavedAndComesBackAsTheDefault()
+        {
+            OnFreshServer(user =>
+            {
+                var outlooks = server.SavedData().Outlooks;
+                var picked = outlooks.First(o => o.Name != user().Outlook);
+                string screen = device.Run("item preferenceRecyclerView 1");
+                Assert.Contains("bottomTv TextView \"" + Label(user().Outlook) + "\"", screen);
+                screen = device.Run("tap topLayout");
+                Assert.Contains("radiobtn \"\" checked, radioTV \"" + Label(user().Outlook) + "\"", screen);
+                device.Run("item pickerRecyclerView " + outlooks.IndexOf(picked));
+                Assert.Contains("bottomTv TextView \"" + Label(picked.Name) + "\"", device.Run("tap pickerDone"));
+
+                Assert.Contains("== PreferenceActivity ==", device.Run("tap updateOutlook"));
+                Assert.Equal(picked.Name, user().Outlook);
+                screen = device.Run("item preferenceRecyclerView 1");
+                Assert.Contains("bottomTv TextView \"" + Label(picked.Name) + "\"", screen);
+            });
+        }
+
+        [Fact]
+        public void MenusKeepPreferencesAndYesterdayAndSaveStateAndOrderForTheDrawer()
+        {
+            OnFreshServer(user =>
+            {
+                var menus = server.SavedData().Menus;
+                string before = Drawer(device.Run("home")).Replace(" (checked)", "");
+                string screen = device.Run("item preferenceRecyclerView 2");
+                Assert.Contains("reOrderMenuListView RecyclerView " + menus.Count + " items", screen);
+                foreach (string name in new[] { "YESTERDAYSSTATS", "PREFERENCES" })
+                {
+                    int i = menus.FindIndex(m => m.Name == name);
+                    Assert.Contains("[" + i + "] menuTV \"" + Label(name) + "\", menuCB \"\" checked disabled", device.Run("tap menuCB " + i));
+                }
+                int league = menus.FindIndex(m => m.Name == "LEAGUETABLE"), summary = menus.FindIndex(m => m.Name == "SUMMARY");
+                Assert.Contains("[" + league + "] menuTV \"" + Label("LEAGUETABLE") + "\", menuCB \"\" unchecked", device.Run("tap menuCB " + league));
+                Assert.Contains("[0] menuTV \"" + Label("SUMMARY") + "\"", device.Run("drag reOrderMenuListView " + summary + " 0"));
+
+                Assert.Contains("== PreferenceActivity ==", device.Run("tap updateReorder"));
+                var saved = user().Menus.Split(',');
+                Assert.Equal(menus[summary].Id + ":1", saved[0]);
+                Assert.Contains(menus[league].Id + ":0", saved);
+                var expected = new[] { Label("SUMMARY") }.Concat(before.Split(" | ").Where(m => m != Label("SUMMARY") && m != Label("LEAGUETABLE")));
+                Assert.Equal(string.Join(" | ", expected), Drawer(device.Run("home")).Replace(" (checked)", ""));
+            });
+        }
+
+        [Fact]
+        public void PreferredStoreNeedsTheStoreLevelThenSavesAndTheFooterNamesIt()
+        {
+            OnFreshServer(user =>
+            {
+                var data = server.SavedData();
+                string validation = Label("ApplicationPreferenceSelectLocationValidation");
+                string screen = device.Run("item preferenceRecyclerView 3");
+                Assert.Contains("preferenceInitialRecyclerView RecyclerView " + data.Levels.Count + " items", screen);
+                Assert.Contains(validation, device.Run("tap locationUpdate"));
+                device.Run("dialog OK");
+                device.Run("item preferenceInitialRecyclerView 1");
+                device.Run("item pickerPrefRecyclerView 1");
+                Assert.Contains("StoreName \"South\"", device.Run("tap pickerPrefDone"));
+                Assert.Contains(validation, device.Run("tap locationUpdate"));
+                device.Run("dialog OK");
+                device.Run("item preferenceInitialRecyclerView 2");
+                device.Run("item pickerPrefRecyclerView 1");
+                string store = data.Node(13).Name;
+                Assert.Contains("StoreName \"" + store + "\"", device.Run("tap pickerPrefDone"));
+
+                Assert.Contains("== PreferenceActivity ==", device.Run("tap locationUpdate"));
+                Assert.Equal(13, user().PreferredStore);
+                Assert.Contains("[2] Label \"Store\", StoreName \"" + store + "\"", device.Run("item preferenceRecyclerView 3"));
+                device.Run("tap locationBack");
+                Assert.Contains("tvLocationFooterValue TextView \"" + store + "\"", device.Run("drawer " + Label("OutlookForToday")));
+            });
+        }
+    }
+}
