@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using AlneraServer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Hosting;
 using Android.StandIn;
 using Xunit;
 
@@ -7,7 +11,7 @@ namespace ALNERA.Tests
 {
     /// <summary>The app on the stand-in device, from its start, against the replacement server.</summary>
     [Collection(ServerCollection.Name)]
-    public class DeviceTests : IDisposable
+    public abstract class DeviceTests : IDisposable
     {
         protected const string Company = "ALNERADEMO";
         protected readonly ServerFixture server;
@@ -40,20 +44,33 @@ namespace ALNERA.Tests
             return device.Run("tap loginBtn");
         }
 
+        /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
+        protected void WithServer(Action<Data> change, Action<string> test)
+        {
+            string path = server.FreshDataCopy();
+            Data data = Data.Load(path);
+            change(data);
+            data.Save(path);
+            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
+            other.Start();
+            try
+            {
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
+                test(path);
+            }
+            finally
+            {
+                device?.Stop();
+                device = null;
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
+                other.StopAsync().Wait();
+                File.Delete(path);
+            }
+        }
+
         public void Dispose()
         {
             device?.Stop();
-        }
-
-        [Fact]
-        public void FirstLaunchShowsCompanyIdScreenAndBlankSubmitAlerts()
-        {
-            string screen = Start();
-            Assert.Contains("== FussionhuburlActivity ==", screen);
-            Assert.Contains("fussionhuburlEdt EditText", screen);
-
-            screen = device.Run("tap submitBtn");
-            Assert.Contains("Please enter the company ID", screen);
         }
     }
 }

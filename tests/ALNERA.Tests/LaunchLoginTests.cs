@@ -19,28 +19,15 @@ namespace ALNERA.Tests
             return server.SavedData().Labels[language].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
         }
 
-        /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
-        void WithServer(Action<Data> change, Action<string> test)
+        [Fact]
+        public void FirstLaunchShowsCompanyIdScreenAndBlankSubmitAlerts()
         {
-            string path = server.FreshDataCopy();
-            Data data = Data.Load(path);
-            change(data);
-            data.Save(path);
-            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
-            other.Start();
-            try
-            {
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
-                test(path);
-            }
-            finally
-            {
-                device?.Stop();
-                device = null;
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
-                other.StopAsync().Wait();
-                File.Delete(path);
-            }
+            string screen = Start();
+            Assert.Contains("== FussionhuburlActivity ==", screen);
+            Assert.Contains("fussionhuburlEdt EditText", screen);
+
+            screen = device.Run("tap submitBtn");
+            Assert.Contains(Label("EMesg_BlankFusion"), screen);
         }
 
         [Fact]

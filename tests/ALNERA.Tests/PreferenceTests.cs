@@ -22,24 +22,12 @@ namespace ALNERA.Tests
         /// <summary>Logs in as manager against a second replacement on a fresh data copy and opens Preferences; the test saves there.</summary>
         void OnFreshServer(Action<Func<User>> test)
         {
-            string path = server.FreshDataCopy();
-            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
-            other.Start();
-            try
+            WithServer(data => { }, path =>
             {
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
                 Login("manager", "manager1");
                 device.Run("drawer " + Label("PREFERENCES"));
                 test(() => Data.Load(path).Users.First(u => u.Name == "manager"));
-            }
-            finally
-            {
-                device?.Stop();
-                device = null;
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
-                other.StopAsync().Wait();
-                File.Delete(path);
-            }
+            });
         }
 
         static string Drawer(string screen)

@@ -42,30 +42,6 @@ namespace ALNERA.Tests
             Assert.Equal(values, new[] { "tvvalue1", "tvvalue2", "tvvalue3" }.Take(values.Length).Select(id => Shown(screen, id)));
         }
 
-        /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
-        void WithData(Action<Data> change, Action test)
-        {
-            string path = server.FreshDataCopy();
-            Data data = Data.Load(path);
-            change(data);
-            data.Save(path);
-            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
-            other.Start();
-            try
-            {
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
-                test();
-            }
-            finally
-            {
-                device?.Stop();
-                device = null;
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
-                other.StopAsync().Wait();
-                File.Delete(path);
-            }
-        }
-
         [Fact]
         public void OutlookShowsThePickedStoreMovesOverDaysAndKeepsTheStoreAfterRestart()
         {
@@ -130,12 +106,12 @@ namespace ALNERA.Tests
         [Fact]
         public void WeekToDatePagesTheUsersMeasuresInTheirOrder()
         {
-            WithData(data =>
+            WithServer(data =>
             {
                 var manager = data.Users.Single(u => u.Name == "manager");
                 manager.Measures = "4,1,5,2,3";
                 manager.MeasureCount = 5;
-            }, () =>
+            }, path =>
             {
                 Login("manager", "manager1");
                 device.Run("drawer Week to Date");
@@ -201,7 +177,7 @@ namespace ALNERA.Tests
         [Fact]
         public void StoreWithoutFiguresShowsTheNoDataMessages()
         {
-            WithData(data => data.Nodes.Add(new Node { Id = 15, Name = "Harrogate James Street", Parent = 2, Level = 3 }), () =>
+            WithServer(data => data.Nodes.Add(new Node { Id = 15, Name = "Harrogate James Street", Parent = 2, Level = 3 }), path =>
             {
                 Data data = server.SavedData();
                 Login("manager", "manager1");
