@@ -148,8 +148,8 @@ namespace AlneraServer
                 return Save();
             });
             Mobile(app, "GetAllStores", (s, q, r) => Visible(s).Where(data.IsStore).Select(n => Store(n, s, Lang(q, s))));
-            Mobile(app, "HierarchyAPPStores_V1", (s, q, r) => Under(Visible(s), q.StoreId).Select(n => Store(n, s, Lang(q, s))));
-            Mobile(app, "HierarchyAPPStoresOcc_V1", (s, q, r) => Under(OccVisible(s), q.StoreId).Select(n => Store(n, s, Lang(q, s))));
+            Mobile(app, "HierarchyAPPStores_V1", (s, q, r) => Placeholders(Visible(s), s, q).Concat(Under(Visible(s), q.StoreId).Select(n => Store(n, s, Lang(q, s)))));
+            Mobile(app, "HierarchyAPPStoresOcc_V1", (s, q, r) => Placeholders(OccVisible(s), s, q).Concat(Under(OccVisible(s), q.StoreId).Select(n => Store(n, s, Lang(q, s)))));
             Mobile(app, "GetHierarchyUserStore", (s, q, r) => ChainTo(Visible(s), s, q.StoreId).Select(n => Store(n, s, Lang(q, s))));
             Mobile(app, "GetHierarchyUserStoreOcc", (s, q, r) => ChainTo(OccVisible(s), s, q.StoreId).Select(n => Store(n, s, Lang(q, s))));
             Mobile(app, "GetPreferredNames_V1", (s, q, r) => new[]
@@ -465,10 +465,19 @@ namespace AlneraServer
         List<Node> ChainTo(List<Node> nodes, Session s, int id) =>
             data.Chain(nodes.Any(n => n.Id == id) ? id : s.User.Root).Where(nodes.Contains).ToList();
 
-        object Store(Node n, Session s, int lang)
+        object Store(Node n, Session s, int lang, bool placeholder = false)
         {
             var level = data.LevelOf(n);
-            return new { labelText = L(lang, level.Label), hierarchyID = n.Id, hierarchyName = n.Name, levelID = n.Level, levelOrderID = level.Order, relativeLevel = data.Chain(n.Id).Count - data.Chain(s.User.Root).Count };
+            return new { labelText = L(lang, level.Label), hierarchyID = placeholder ? 0 : n.Id, hierarchyName = placeholder ? L(lang, "AllStore") : n.Name, levelID = n.Level, levelOrderID = level.Order, relativeLevel = data.Chain(n.Id).Count - data.Chain(s.User.Root).Count };
+        }
+
+        /// <summary>Under a node the user sees (StoreId != 0): one placeholder (hierarchyID 0, named with the one text of the
+        /// placeholder labels AllStore, selectStore, LeftNav_Trending_All, strno_stores_found, SELECTALL, SelectHint) for each level below the node's.</summary>
+        IEnumerable<object> Placeholders(List<Node> nodes, Session s, Req q)
+        {
+            var node = nodes.FirstOrDefault(n => n.Id == q.StoreId && q.StoreId != 0);
+            return node == null ? Enumerable.Empty<object>() : nodes.Where(n => data.LevelOf(n).Order > data.LevelOf(node).Order).GroupBy(n => n.Level)
+                .Select(g => g.First()).OrderBy(n => data.LevelOf(n).Order).Select(n => Store(n, s, Lang(q, s), true)).ToList();
         }
 
         /// <summary>The user's measures in the user's order, then any the order does not name.</summary>

@@ -135,11 +135,12 @@ namespace ALNERA.Tests
                 screen = device.Run("item storeSelectionRecyclerview 1");
                 Data data = Data.Load(path);
                 var stores = data.StoresUnder(2).Select(n => n.Name).ToList();
-                Assert.Equal(stores.Count + 1, screen.Split('\n').Count(line => line.Contains("radioTV")));
+                // the screen's own "All" and the server's placeholder under North
+                Assert.Equal(stores.Count + 2, screen.Split('\n').Count(line => line.Contains("radioTV")));
                 foreach (string name in stores)
                     Assert.Contains("radioTV \"" + name + "\"", screen);
-                string picked = screen.Split('\n').First(line => line.Contains("[1]")).Split('"')[3];
-                device.Run("item pickerRecyclerview 1");
+                string picked = screen.Split('\n').First(line => line.Contains("[2]")).Split('"')[3];
+                device.Run("item pickerRecyclerview 2");
                 Assert.Contains("StoreName \"" + picked + "\"", device.Run("tap pickerDone"));
                 Assert.Contains("== YesterdaystatActivity ==", device.Run("tap submit"));
                 Assert.Equal(data.Nodes.Single(n => n.Name == picked).Id, Data.Load(path).Users.Single(u => u.Name == "north").PreferredStore);

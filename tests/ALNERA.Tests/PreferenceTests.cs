@@ -145,7 +145,7 @@ namespace ALNERA.Tests
                 Assert.Contains(validation, device.Run("tap locationUpdate"));
                 device.Run("dialog OK");
                 device.Run("item preferenceInitialRecyclerView 2");
-                device.Run("item pickerPrefRecyclerView 1");
+                device.Run("item pickerPrefRecyclerView 2");
                 string store = data.Node(13).Name;
                 Assert.Contains("StoreName \"" + store + "\"", device.Run("tap pickerPrefDone"));
 

@@ -54,8 +54,8 @@ namespace ALNERA.Tests
             device.Run("type login_PasswordEditText manager1");
             Assert.Contains("== OutlookforTodayActivity ==", device.Run("tap loginBtn"));
             device.Run("tap btnFilter");
-            Pick("recyclerView", 1, "recyclerViewPicker", 1, "btnDone");
-            string screen = Pick("recyclerView", 2, "recyclerViewPicker", 0, "btnDone");
+            Pick("recyclerView", 1, "recyclerViewPicker", 2, "btnDone");
+            string screen = Pick("recyclerView", 2, "recyclerViewPicker", 1, "btnDone");
             Assert.Equal("Bristol Broadmead", Shown(screen, "tvLocationFooterValue"));
 
             // Today's outlook: the same weekday of the last four weeks (the user's FOURWEEKS), averaged.
@@ -77,6 +77,13 @@ namespace ALNERA.Tests
             device.Run("type login_UserNameEditText manager");
             device.Run("type login_PasswordEditText manager1");
             Assert.Equal("Bristol Broadmead", Shown(device.Run("tap loginBtn"), "tvLocationFooterValue"));
+
+            // The placeholder (first item) at store level keeps the region picked above it.
+            device.Run("tap btnFilter");
+            Pick("recyclerView", 1, "recyclerViewPicker", 1, "btnDone");
+            screen = Pick("recyclerView", 2, "recyclerViewPicker", 0, "btnDone");
+            Assert.Equal(data.Node(2).Name, Shown(screen, "tvLocationFooterValue"));
+            Assert.Equal(Math.Round(days.Sum(d => data.Sum(2, d, d).Traffic) / 4.0).ToString(), Shown(screen, "topValue"));
         }
 
         [Fact]
@@ -86,14 +93,14 @@ namespace ALNERA.Tests
             Login("manager", "manager1");
             device.Run("drawer Yesterday's Stats");
             device.Run("tap filterButton");
-            string screen = Pick("my_recycler_view", 1, "pickerRecyclerView", 0, "filterDoneButton");
+            string screen = Pick("my_recycler_view", 1, "pickerRecyclerView", 1, "filterDoneButton");
             Assert.Equal("North", Shown(screen, "locationValueTv"));
             AssertMeasures(screen, Expected(2, "yesterday").Take(3).ToArray());
             Assert.Equal(DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"), Shown(screen, "datevalueTv"));
             Assert.Equal(data.Labels["1"][DateTime.Today.AddDays(-1).DayOfWeek.ToString().ToUpperInvariant()], Shown(screen, "dayValueTv"));
             Assert.Contains("image1 ImageView image bitmap", screen);
 
-            screen = Pick("my_recycler_view", 2, "pickerRecyclerView", 1, "filterDoneButton");
+            screen = Pick("my_recycler_view", 2, "pickerRecyclerView", 2, "filterDoneButton");
             Assert.Equal("York Parliament Street", Shown(screen, "locationValueTv"));
             AssertMeasures(screen, Expected(12, "yesterday").Take(3).ToArray());
             screen = device.Run("tap lastWeekButton");
@@ -116,14 +123,14 @@ namespace ALNERA.Tests
                 Login("manager", "manager1");
                 device.Run("drawer Week to Date");
                 device.Run("tap filterTopBtnButton");
-                string screen = Pick("driveListView", 1, "pickerListView", 1, "pickerDone");
+                string screen = Pick("driveListView", 1, "pickerListView", 2, "pickerDone");
                 Assert.Equal("South", Shown(screen, "locationvalue"));
                 var expected = Expected(3, "Last7Days", "4,1,5,2,3");
                 AssertMeasures(screen, expected.Take(3).ToArray());
                 Assert.Equal("Transactions", Shown(screen, "tvheading1"));
                 AssertMeasures(device.Run("swipe parentFrameLayout up"), expected[3], expected[4], string.Empty);
 
-                screen = Pick("driveListView", 2, "pickerListView", 1, "pickerDone");
+                screen = Pick("driveListView", 2, "pickerListView", 2, "pickerDone");
                 Assert.Equal("Bath Milsom Street", Shown(screen, "locationvalue"));
                 AssertMeasures(screen, Expected(14, "Last7Days", "4,1,5,2,3").Skip(3).ToArray());
                 screen = device.Run("tap topbutton3");
@@ -140,10 +147,10 @@ namespace ALNERA.Tests
             Login("manager", "manager1");
             device.Run("drawer Month to Date");
             device.Run("tap btnFilter");
-            string screen = Pick("scorecard_recyclerView", 1, "picker_recyclerView", 0, "pickerDone");
+            string screen = Pick("scorecard_recyclerView", 1, "picker_recyclerView", 1, "pickerDone");
             Assert.Equal("North", Shown(screen, "location_valueTv"));
             AssertMeasures(screen, Expected(2, "Today").Take(3).ToArray());
-            screen = Pick("scorecard_recyclerView", 2, "picker_recyclerView", 0, "pickerDone");
+            screen = Pick("scorecard_recyclerView", 2, "picker_recyclerView", 1, "pickerDone");
             Assert.Equal("Leeds Briggate", Shown(screen, "location_valueTv"));
             AssertMeasures(screen, Expected(11, "Today").Take(3).ToArray());
             screen = device.Run("tap topbutton2");
@@ -159,7 +166,7 @@ namespace ALNERA.Tests
             Login("manager", "manager1");
             device.Run("drawer Today's Stats");
             device.Run("tap btnFilter");
-            string screen = Pick("recyclerView", 2, "recyclerViewPicker", 3, "btnDone");
+            string screen = Pick("recyclerView", 2, "recyclerViewPicker", 4, "btnDone");
             Assert.Equal("Bath Milsom Street", Shown(screen, "tvLocationFooterValue"));
             var hours = Enumerable.Range(data.Figures.Open, data.Figures.Hours.Count).Where(h => h < DateTime.Now.Hour).ToList();
             if (hours.Count == 0)
@@ -182,8 +189,8 @@ namespace ALNERA.Tests
                 Data data = server.SavedData();
                 Login("manager", "manager1");
                 device.Run("tap btnFilter");
-                Pick("recyclerView", 1, "recyclerViewPicker", 0, "btnDone");
-                string screen = Pick("recyclerView", 2, "recyclerViewPicker", 2, "btnDone");
+                Pick("recyclerView", 1, "recyclerViewPicker", 1, "btnDone");
+                string screen = Pick("recyclerView", 2, "recyclerViewPicker", 3, "btnDone");
                 Assert.Equal("Harrogate James Street", Shown(screen, "tvLocationFooterValue"));
                 Assert.Equal(data.Labels["1"]["NOCONVERSIONDATAISAVAILABLE"], Shown(screen, "middleText"));
                 screen = device.Run("drawer Today's Stats");

@@ -204,7 +204,9 @@ namespace ALNERA.Tests
         {
             var manager = Login("manager");
             Assert.Equal(data.Nodes.Select(n => n.Id), service.GetHierarchyStores(manager, 0).Result.Stores.Select(s => s.hierarchyID));
-            Assert.Equal(new[] { 2, 11, 12 }, service.GetHierarchyStores(manager, 2).Result.Stores.Select(s => s.hierarchyID));
+            var north = service.GetHierarchyStores(manager, 2).Result.Stores;
+            Assert.Equal(new[] { 0, 2, 11, 12 }, north.Select(s => s.hierarchyID));
+            Assert.Equal((data.Labels["1"]["AllStore"], 3, "Store"), (north[0].hierarchyName, north[0].levelID, north[0].labelText));
             var chain = service.GetHierarchyUserStore(manager, 13).Result.Stores;
             Assert.Equal(new[] { 1, 3, 13 }, chain.Select(s => s.hierarchyID));
             Assert.Equal(new[] { "Group", "Region", "Store" }, chain.Select(s => s.labelText));
@@ -376,6 +378,7 @@ namespace ALNERA.Tests
             Assert.Single(occ.occEvent);
             Assert.Equal(0, service.GetOccupansiDetails(user, 12, zone.Code).Result.occHeader[0].ShowPage);
             Assert.Equal(new[] { 1, 2, 3, 11, 13 }, service.GetHierarchyStoresOcc(user, 0).Result.Stores.Select(s => s.hierarchyID));
+            Assert.Equal(new[] { 0, 3, 13 }, service.GetHierarchyStoresOcc(user, 3).Result.Stores.Select(s => s.hierarchyID));
             Assert.Equal(new[] { 1, 3, 13 }, service.GetHierarchyUserStoreOcc(user, 13).Result.Stores.Select(s => s.hierarchyID));
         }
 

@@ -710,7 +710,7 @@ namespace ALNERA.Android.Common
                 preferences.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
                 preferences.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
                 LoadPreferredNameInSession();
-                locationFooterValue.Text = storeModel.hierarchyName;
+                locationFooterValue.Text = strRecentSEletedHeierchyName;
                 var key = pickerSelection.ToString();
 
                 if (dictionary.ContainsKey(key))
