@@ -31,10 +31,10 @@ namespace ALNERA.Tests
             return device.Screen();
         }
 
-        /// <summary>Company ID and login as the user, from a fresh start; returns the screen after login.</summary>
-        protected string Login(string user, string password, bool remember = false)
+        /// <summary>Company ID and login as the user, from a fresh start (or a restart on the data folder given); returns the screen after login.</summary>
+        protected string Login(string user, string password, bool remember = false, string dataDir = null)
         {
-            Start();
+            Start(dataDir);
             device.Run("type fussionhuburlEdt " + Company);
             device.Run("tap submitBtn");
             device.Run("type login_UserNameEditText " + user);

@@ -44,12 +44,7 @@ namespace ALNERA.Tests
             Assert.Contains("== FussionhuburlActivity ==", device.Run("tap newserverAddressBtn"));
             Assert.Contains("== FussionhuburlActivity ==", Start(dir));
 
-            device.Run("type fussionhuburlEdt " + Company);
-            device.Run("tap submitBtn");
-            device.Run("type login_UserNameEditText manager");
-            device.Run("type login_PasswordEditText manager1");
-            device.Run("tap login_rememberpassword_checkboxs");
-            Assert.Contains("== OutlookforTodayActivity ==", device.Run("tap loginBtn"));
+            Assert.Contains("== OutlookforTodayActivity ==", Login("manager", "manager1", true, dir));
 
             screen = Start(dir);
             Assert.Contains("== OutlookforTodayActivity ==", screen);
