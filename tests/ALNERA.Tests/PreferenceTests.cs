@@ -1,9 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using AlneraServer;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.Extensions.Hosting;
 using Xunit;
 
 namespace ALNERA.Tests
