@@ -24,7 +24,6 @@ namespace AlneraServer
         public string ZoneCode { get; set; }
         public string CategoryId { get; set; }
         public string PreferencesName { get; set; }
-        public string VersionNo { get; set; }
         public string MobilePlatform { get; set; }
         public int EntryHierarchyID { get; set; }
         public string EntryDate { get; set; }

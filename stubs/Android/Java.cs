@@ -9,11 +9,7 @@ namespace Java.Lang
 
     public class Runnable : Object
     {
-        readonly Action action;
-
-        public Runnable(Action action) { this.action = action; }
-
-        public void Run() { action(); }
+        public Runnable(Action action) { }
     }
 
     public interface ICharSequence

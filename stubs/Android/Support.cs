@@ -5,7 +5,6 @@ using System.Linq;
 using Android.Content;
 using Android.Content.Res;
 using Android.StandIn;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 
@@ -24,8 +23,6 @@ namespace Android.Support.V7.Widget
         bool layoutPending;
 
         public RecyclerView(Context context) : base(context) { }
-
-        public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool HorizontalScrollBarEnabled { get; set; }
 
@@ -182,8 +179,6 @@ namespace Android.Support.V7.Widget
     public class Toolbar : ViewGroup
     {
         public Toolbar(Context context) : base(context) { }
-
-        public Toolbar(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 }
 
@@ -231,8 +226,6 @@ namespace Android.Support.V4.Widget
     {
         public DrawerLayout(Context context) : base(context) { }
 
-        public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
         internal bool Open;
 
         public void OpenDrawer(int gravity) { Open = true; }
@@ -248,8 +241,6 @@ namespace Android.Support.Design.Widget
         internal readonly Menu NavMenu = new Menu();
 
         public NavigationView(Context context) : base(context) { }
-
-        public NavigationView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public IMenu Menu { get { return NavMenu; } }
         public ColorStateList ItemIconTintList { get; set; }

@@ -9,7 +9,6 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.OS;
 using Android.StandIn;
-using Android.Util;
 using Android.Widget;
 
 namespace Android
@@ -39,7 +38,7 @@ namespace Android.Views
     [Flags]
     public enum SoftInput { AdjustPan = 0x20, StateAlwaysHidden = 3 }
 
-    public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
+    public enum MotionEventActions { Down = 0, Up = 1 }
 
     public enum DragAction { Started = 1, Location = 2, Drop = 3, Ended = 4 }
 
@@ -49,8 +48,6 @@ namespace Android.Views
         IOnTouchListener touchListener;
 
         public View(Context context) { Context = context; }
-
-        public View(Context context, IAttributeSet attrs) : this(context) { }
 
         public Context Context { get; }
         public int Id { get; set; }
@@ -211,8 +208,6 @@ namespace Android.Views
 
         public ViewGroup(Context context) : base(context) { }
 
-        public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
         internal override IEnumerable<View> Children { get { lock (children) return children.ToList(); } }
 
         internal void AddView(View child)
@@ -246,9 +241,7 @@ namespace Android.Views
 
         internal Window(Context context) { Content = new DecorView(context); }
 
-        WindowManagerFlags flags;
-
-        public void AddFlags(WindowManagerFlags flags) { this.flags |= flags; }
+        public void AddFlags(WindowManagerFlags flags) { }
     }
 
     public class MotionEvent : Java.Lang.Object
@@ -401,8 +394,7 @@ namespace Android.Views
         View Build(XElement element, AppPackage package)
         {
             var type = package.ViewType(element.Name.LocalName, element.HasElements);
-            var ctor = type.GetConstructor(new[] { typeof(Context) });
-            var view = ctor != null ? (View)ctor.Invoke(new object[] { context }) : (View)Activator.CreateInstance(type, context, null);
+            var view = (View)Activator.CreateInstance(type, context);
             var id = Attr(element, "id");
             if (id != null)
                 view.Id = package.IdOf(id);

@@ -8,7 +8,6 @@ using Android.Graphics.Drawables;
 using Android.StandIn;
 using Android.Text;
 using Android.Text.Method;
-using Android.Util;
 using Android.Views;
 using Android.Views.InputMethods;
 
@@ -21,8 +20,6 @@ namespace Android.Widget
         IInputFilter[] filters = new IInputFilter[0];
 
         public TextView(Context context) : base(context) { }
-
-        public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public string Text { get; set; } = "";
         public string Hint { get; set; }
@@ -83,22 +80,16 @@ namespace Android.Widget
     public class EditText : TextView
     {
         public EditText(Context context) : base(context) { }
-
-        public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class Button : TextView
     {
         public Button(Context context) : base(context) { }
-
-        public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class CompoundButton : Button
     {
         public CompoundButton(Context context) : base(context) { }
-
-        public CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool Checked { get; set; }
 
@@ -118,15 +109,11 @@ namespace Android.Widget
     public class CheckBox : CompoundButton
     {
         public CheckBox(Context context) : base(context) { }
-
-        public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class RadioButton : CompoundButton
     {
         public RadioButton(Context context) : base(context) { }
-
-        public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         internal override bool PerformClick()
         {
@@ -142,8 +129,6 @@ namespace Android.Widget
 
         public ImageView(Context context) : base(context) { }
 
-        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
         public void SetImageResource(int resId) { image = Device.Of(Context).Package.Name("Drawable", resId) ?? Device.Of(Context).Package.Name("Mipmap", resId); }
         public void SetImageBitmap(Bitmap bitmap) { image = "bitmap " + bitmap.Width + "x" + bitmap.Height; }
 
@@ -153,36 +138,26 @@ namespace Android.Widget
     public class ProgressBar : View
     {
         public ProgressBar(Context context) : base(context) { }
-
-        public ProgressBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
-
-        public LinearLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class RelativeLayout : ViewGroup
     {
         public RelativeLayout(Context context) : base(context) { }
-
-        public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context) { }
-
-        public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     public class ScrollView : FrameLayout
     {
         public ScrollView(Context context) : base(context) { }
-
-        public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
         public bool FullScroll(FocusSearchDirection direction) { return true; }
     }

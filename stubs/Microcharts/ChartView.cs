@@ -2,7 +2,6 @@
 using System.Globalization;
 using System.Linq;
 using Android.Content;
-using Android.Util;
 using Android.Views;
 
 namespace Microcharts.Droid
@@ -10,10 +9,6 @@ namespace Microcharts.Droid
     public class ChartView : View
     {
         public ChartView(Context context) : base(context)
-        {
-        }
-
-        public ChartView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
         }
 

@@ -55,27 +55,27 @@ namespace SpreadsheetGear
     public interface IRange
     {
         IRange this[string address] { get; }
-        object Value { get; set; }
-        HAlign HorizontalAlignment { get; set; }
-        VAlign VerticalAlignment { get; set; }
+        object Value { set; }
+        HAlign HorizontalAlignment { set; }
+        VAlign VerticalAlignment { set; }
         IInterior Interior { get; }
         IFont Font { get; }
         IRange Columns { get; }
-        double ColumnWidth { get; set; }
+        double ColumnWidth { set; }
         void Merge();
         void AutoFit();
     }
 
     public interface IInterior
     {
-        Color Color { get; set; }
+        Color Color { set; }
     }
 
     public interface IFont
     {
         double Size { get; set; }
-        bool Bold { get; set; }
-        Color Color { get; set; }
+        bool Bold { set; }
+        Color Color { set; }
     }
 
     class Workbook : IWorkbook, IWorksheets
@@ -119,13 +119,6 @@ namespace SpreadsheetGear
                 return known.Indexed;
             palette.SetColorAtIndex(freeColor, color.R, color.G, color.B);
             return freeColor--;
-        }
-
-        internal Color ColorAt(short index)
-        {
-            var known = Book.GetCustomPalette().GetColor(index);
-            byte[] rgb = known != null ? known.GetTriplet() : new byte[3];
-            return Color.FromArgb(rgb[0], rgb[1], rgb[2]);
         }
 
         // The style like `old` with the given changes; equal styles are shared (a .xls holds about 4000).
@@ -211,13 +204,6 @@ namespace SpreadsheetGear
 
         public object Value
         {
-            get
-            {
-                ICell cell = Cell(firstRow, firstColumn);
-                if (cell.CellType == CellType.Numeric)
-                    return cell.NumericCellValue;
-                return cell.CellType == CellType.Blank ? null : cell.StringCellValue;
-            }
             set
             {
                 foreach (ICell cell in EachCell())
@@ -232,13 +218,11 @@ namespace SpreadsheetGear
 
         public HAlign HorizontalAlignment
         {
-            get { return (HAlign)Style.Alignment; }
             set { Restyle(cell => workbook.Restyle(cell.CellStyle, hAlign: value)); }
         }
 
         public VAlign VerticalAlignment
         {
-            get { return (VAlign)Style.VerticalAlignment; }
             set { Restyle(cell => workbook.Restyle(cell.CellStyle, vAlign: value)); }
         }
 
@@ -246,7 +230,6 @@ namespace SpreadsheetGear
 
         Color IInterior.Color
         {
-            get { return workbook.ColorAt(Style.FillForegroundColor); }
             set { Restyle(cell => workbook.Restyle(cell.CellStyle, fill: value)); }
         }
 
@@ -260,13 +243,11 @@ namespace SpreadsheetGear
 
         bool IFont.Bold
         {
-            get { return Style.GetFont(workbook.Book).IsBold; }
             set { Restyle(cell => workbook.Restyle(cell.CellStyle, bold: value)); }
         }
 
         Color IFont.Color
         {
-            get { return workbook.ColorAt(Style.GetFont(workbook.Book).Color); }
             set { Restyle(cell => workbook.Restyle(cell.CellStyle, fontColor: value)); }
         }
 
@@ -275,7 +256,6 @@ namespace SpreadsheetGear
         // In characters, as the sheet keeps it in 1/256 of a character.
         public double ColumnWidth
         {
-            get { return sheet.GetColumnWidth(firstColumn) / 256.0; }
             set
             {
                 for (int column = firstColumn; column <= lastColumn; column++)

@@ -1,4 +1,3 @@
-
 namespace ALNERA.Services
 {
     public class User : ServiceDetails

@@ -33,15 +33,21 @@ namespace ALNERA.Android.Common
         {
             var vHolder = holder as SummaryViewHolder;
             if (vHolder == null)
+            {
                 return;
+            }
             if (position % 2 == 0)
+            {
                 vHolder.ItemView.SetBackgroundColor(global::Android.Graphics.Color.Rgb(226, 241, 243));
+            }
             else
+            {
                 vHolder.ItemView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
+            }
             if (recyclerViewType == "Summary")
             {
                 SummaryMeasureModel row = summaryDetails.summaryMeasure[position];
-                vHolder.nameTv.Text = row.name ?? string.Empty;
+                vHolder.nameTv.Text = row.name == null ? string.Empty : row.name;
                 vHolder.columnsRecyclerView.SetLayoutManager(new LinearLayoutManager(activity, LinearLayoutManager.Horizontal, false));
                 vHolder.columnsRecyclerView.SetAdapter(new SummaryHorizotalAdapter(row.SummaryRows, 0));
                 ((LinearLayoutManager)vHolder.columnsRecyclerView.GetLayoutManager()).ScrollToPositionWithOffset(offsetManager.postion, 0);
@@ -49,18 +55,18 @@ namespace ALNERA.Android.Common
             else if (recyclerViewType == "Comments")
             {
                 SummaryDiaryModel row = summaryDetails.summarydiary[position];
-                vHolder.fromTv.Text = row.fromdate ?? string.Empty;
-                vHolder.toTv.Text = row.todate ?? string.Empty;
-                vHolder.commentTv.Text = row.commentname ?? string.Empty;
+                vHolder.fromTv.Text = row.fromdate == null ? string.Empty : row.fromdate;
+                vHolder.toTv.Text = row.todate == null ? string.Empty : row.todate;
+                vHolder.commentTv.Text = row.commentname == null ? string.Empty : row.commentname;
             }
             else if (recyclerViewType == "League")
             {
                 LeagueMeasureModel row = leagueDetails.leagueMeasure[position];
                 vHolder.rankTv.Text = (position + 1).ToString();
-                vHolder.storeTv.Text = row.STORE ?? string.Empty;
-                vHolder.conversionTv.Text = row.CNRATE ?? string.Empty;
-                vHolder.trafficTv.Text = row.TRAFFIC ?? string.Empty;
-                vHolder.atvTv.Text = row.ATV ?? string.Empty;
+                vHolder.storeTv.Text = row.STORE == null ? string.Empty : row.STORE;
+                vHolder.conversionTv.Text = row.CNRATE == null ? string.Empty : row.CNRATE;
+                vHolder.trafficTv.Text = row.TRAFFIC == null ? string.Empty : row.TRAFFIC;
+                vHolder.atvTv.Text = row.ATV == null ? string.Empty : row.ATV;
             }
         }
         public override int ItemCount => count;
@@ -68,8 +74,16 @@ namespace ALNERA.Android.Common
 
     public class SummaryViewHolder : RecyclerView.ViewHolder
     {
-        public TextView nameTv, fromTv, toTv, commentTv, rankTv, storeTv, conversionTv, trafficTv, atvTv;
-        public RecyclerView columnsRecyclerView;
+        public TextView nameTv { get; private set; }
+        public RecyclerView columnsRecyclerView { get; private set; }
+        public TextView fromTv { get; private set; }
+        public TextView toTv { get; private set; }
+        public TextView commentTv { get; private set; }
+        public TextView rankTv { get; private set; }
+        public TextView storeTv { get; private set; }
+        public TextView conversionTv { get; private set; }
+        public TextView trafficTv { get; private set; }
+        public TextView atvTv { get; private set; }
 
         // Get references to the views of the row layout (each row layout holds only its own)
         public SummaryViewHolder(View itemView) : base(itemView)
