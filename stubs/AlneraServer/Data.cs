@@ -65,9 +65,7 @@ namespace AlneraServer
         {
             var f = Figures;
             int back = (DateTime.Today - day.Date).Days, i = hour - f.Open;
-            if (store.Traffic == 0 || i < 0 || i >= f.Hours.Count || back < 0 || back > f.Days)
-                return (0, 0, 0m);
-            if (back == 0 && hour >= DateTime.Now.Hour)
+            if (store.Traffic == 0 || i < 0 || i >= f.Hours.Count || back < 0 || back > f.Days || (back == 0 && hour >= DateTime.Now.Hour))
                 return (0, 0, 0m);
             int W(int k) => 100 + f.Wobble[(store.Id * 7 + back * 5 + i * 3 + k) % f.Wobble.Count];
             int traffic = (int)Math.Round(store.Traffic * f.Weekdays[(int)day.DayOfWeek] / 100.0 * f.Hours[i] / 100.0 * W(0) / 100.0);
@@ -142,5 +140,5 @@ namespace AlneraServer
     /// <summary>A zone of a store; readings are taken every Occupancy.Minutes, the last one now.</summary>
     public class Zone { public int Id { get; set; } public int Store { get; set; } public string Code { get; set; } public string Name { get; set; } public int Capacity { get; set; } public int ShowPage { get; set; } public List<int> Readings { get; set; } }
     public class Setting { public int Id { get; set; } public string Name { get; set; } public string Value { get; set; } }
-    public class Visit { public string User { get; set; } public string Menu { get; set; } public string Time { get; set; } }
+    public class Visit { public string User { get; set; } public string Menu { get; set; } }
 }

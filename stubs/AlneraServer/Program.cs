@@ -77,8 +77,8 @@ namespace AlneraServer
 
         void Map(WebApplication app)
         {
-            app.MapGet("/images/{name}", (string name) => Results.File(Png, "image/png"));
-            app.MapGet("/posts/{id:int}", (int id) => Results.Json(new { userId = 1, id, title = data.Companies[0].Client, body = data.Comment }, WriteJson));
+            app.MapGet("/images/{name}", () => Results.File(Png, "image/png"));
+            app.MapGet("/posts/{id:int}", (int id) => Results.Json(new { id }, WriteJson));
             app.MapPost("/api/Serial", (HttpContext c) => data.Companies.Any(x => Same(x.Id, c.Request.Query["SiteName"])) ? "true" : "false");
             app.MapPost("/api/Serial/GetSupportedLanguage", () => Results.Json(data.Languages.Select(l => new { LanguageID = l.Id, LanguageName = l.Name, DisplayName = l.Display }), WriteJson));
             app.MapPost("/api/Serial/LaunchResources_V1", async (HttpContext c) =>
@@ -160,7 +160,7 @@ namespace AlneraServer
             Mobile(app, "GetAppSettings", (s, q, r) => data.Settings.Where(x => string.IsNullOrEmpty(q.UserName) || Same(x.Name, q.UserName)).Select(x => new { SETTINGSID = x.Id, SETTINGSNAME = x.Name, SETTINGSVALUE = x.Value }));
             Mobile(app, "PageVisit", (s, q, r) =>
             {
-                data.Visits.Add(new Visit { User = s.User.Name, Menu = q.MenuName, Time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", Inv) });
+                data.Visits.Add(new Visit { User = s.User.Name, Menu = q.MenuName });
                 return Save();
             });
             Mobile(app, "AllYesterdayStats", (s, q, r) => Stats(s, q, r, UserMeasures(s.User), "yesterday", "lastWeek", "sameDayLastWeek"));
@@ -178,7 +178,7 @@ namespace AlneraServer
             Mobile(app, "DiaryComments", (s, q, r) => data.DiaryCategories.Where(x => x.Id.ToString(Inv) == q.CategoryId).SelectMany(x => x.Comments)
                 .Select(x => new { CommentId = x.Id, CommentName = Text(x.Name, Lang(q, s)) }));
             Mobile(app, "AddDiary", AddDiary);
-            Mobile(app, "StoreZones", (s, q, r) => data.Zones.Where(z => z.Store == q.StoreId && NodeFor(s, q.StoreId) != null)
+            Mobile(app, "StoreZones", (s, q, r) => (NodeFor(s, q.StoreId) == null ? Enumerable.Empty<Zone>() : data.Zones.Where(z => z.Store == q.StoreId))
                 .Select((z, i) => new { OrdId = i + 1, ZoneId = z.Id, ZoneCode = z.Code, Zonename = z.Name, NoDataMsg = data.Occupancy.NoData, ShowPage = z.ShowPage }));
             Mobile(app, "OccDashBoard_V1", Occupancy);
         }
@@ -251,8 +251,6 @@ namespace AlneraServer
             string last = string.Empty;
             for (int h = data.Figures.Open; h < data.Figures.Open + data.Figures.Hours.Count; h++)
             {
-                if (day.Date >= DateTime.Today && h >= DateTime.Now.Hour)
-                    break;
                 int traffic = data.Sum(node.Id, day, day, x => x == h).Traffic;
                 if (traffic == 0)
                     continue;
@@ -358,9 +356,8 @@ namespace AlneraServer
             foreach (var (type, from) in types)
             {
                 var ranked = data.StoresUnder(node.Id).Select(n => new { n.Name, Sum = data.Sum(n.Id, from, to) })
-                    .OrderByDescending(x => x.Sum.Traffic == 0 ? 0 : (double)x.Sum.Transactions / x.Sum.Traffic).ThenBy(x => x.Name).ToList();
-                for (int i = 0; i < ranked.Count; i++)
-                    rows.Add(new { POSITION = i + 1, STORE = ranked[i].Name, CNRATE = Pct(ranked[i].Sum.Transactions, ranked[i].Sum.Traffic), TRAFFIC = Value("Traffic", ranked[i].Sum), ATV = Value("ATV_GBP", ranked[i].Sum), TYPE = type });
+                    .OrderByDescending(x => x.Sum.Traffic == 0 ? 0 : (double)x.Sum.Transactions / x.Sum.Traffic).ThenBy(x => x.Name);
+                rows.AddRange(ranked.Select((x, i) => new { POSITION = i + 1, STORE = x.Name, CNRATE = Value("ConversionRate", x.Sum), TRAFFIC = Value("Traffic", x.Sum), ATV = Value("ATV_GBP", x.Sum), TYPE = type }));
             }
             var header = new[] { ("POSITION", L(Lang(q, s), "POSITION")), ("STORE", L(Lang(q, s), "STORE")), ("CNRATE", "CN_RATE"), ("TRAFFIC", "COS_COUNT"), ("ATV", "COS_VALUE") };
             return new { leagueHeader = header.Select(h => new { measurename = h.Item1, measuretext = h.Item2 }), leagueMeasure = rows };
@@ -394,14 +391,15 @@ namespace AlneraServer
             var latest = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute / rules.Minutes * rules.Minutes, 0);
             int n = zone.Readings.Count, current = zone.Readings[n - 1];
             Func<int, string> at = i => latest.AddMinutes(-rules.Minutes * (n - 1 - i)).ToString("HH:mm", Inv);
-            Func<int, OccupancyLevel> band = v => rules.Levels.OrderBy(l => l.Below).FirstOrDefault(l => 100.0 * v / zone.Capacity < l.Below) ?? rules.Levels.OrderBy(l => l.Below).Last();
+            var levels = rules.Levels.OrderBy(l => l.Below).ToList();
+            Func<int, OccupancyLevel> band = v => levels.FirstOrDefault(l => 100.0 * v / zone.Capacity < l.Below) ?? levels.Last();
             var events = Enumerable.Range(1, n - 1).Where(i => band(zone.Readings[i]).Id != band(zone.Readings[i - 1]).Id)
-                .Select(i => new { eventCreated = at(i), eventMessage = band(zone.Readings[i]).Message, description = band(zone.Readings[i]).Event }).ToList();
+                .Select(i => new { eventCreated = at(i), eventMessage = band(zone.Readings[i]).Message, description = band(zone.Readings[i]).Event });
             return new
             {
                 occHeader = new[] { new { zoneName = zone.Name, countRefreshed = at(n - 1), occupancy = current, colour = band(current).Colour, colourId = band(current).Id, hierarchyName = node.Name, nODATAMESSAGE = rules.NoData, ShowPage = zone.ShowPage } },
                 occGraph = zone.Readings.Select((v, i) => new { sNo = i + 1, occupancy = (float)v, atTime = at(i), barColour = band(v).Colour }),
-                occEvent = events.Skip(Math.Max(0, events.Count - 1))
+                occEvent = events.TakeLast(1)
             };
         }
 

@@ -1,12 +1,10 @@
 // Stand-in for the Android framework (written from the app's calls): activities, dialogs, the UI thread, text-to-speech.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.OS;
 using Android.StandIn;
 using Android.Views;
-using Android.Widget;
 
 namespace Android.App
 {
@@ -40,7 +38,7 @@ namespace Android.App
         /// <summary>The application context of the running device.</summary>
         public static Context Context { get { return Device.Current == null ? null : Device.Current.ApplicationContext; } }
 
-        public virtual void OnCreate() { }
+        public void OnCreate() { }
     }
 
     public class Activity : Context
@@ -76,12 +74,6 @@ namespace Android.App
         {
             Window.Content.RemoveAllViews();
             LayoutInflater.Inflate(layoutResID, Window.Content, true);
-        }
-
-        public void SetContentView(View view)
-        {
-            Window.Content.RemoveAllViews();
-            Window.Content.AddView(view);
         }
 
         public View FindViewById(int id) { return Window.Content.FindViewById(id); }
@@ -238,13 +230,11 @@ namespace Android.OS
     {
     }
 
-    public enum BuildVersionCodes { N = 24 }
-
     public static class Build
     {
         public static class VERSION
         {
-            public static BuildVersionCodes SdkInt { get { return BuildVersionCodes.N; } }
+            public static int SdkInt { get { return 24; } }
         }
     }
 

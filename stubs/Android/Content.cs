@@ -26,7 +26,7 @@ namespace Android.Content
         public string PackageName { get { return Device.Package.PackageName; } }
         public Resources Resources { get { return new Resources(Device.Package); } }
 
-        public virtual void StartActivity(Intent intent) { Device.StartActivity(intent); }
+        public void StartActivity(Intent intent) { Device.StartActivity(intent); }
 
         public Java.Lang.Object GetSystemService(string name)
         {

@@ -192,11 +192,11 @@ namespace Android.StandIn
         }
 
         /// <summary>Waits until the app is idle: UI queue empty, no progress dialog, no pending requests or delays, for a quiet moment.</summary>
-        public void WaitIdle(int timeoutMillis = 20000)
+        public void WaitIdle()
         {
             var watch = Stopwatch.StartNew();
             long quietSince = 0;
-            while (watch.ElapsedMilliseconds < timeoutMillis)
+            while (watch.ElapsedMilliseconds < 20000)
             {
                 Thread.Sleep(10);
                 if (Busy())
@@ -442,7 +442,7 @@ namespace Android.StandIn
                         Dialog dialog;
                         lock (dialogs)
                             dialog = dialogs.LastOrDefault(d => d.Owner == top);
-                        var drawer = top == null ? null : top.Window.Content.Tree().OfType<DrawerLayout>().FirstOrDefault(d => d.Open);
+                        var drawer = top.Window.Content.Tree().OfType<DrawerLayout>().FirstOrDefault(d => d.Open);
                         if (dialog != null)
                         {
                             if (dialog.Cancelable)
@@ -450,7 +450,7 @@ namespace Android.StandIn
                         }
                         else if (drawer != null)
                             drawer.CloseDrawers();
-                        else if (top != null)
+                        else
                             top.OnBackPressed();
                         break;
                     }
@@ -526,8 +526,11 @@ namespace Android.StandIn
         {
             var top = Top;
             lock (dialogs)
-                return Must(dialogs.LastOrDefault(d => d.Owner == top || !(d.Owner is Activity)), "no dialog");
+                return Must(dialogs.LastOrDefault(d => Shows(d, top)), "no dialog");
         }
+
+        /// <summary>Whether the dialog shows over that activity: its own, or one not owned by an activity.</summary>
+        static bool Shows(Dialog dialog, Activity top) { return dialog.Owner == top || !(dialog.Owner is Activity); }
 
         /// <summary>The n-th visible view (from 0) with that id, in the open dialogs and then the activity.</summary>
         View Find(string idName, int n)
@@ -544,7 +547,7 @@ namespace Android.StandIn
             var top = Top;
             List<View> roots;
             lock (dialogs)
-                roots = dialogs.Where(d => d.View != null && (d.Owner == top || !(d.Owner is Activity))).Select(d => d.View).Reverse().ToList();
+                roots = dialogs.Where(d => d.View != null && Shows(d, top)).Select(d => d.View).Reverse().ToList();
             if (top != null)
                 roots.Add(top.Window.Content);
             return roots;
@@ -609,7 +612,7 @@ namespace Android.StandIn
                     Render(top.Window.Content, text, "");
                 List<Dialog> shown;
                 lock (dialogs)
-                    shown = dialogs.Where(d => d.Owner == top || !(d.Owner is Activity)).ToList();
+                    shown = dialogs.Where(d => Shows(d, top)).ToList();
                 foreach (var dialog in shown)
                 {
                     var picker = dialog as TimePickerDialog;
@@ -798,7 +801,7 @@ namespace Android.StandIn
             {
                 var type = e.Contains(".")
                     ? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(e, false, true)).FirstOrDefault(t => t != null)
-                    : new[] { "Android.Widget.", "Android.Views.", "Android.Webkit." }.Select(ns => typeof(View).Assembly.GetType(ns + e)).FirstOrDefault(t => t != null);
+                    : typeof(View).Assembly.GetType("Android.Widget." + e);
                 if (type != null && typeof(View).IsAssignableFrom(type))
                     return type;
                 Console.Error.WriteLine("device: no view type for <" + e + ">");

@@ -151,7 +151,7 @@ namespace Android.Support.V7.Widget
         {
             internal int First;
 
-            public virtual void ScrollToPosition(int position) { First = Math.Max(0, position); }
+            public void ScrollToPosition(int position) { First = Math.Max(0, position); }
         }
 
         public abstract class OnScrollListener : Java.Lang.Object
@@ -255,13 +255,12 @@ namespace Android.Support.Design.Widget
 
         internal void Select(IMenuItem item)
         {
-            NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(true, item));
+            NavigationItemSelected?.Invoke(this, new NavigationItemSelectedEventArgs(item));
         }
 
         public class NavigationItemSelectedEventArgs : EventArgs
         {
-            public NavigationItemSelectedEventArgs(bool handled, IMenuItem menuItem) { Handled = handled; MenuItem = menuItem; }
-            public bool Handled { get; set; }
+            public NavigationItemSelectedEventArgs(IMenuItem menuItem) { MenuItem = menuItem; }
             public IMenuItem MenuItem { get; }
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for the Android framework (written from the app's calls): views, menus, windows, touch and input.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
@@ -64,8 +63,6 @@ namespace Android.Views
         internal float Y;
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
-        public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<DragEventArgs> Drag;
 
         public void SetOnLongClickListener(IOnLongClickListener listener) { longClickListener = listener; }
@@ -139,22 +136,14 @@ namespace Android.Views
 
         internal bool PerformLongClick()
         {
-            if (longClickListener != null && longClickListener.OnLongClick(this))
-                return true;
-            var args = new LongClickEventArgs(true);
-            LongClick?.Invoke(this, args);
-            return LongClick != null && args.Handled;
+            return longClickListener != null && longClickListener.OnLongClick(this);
         }
 
-        internal bool HasTouch { get { return touchListener != null || Touch != null; } }
+        internal bool HasTouch { get { return touchListener != null; } }
 
         internal bool DispatchTouch(MotionEvent e)
         {
-            if (touchListener != null && touchListener.OnTouch(this, e))
-                return true;
-            var args = new TouchEventArgs(true, e);
-            Touch?.Invoke(this, args);
-            return Touch != null && args.Handled;
+            return touchListener.OnTouch(this, e);
         }
 
         internal bool HasDrag { get { return Drag != null; } }
@@ -179,19 +168,6 @@ namespace Android.Views
         public class DragShadowBuilder : Java.Lang.Object
         {
             public DragShadowBuilder(View view) { }
-        }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
-
-        public class TouchEventArgs : EventArgs
-        {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
-            public MotionEvent Event { get; }
         }
 
         public class DragEventArgs : EventArgs
@@ -246,32 +222,32 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
-        internal MotionEvent(MotionEventActions action, float x, float y, long time) { Action = action; x_ = x; y_ = y; EventTime = time; }
+        internal MotionEvent(MotionEventActions action, float x, float y, long time) { Action = action; this.x = x; this.y = y; EventTime = time; }
 
-        readonly float x_, y_;
+        readonly float x, y;
         public MotionEventActions Action { get; }
         internal readonly long EventTime;
-        public float GetX() { return x_; }
-        public float GetY() { return y_; }
+        public float GetX() { return x; }
+        public float GetY() { return y; }
     }
 
     public class DragEvent : Java.Lang.Object
     {
-        internal DragEvent(DragAction action, float x, float y, Java.Lang.Object localState) { Action = action; x_ = x; y_ = y; LocalState = localState; }
+        internal DragEvent(DragAction action, float x, float y, Java.Lang.Object localState) { Action = action; this.x = x; this.y = y; LocalState = localState; }
 
-        readonly float x_, y_;
+        readonly float x, y;
         public DragAction Action { get; }
         public Java.Lang.Object LocalState { get; }
-        public float GetX() { return x_; }
-        public float GetY() { return y_; }
+        public float GetX() { return x; }
+        public float GetY() { return y; }
     }
 
     public class GestureDetector : Java.Lang.Object
     {
-        readonly IOnGestureListener listener;
+        readonly SimpleOnGestureListener listener;
         MotionEvent down;
 
-        public GestureDetector(Context context, IOnGestureListener listener) { this.listener = listener; }
+        public GestureDetector(Context context, SimpleOnGestureListener listener) { this.listener = listener; }
 
         public bool OnTouchEvent(MotionEvent e)
         {
@@ -290,13 +266,7 @@ namespace Android.Views
             return false;
         }
 
-        public interface IOnGestureListener
-        {
-            bool OnDown(MotionEvent e);
-            bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY);
-        }
-
-        public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
+        public class SimpleOnGestureListener : Java.Lang.Object
         {
             public virtual bool OnDown(MotionEvent e) { return false; }
             public virtual bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY) { return false; }

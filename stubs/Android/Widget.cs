@@ -1,10 +1,7 @@
 // Stand-in for the Android framework (written from the app's calls): widgets, text input, graphics.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Android.Content;
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.StandIn;
 using Android.Text;
 using Android.Text.Method;
@@ -217,12 +214,7 @@ namespace Android.Text.Method
     }
 }
 
-namespace Android.Util
-{
-    public interface IAttributeSet
-    {
-    }
-}
+namespace Android.Util { internal static class Imported { } }
 
 namespace Android.Graphics
 {

@@ -13,7 +13,7 @@ namespace ALNERA.Tests
     [Collection(ServerCollection.Name)]
     public abstract class DeviceTests : IDisposable
     {
-        protected const string Company = "ALNERADEMO";
+        protected const string Company = ServerFixture.Company;
         protected readonly ServerFixture server;
         protected Device device;
 
@@ -42,6 +42,20 @@ namespace ALNERA.Tests
             if (remember)
                 device.Run("tap login_rememberpassword_checkboxs");
             return device.Run("tap loginBtn");
+        }
+
+        /// <summary>Picks item N of the level's picker for filter row ROW and presses Done.</summary>
+        protected string Pick(string rows, int row, string picker, int item, string done)
+        {
+            device.Run("item " + rows + " " + row);
+            device.Run("item " + picker + " " + item);
+            return device.Run("tap " + done);
+        }
+
+        /// <summary>The text of the visible view with that id on a printed screen.</summary>
+        protected static string Shown(string screen, string id)
+        {
+            return screen.Split('\n').First(line => line.StartsWith(id + " ")).Split('"')[1];
         }
 
         /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>

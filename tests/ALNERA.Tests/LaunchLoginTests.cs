@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using AlneraServer;
 using Xunit;
@@ -12,11 +10,6 @@ namespace ALNERA.Tests
     {
         public LaunchLoginTests(ServerFixture server) : base(server) { }
 
-        string Label(string key, string language = "1")
-        {
-            return server.SavedData().Labels[language].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
-        }
-
         [Fact]
         public void FirstLaunchShowsCompanyIdScreenAndBlankSubmitAlerts()
         {
@@ -25,28 +18,27 @@ namespace ALNERA.Tests
             Assert.Contains("fussionhuburlEdt EditText", screen);
 
             screen = device.Run("tap submitBtn");
-            Assert.Contains(Label("EMesg_BlankFusion"), screen);
+            Assert.Contains(server.Label("EMesg_BlankFusion"), screen);
         }
 
         [Fact]
         public void LaunchOpensTheScreenOfWhatIsSavedAndRememberedLoginSurvivesRestart()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "alnera-device-" + Guid.NewGuid().ToString("N"));
-            Assert.Contains("== FussionhuburlActivity ==", Start(dir));
+            Assert.Contains("== FussionhuburlActivity ==", Start());
             device.Run("type fussionhuburlEdt " + Company);
             device.Run("tap submitBtn");
 
-            string screen = Start(dir);
+            string screen = Start(device.DataDir);
             Assert.Contains("== LoginActivity ==", screen);
             Assert.DoesNotContain("language_picker_done_button", screen);
             Assert.Contains("== FussionhuburlActivity ==", device.Run("tap newserverAddressBtn"));
-            Assert.Contains("== FussionhuburlActivity ==", Start(dir));
+            Assert.Contains("== FussionhuburlActivity ==", Start(device.DataDir));
 
-            Assert.Contains("== OutlookforTodayActivity ==", Login("manager", "manager1", true, dir));
+            Assert.Contains("== OutlookforTodayActivity ==", Login("manager", "manager1", true, device.DataDir));
 
-            screen = Start(dir);
+            screen = Start(device.DataDir);
             Assert.Contains("== OutlookforTodayActivity ==", screen);
-            Assert.Contains("tvMenuValue TextView \"" + Label("OUTLOOKFORTODAY") + "\"", screen);
+            Assert.Contains("tvMenuValue TextView \"" + server.Label("OUTLOOKFORTODAY") + "\"", screen);
         }
 
         [Fact]
@@ -56,7 +48,7 @@ namespace ALNERA.Tests
             {
                 string screen = Start();
                 Assert.Contains("== SplashscreenActivity ==", screen);
-                Assert.Contains(Label("AppUpdateInformation"), screen);
+                Assert.Contains(server.Label("AppUpdateInformation"), screen);
                 Assert.Contains("-- intent android.intent.action.VIEW market://details?id=com.alnera.trafficcount", device.Run("dialog Ok"));
             });
         }
@@ -67,14 +59,14 @@ namespace ALNERA.Tests
             Start();
             device.Run("type fussionhuburlEdt NOSUCHCOMPANY");
             string screen = device.Run("tap submitBtn");
-            Assert.Contains(Label("INVALIDCOMPANYID"), screen);
+            Assert.Contains(server.Label("INVALIDCOMPANYID"), screen);
             Assert.Contains("== FussionhuburlActivity ==", screen);
 
             device.Run("dialog OK");
             device.Run("type fussionhuburlEdt " + Company);
             screen = device.Run("ime fussionhuburlEdt done");
             Assert.Contains("== LoginActivity ==", screen);
-            Assert.Contains("loginBtn Button \"" + Label("LOGIN_HEADER_DESCRIPTION") + "\"", screen);
+            Assert.Contains("loginBtn Button \"" + server.Label("LOGIN_HEADER_DESCRIPTION") + "\"", screen);
         }
 
         [Fact]
@@ -87,21 +79,21 @@ namespace ALNERA.Tests
             int french = server.SavedData().Languages.FindIndex(l => l.Id == 2);
             device.Run("item language_mPickerRecyclerView " + french);
             string screen = device.Run("tap language_picker_done_button");
-            Assert.Contains("login_TitleTextView TextView \"" + Label("LOGIN_HEADER_DESCRIPTION", "2") + "\"", screen);
-            Assert.Contains("hint \"" + Label("USERNAME_LOGIN_DESCRIPTION", "2") + "\"", screen);
-            Assert.Contains("newserverAddressBtn Button \"" + Label("CHANGE_URL", "2") + "\"", screen);
+            Assert.Contains("login_TitleTextView TextView \"" + server.Label("LOGIN_HEADER_DESCRIPTION", "2") + "\"", screen);
+            Assert.Contains("hint \"" + server.Label("USERNAME_LOGIN_DESCRIPTION", "2") + "\"", screen);
+            Assert.Contains("newserverAddressBtn Button \"" + server.Label("CHANGE_URL", "2") + "\"", screen);
             Assert.DoesNotContain("language_picker_done_button", screen);
 
-            Assert.Contains(Label("EMPTYUSERORPASSWORD", "2"), device.Run("tap loginBtn"));
+            Assert.Contains(server.Label("EMPTYUSERORPASSWORD", "2"), device.Run("tap loginBtn"));
             device.Run("dialog OK");
             device.Run("type login_UserNameEditText manager");
             device.Run("type login_PasswordEditText wrong");
-            Assert.Contains(Label("INVALIDUSERNAMEORPASSWORD", "2"), device.Run("tap loginBtn"));
+            Assert.Contains(server.Label("INVALIDUSERNAMEORPASSWORD", "2"), device.Run("tap loginBtn"));
             device.Run("dialog OK");
             device.Run("type login_PasswordEditText manager1");
             screen = device.Run("tap loginBtn");
             Assert.Contains("== OutlookforTodayActivity ==", screen);
-            Assert.Contains("tvMenuValue TextView \"" + Label("OUTLOOKFORTODAY", "2") + "\"", screen);
+            Assert.Contains("tvMenuValue TextView \"" + server.Label("OUTLOOKFORTODAY", "2") + "\"", screen);
         }
 
         [Fact]
@@ -115,14 +107,12 @@ namespace ALNERA.Tests
             {
                 string screen = Login("north", "north1");
                 Assert.Contains("== PreferedStoreSelectionActivity ==", screen);
-                Assert.Contains(Label("STORELEVELVALIDATION"), device.Run("tap submit"));
+                Assert.Contains(server.Label("STORELEVELVALIDATION"), device.Run("tap submit"));
                 device.Run("dialog OK");
 
-                device.Run("item storeSelectionRecyclerview 0");
-                device.Run("item pickerRecyclerview 1");
-                screen = device.Run("tap pickerDone");
+                screen = Pick("storeSelectionRecyclerview", 0, "pickerRecyclerview", 1, "pickerDone");
                 Assert.Contains("StoreName \"North\"", screen);
-                Assert.Contains(Label("STORELEVELVALIDATION"), device.Run("tap submit"));
+                Assert.Contains(server.Label("STORELEVELVALIDATION"), device.Run("tap submit"));
                 device.Run("dialog OK");
 
                 screen = device.Run("item storeSelectionRecyclerview 1");

@@ -1,9 +1,7 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using ALNERA.Services;
 using Xunit;
-using Srv = AlneraServer;
 
 namespace ALNERA.Tests
 {
@@ -26,25 +24,13 @@ namespace ALNERA.Tests
 
         public NavigationTests(ServerFixture server) : base(server) { }
 
-        string Label(Srv.Data data, string key)
-        {
-            return data.Labels["1"].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
-        }
-
-        User ServiceLogin(string name, string password)
-        {
-            var user = new ALNERAService().AuthenticateUser(new User { UserName = name, Password = password, SerialKey = Company }).Result;
-            Assert.True(user.IsValid, user.Message);
-            return user;
-        }
-
         [Fact]
         public void DrawerListsEnabledMenusInUserOrderAndOpensEach()
         {
             var data = server.SavedData();
             var ids = data.Menus.Select(m => m.Id).ToList();
             var service = new ALNERAService();
-            var user = ServiceLogin("manager", "manager1");
+            var user = server.ServiceLogin("manager");
             // The user's own order: reversed, with the last menu switched off.
             var order = ids.Take(ids.Count - 1).Reverse().Select(id => id + ":1").Concat(new[] { ids.Last() + ":0" }).ToList();
             try
@@ -54,7 +40,7 @@ namespace ALNERA.Tests
                 string screen = Login("manager", "manager1");
                 Assert.Contains("== " + Screens[enabled.First(n => n != "REQUESTACALLBACK")] + " ==", screen);
                 screen = device.Run("home");
-                Assert.Contains("nvView NavigationView " + string.Join(" | ", enabled.Select(n => Label(data, n))) + " bg", screen);
+                Assert.Contains("nvView NavigationView " + string.Join(" | ", enabled.Select(n => server.Label(n))) + " bg", screen);
             }
             finally
             {
@@ -65,7 +51,7 @@ namespace ALNERA.Tests
             string store = data.Node(data.Users.First(u => u.Name == "manager").Root).Name;
             foreach (var menu in data.Menus)
             {
-                string screen = device.Run("drawer " + Label(data, menu.Name));
+                string screen = device.Run("drawer " + server.Label(menu.Name));
                 if (menu.Name == "REQUESTACALLBACK")
                     Assert.Contains("-- intent android.intent.action.SEND type=message/rfc822 EMAIL=[" + company.Email + "] SUBJECT=\"" + company.Subject["1"]
                         + "\" TEXT=\"" + company.Client + " - manager - " + store + "\"", screen);
@@ -123,12 +109,11 @@ namespace ALNERA.Tests
         [Fact]
         public void RefusedTokenShowsSessionExpiredAndOkReturnsToLaunch()
         {
-            var data = server.SavedData();
             Login("manager", "manager1");
-            Assert.True(new ALNERAService().Logout(new User { SerialKey = Company, Token = AppSession.User.Token }).Result.IsValid);
+            Assert.True(new ALNERAService().Logout(AppSession.User).Result.IsValid);
 
-            string screen = device.Run("drawer " + Label(data, "YESTERDAYSSTATS"));
-            Assert.Contains(Label(data, "lblsessionexpire"), screen);
+            string screen = device.Run("drawer " + server.Label("YESTERDAYSSTATS"));
+            Assert.Contains(server.Label("lblsessionexpire"), screen);
             Assert.Contains("== LoginActivity ==", device.Run("dialog OK"));
         }
 

@@ -17,7 +17,7 @@ namespace ALNERA.Tests
         /// <summary>A label as the server holds it in the language the app shows.</summary>
         string L(string key)
         {
-            return server.SavedData().Labels[AppSession.SelectedLanguageID][key];
+            return server.Label(key, AppSession.SelectedLanguageID);
         }
 
         /// <summary>The band of a reading against the zone's capacity, as the data defines the bands.</summary>

@@ -11,18 +11,13 @@ namespace ALNERA.Tests
     {
         public PreferenceTests(ServerFixture server) : base(server) { }
 
-        string Label(string key)
-        {
-            return server.SavedData().Labels["1"][key];
-        }
-
         /// <summary>Logs in as manager against a second replacement on a fresh data copy and opens Preferences; the test saves there.</summary>
         void OnFreshServer(Action<Func<User>> test)
         {
             WithServer(data => { }, path =>
             {
                 Login("manager", "manager1");
-                device.Run("drawer " + Label("PREFERENCES"));
+                device.Run("drawer " + server.Label("PREFERENCES"));
                 test(() => Data.Load(path).Users.First(u => u.Name == "manager"));
             });
         }
@@ -36,14 +31,14 @@ namespace ALNERA.Tests
         public void PreferencesListOpensEachScreenAndBackReturns()
         {
             Login("manager", "manager1");
-            string screen = device.Run("drawer " + Label("PREFERENCES"));
+            string screen = device.Run("drawer " + server.Label("PREFERENCES"));
             Assert.Contains("== PreferenceActivity ==", screen);
             string[] keys = { "PreferenceMeasure", "PreferenceOutlook", "PreferenceMenu", "CHANGETHEPREFERREDSTORE" };
             string[] screens = { "PreferenceMeasureActivity", "PreferenceOutlookActivity", "PreferenceMenuActivity", "PreferenceLocationActivity" };
             string[] backs = { "measureOrderBack", "backOutlook", "backReorder", "locationBack" };
             for (int i = 0; i < keys.Length; i++)
             {
-                Assert.Contains("[" + i + "] bg #00000000, PreferenceTV \"" + Label(keys[i]) + "\"", screen);
+                Assert.Contains("[" + i + "] bg #00000000, PreferenceTV \"" + server.Label(keys[i]) + "\"", screen);
                 Assert.Contains("== " + screens[i] + " ==", device.Run("item preferenceRecyclerView " + i));
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap " + backs[i]));
             }
@@ -56,7 +51,7 @@ namespace ALNERA.Tests
             {
                 var measures = server.SavedData().Measures;
                 string[] order = user().Measures.Split(',');
-                string[] names = order.Select(id => Label(measures.First(m => m.Id == int.Parse(id)).Label)).ToArray();
+                string[] names = order.Select(id => server.Label(measures.First(m => m.Id == int.Parse(id)).Label)).ToArray();
                 string screen = device.Run("item preferenceRecyclerView 0");
                 Assert.Contains("measureOrderRecycler RecyclerView " + user().MeasureCount + " items", screen);
                 screen = device.Run("tap measureorderTopLayout");
@@ -71,7 +66,7 @@ namespace ALNERA.Tests
                 Assert.Equal(4, user().MeasureCount);
                 Assert.StartsWith(string.Join(",", order[3], order[0], order[1], order[2]) + ",", user().Measures);
 
-                screen = device.Run("drawer " + Label("SUMMARY"));
+                screen = device.Run("drawer " + server.Label("SUMMARY"));
                 Assert.Contains("recycler_view RecyclerView 4 items\n  [0] summaryCellLabel \"" + names[3] + "\"\n  [1] summaryCellLabel \"" + names[0]
                     + "\"\n  [2] summaryCellLabel \"" + names[1] + "\"\n  [3] summaryCellLabel \"" + names[2] + "\"", screen.Replace("\r", ""));
             });
@@ -85,16 +80,16 @@ namespace ALNERA.Tests
                 var outlooks = server.SavedData().Outlooks;
                 var picked = outlooks.First(o => o.Name != user().Outlook);
                 string screen = device.Run("item preferenceRecyclerView 1");
-                Assert.Contains("bottomTv TextView \"" + Label(user().Outlook) + "\"", screen);
+                Assert.Contains("bottomTv TextView \"" + server.Label(user().Outlook) + "\"", screen);
                 screen = device.Run("tap topLayout");
-                Assert.Contains("radiobtn \"\" checked, radioTV \"" + Label(user().Outlook) + "\"", screen);
+                Assert.Contains("radiobtn \"\" checked, radioTV \"" + server.Label(user().Outlook) + "\"", screen);
                 device.Run("item pickerRecyclerView " + outlooks.IndexOf(picked));
-                Assert.Contains("bottomTv TextView \"" + Label(picked.Name) + "\"", device.Run("tap pickerDone"));
+                Assert.Contains("bottomTv TextView \"" + server.Label(picked.Name) + "\"", device.Run("tap pickerDone"));
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap updateOutlook"));
                 Assert.Equal(picked.Name, user().Outlook);
                 screen = device.Run("item preferenceRecyclerView 1");
-                Assert.Contains("bottomTv TextView \"" + Label(picked.Name) + "\"", screen);
+                Assert.Contains("bottomTv TextView \"" + server.Label(picked.Name) + "\"", screen);
             });
         }
 
@@ -110,17 +105,17 @@ namespace ALNERA.Tests
                 foreach (string name in new[] { "YESTERDAYSSTATS", "PREFERENCES" })
                 {
                     int i = menus.FindIndex(m => m.Name == name);
-                    Assert.Contains("[" + i + "] menuTV \"" + Label(name) + "\", menuCB \"\" checked disabled", device.Run("tap menuCB " + i));
+                    Assert.Contains("[" + i + "] menuTV \"" + server.Label(name) + "\", menuCB \"\" checked disabled", device.Run("tap menuCB " + i));
                 }
                 int league = menus.FindIndex(m => m.Name == "LEAGUETABLE"), summary = menus.FindIndex(m => m.Name == "SUMMARY");
-                Assert.Contains("[" + league + "] menuTV \"" + Label("LEAGUETABLE") + "\", menuCB \"\" unchecked", device.Run("tap menuCB " + league));
-                Assert.Contains("[0] menuTV \"" + Label("SUMMARY") + "\"", device.Run("drag reOrderMenuListView " + summary + " 0"));
+                Assert.Contains("[" + league + "] menuTV \"" + server.Label("LEAGUETABLE") + "\", menuCB \"\" unchecked", device.Run("tap menuCB " + league));
+                Assert.Contains("[0] menuTV \"" + server.Label("SUMMARY") + "\"", device.Run("drag reOrderMenuListView " + summary + " 0"));
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap updateReorder"));
                 var saved = user().Menus.Split(',');
                 Assert.Equal(menus[summary].Id + ":1", saved[0]);
                 Assert.Contains(menus[league].Id + ":0", saved);
-                var expected = new[] { Label("SUMMARY") }.Concat(before.Split(" | ").Where(m => m != Label("SUMMARY") && m != Label("LEAGUETABLE")));
+                var expected = new[] { server.Label("SUMMARY") }.Concat(before.Split(" | ").Where(m => m != server.Label("SUMMARY") && m != server.Label("LEAGUETABLE")));
                 Assert.Equal(string.Join(" | ", expected), Drawer(device.Run("home")).Replace(" (checked)", ""));
             });
         }
@@ -131,26 +126,22 @@ namespace ALNERA.Tests
             OnFreshServer(user =>
             {
                 var data = server.SavedData();
-                string validation = Label("ApplicationPreferenceSelectLocationValidation");
+                string validation = server.Label("ApplicationPreferenceSelectLocationValidation");
                 string screen = device.Run("item preferenceRecyclerView 3");
                 Assert.Contains("preferenceInitialRecyclerView RecyclerView " + data.Levels.Count + " items", screen);
                 Assert.Contains(validation, device.Run("tap locationUpdate"));
                 device.Run("dialog OK");
-                device.Run("item preferenceInitialRecyclerView 1");
-                device.Run("item pickerPrefRecyclerView 1");
-                Assert.Contains("StoreName \"South\"", device.Run("tap pickerPrefDone"));
+                Assert.Contains("StoreName \"South\"", Pick("preferenceInitialRecyclerView", 1, "pickerPrefRecyclerView", 1, "pickerPrefDone"));
                 Assert.Contains(validation, device.Run("tap locationUpdate"));
                 device.Run("dialog OK");
-                device.Run("item preferenceInitialRecyclerView 2");
-                device.Run("item pickerPrefRecyclerView 2");
                 string store = data.Node(13).Name;
-                Assert.Contains("StoreName \"" + store + "\"", device.Run("tap pickerPrefDone"));
+                Assert.Contains("StoreName \"" + store + "\"", Pick("preferenceInitialRecyclerView", 2, "pickerPrefRecyclerView", 2, "pickerPrefDone"));
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap locationUpdate"));
                 Assert.Equal(13, user().PreferredStore);
                 Assert.Contains("[2] Label \"Store\", StoreName \"" + store + "\"", device.Run("item preferenceRecyclerView 3"));
                 device.Run("tap locationBack");
-                Assert.Contains("tvLocationFooterValue TextView \"" + store + "\"", device.Run("drawer " + Label("OutlookForToday")));
+                Assert.Contains("tvLocationFooterValue TextView \"" + store + "\"", device.Run("drawer " + server.Label("OutlookForToday")));
             });
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using AlneraServer;
 using Xunit;
@@ -11,20 +10,6 @@ namespace ALNERA.Tests
     public class ReportTests : DeviceTests
     {
         public ReportTests(ServerFixture server) : base(server) { }
-
-        /// <summary>The text of the visible view with that id on a printed screen.</summary>
-        static string Shown(string screen, string id)
-        {
-            return screen.Split('\n').First(line => line.StartsWith(id + " ")).Split('"')[1];
-        }
-
-        /// <summary>Picks item N of the level's picker for filter row ROW and presses Done.</summary>
-        string Pick(string rows, int row, string picker, int item, string done)
-        {
-            device.Run("item " + rows + " " + row);
-            device.Run("item " + picker + " " + item);
-            return device.Run("tap " + done);
-        }
 
         /// <summary>Each measure in the given order (else the manager's) over the period, summed from the data.</summary>
         string[] Expected(int node, string period, string order = null)
@@ -44,13 +29,7 @@ namespace ALNERA.Tests
         public void OutlookShowsThePickedStoreMovesOverDaysAndKeepsTheStoreAfterRestart()
         {
             Data data = server.SavedData();
-            string dir = Path.Combine(Path.GetTempPath(), "alnera-device-" + Guid.NewGuid().ToString("N"));
-            Start(dir);
-            device.Run("type fussionhuburlEdt " + Company);
-            device.Run("tap submitBtn");
-            device.Run("type login_UserNameEditText manager");
-            device.Run("type login_PasswordEditText manager1");
-            Assert.Contains("== OutlookforTodayActivity ==", device.Run("tap loginBtn"));
+            Assert.Contains("== OutlookforTodayActivity ==", Login("manager", "manager1"));
             device.Run("tap btnFilter");
             Pick("recyclerView", 1, "recyclerViewPicker", 2, "btnDone");
             string screen = Pick("recyclerView", 2, "recyclerViewPicker", 1, "btnDone");
@@ -71,7 +50,7 @@ namespace ALNERA.Tests
             screen = device.Run("tap moveLeftButton");
             Assert.EndsWith(data.Labels["1"][DateTime.Today.AddDays(6).DayOfWeek.ToString().ToUpperInvariant()], Shown(screen, "topText"));
 
-            Start(dir);
+            Start(device.DataDir);
             device.Run("type login_UserNameEditText manager");
             device.Run("type login_PasswordEditText manager1");
             Assert.Equal("Bristol Broadmead", Shown(device.Run("tap loginBtn"), "tvLocationFooterValue"));

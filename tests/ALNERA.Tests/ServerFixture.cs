@@ -15,6 +15,7 @@ namespace ALNERA.Tests
     /// </summary>
     public class ServerFixture : IDisposable
     {
+        public const string Company = "ALNERADEMO";
         WebApplication app;
 
         /// <summary>Base URL of the running replacement, e.g. http://127.0.0.1:PORT.</summary>
@@ -44,6 +45,20 @@ namespace ALNERA.Tests
         public Data SavedData()
         {
             return Data.Load(DataPath);
+        }
+
+        /// <summary>A label's text in the language (key in any case), as the replacement holds it.</summary>
+        public string Label(string key, string language = "1")
+        {
+            return SavedData().Labels[language].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
+        }
+
+        /// <summary>Logs the user in through ALNERAService with the password of the data file; checks it is accepted.</summary>
+        public Services.User ServiceLogin(string name)
+        {
+            var user = new Services.ALNERAService().AuthenticateUser(new Services.User { UserName = name, Password = SavedData().Users.First(u => u.Name == name).Password, SerialKey = Company }).Result;
+            Assert.True(user.IsValid, user.Message);
+            return user;
         }
 
         public void Dispose()

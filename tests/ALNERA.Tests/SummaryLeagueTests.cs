@@ -28,7 +28,7 @@ namespace ALNERA.Tests
         [Fact]
         public void SummaryShowsTheChosenMeasuresAndDiaryOfTheFooterStore()
         {
-            var user = ServiceLogin();
+            var user = server.ServiceLogin("manager");
             var saved = data.Users.Single(u => u.Name == "manager");
             try
             {
@@ -39,16 +39,16 @@ namespace ALNERA.Tests
                 Login("manager", "manager1");
 
                 string screen = device.Run("drawer Summary");
-                string store = Text(screen, "tvlocationname");
-                Assert.Equal(Label("measure") + " - " + store + " - " + DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"), Text(screen, "tvtitle"));
-                Assert.Equal(measures.Select(m => Label(m.Label)), Items(screen, "recycler_view").Select(i => i.Single()));
+                string store = Shown(screen, "tvlocationname");
+                Assert.Equal(server.Label("measure") + " - " + store + " - " + DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"), Shown(screen, "tvtitle"));
+                Assert.Equal(measures.Select(m => server.Label(m.Label)), Items(screen, "recycler_view").Select(i => i.Single()));
                 AssertSummaryRows(screen, store, measures);
 
                 device.Run("tap btnFilter");
                 screen = device.Run("item recyclerView 2");
                 device.Run("item recyclerViewPicker " + Items(screen, "recyclerViewPicker").FindIndex(i => i.Contains("York Parliament Street")));
                 screen = device.Run("tap btnDone");
-                Assert.Equal("York Parliament Street", Text(screen, "tvlocationname"));
+                Assert.Equal("York Parliament Street", Shown(screen, "tvlocationname"));
                 AssertSummaryRows(screen, "York Parliament Street", measures);
                 var comment = Items(screen, "commentsrecyclerView").Single(i => i[2].EndsWith(note));
                 Assert.StartsWith(DateTime.Today.AddDays(-1).ToString("dd-MMM-yyyy", CultureInfo.InvariantCulture), comment[0]);
@@ -64,24 +64,24 @@ namespace ALNERA.Tests
         [Fact]
         public void SummaryEmailWritesTheScreenIntoAnXlsAndOffersIt()
         {
-            string note = AddDiary(ServiceLogin(), 12);
+            string note = AddDiary(server.ServiceLogin("manager"), 12);
             Login("manager", "manager1");
-            string screen = device.Run("drawer Summary");
-            screen = device.Run("tap alnera_email");
+            device.Run("drawer Summary");
+            string screen = device.Run("tap alnera_email");
             Assert.Matches("intent android.intent.action.CHOOSER INTENT=\\(android.intent.action.SEND type=message/rfc822 .*SUBJECT=\"Alnera Retail Performance - Summary\" STREAM=\"content://[^\"]*/Summary_[0-9-]+\\.xls\"", screen);
 
             ISheet sheet = Sheet(screen);
-            Assert.Equal(Text(screen, "tvtitle"), Cell(sheet, 0, 0));
+            Assert.Equal(Shown(screen, "tvtitle"), Cell(sheet, 0, 0));
             var header = Items(screen, "recycler_view").Select(i => i.Single()).ToList();
             var title = sheet.GetMergedRegion(0);
             Assert.Equal((0, 0, 0, header.Count), (title.FirstRow, title.LastRow, title.FirstColumn, title.LastColumn));
-            Assert.Equal(new[] { Text(screen, "tvmeasure0") }.Concat(header), Row(sheet, 1, header.Count + 1));
+            Assert.Equal(new[] { Shown(screen, "tvmeasure0") }.Concat(header), Row(sheet, 1, header.Count + 1));
             var rows = Items(screen, "summaryrecyclerView");
             for (int i = 0; i < rows.Count; i++)
                 Assert.Equal(rows[i], Row(sheet, 2 + i, header.Count + 1));
             int comments = 2 + rows.Count + 1;
-            Assert.Equal(Label("comments"), Cell(sheet, comments, 0));
-            Assert.Equal(new[] { Label("fromdate"), Label("todate"), Label("commentname") }, Row(sheet, comments + 1, 3));
+            Assert.Equal(server.Label("comments"), Cell(sheet, comments, 0));
+            Assert.Equal(new[] { server.Label("fromdate"), server.Label("todate"), server.Label("commentname") }, Row(sheet, comments + 1, 3));
             var diary = Items(screen, "commentsrecyclerView");
             Assert.Contains(diary, d => d[2].EndsWith(note));
             for (int i = 0; i < diary.Count; i++)
@@ -93,8 +93,8 @@ namespace ALNERA.Tests
         {
             Login("manager", "manager1");
             string screen = device.Run("drawer League Table");
-            var node = data.Nodes.Single(n => n.Name == Text(screen, "lastUpdatedLocation"));
-            Assert.Equal(new[] { Label("CN_RATE"), Label("COS_COUNT"), Label("COS_VALUE") }, Items(screen, "summaryHeaderRecycler").Select(i => i.Single()));
+            var node = data.Nodes.Single(n => n.Name == Shown(screen, "lastUpdatedLocation"));
+            Assert.Equal(new[] { server.Label("CN_RATE"), server.Label("COS_COUNT"), server.Label("COS_VALUE") }, Items(screen, "summaryHeaderRecycler").Select(i => i.Single()));
             Assert.Equal(Expected(node.Id, "last_7_days"), Items(screen, "SummaryPercentageRecycler"));
 
             device.Run("network off");
@@ -109,7 +109,7 @@ namespace ALNERA.Tests
             screen = device.Run("item recyclerView 1");
             device.Run("item recyclerViewPicker " + Items(screen, "recyclerViewPicker").FindIndex(i => i.Contains("South")));
             screen = device.Run("tap btnDone");
-            Assert.Equal("South", Text(screen, "lastUpdatedLocation"));
+            Assert.Equal("South", Shown(screen, "lastUpdatedLocation"));
             Assert.Equal(Expected(3, "this_month"), Items(screen, "SummaryPercentageRecycler"));
         }
 
@@ -118,13 +118,13 @@ namespace ALNERA.Tests
         {
             Login("manager", "manager1");
             device.Run("drawer League Table");
-            string screen = device.Run("tap button2");
-            screen = device.Run("tap buttonEmail");
+            device.Run("tap button2");
+            string screen = device.Run("tap buttonEmail");
             Assert.Matches("intent android.intent.action.CHOOSER INTENT=\\(android.intent.action.SEND type=message/rfc822 .*SUBJECT=\"Alnera Retail Performance - League Table for this Week\" STREAM=\"content://[^\"]*/LEAGUE_[0-9-]+\\.xls\"", screen);
 
             ISheet sheet = Sheet(screen);
-            Assert.Equal(Text(screen, "filterText"), Cell(sheet, 0, 0));
-            Assert.Equal(new[] { Label("POSITION"), Label("STORE"), "CN_RATE", "COS_COUNT", "COS_VALUE" }, Row(sheet, 1, 5));
+            Assert.Equal(Shown(screen, "filterText"), Cell(sheet, 0, 0));
+            Assert.Equal(new[] { server.Label("POSITION"), server.Label("STORE"), "CN_RATE", "COS_COUNT", "COS_VALUE" }, Row(sheet, 1, 5));
             for (int c = 0; c < 5; c++)
                 Assert.Equal(new byte[] { 39, 177, 185 }, ((HSSFCellStyle)sheet.GetRow(1).GetCell(c).CellStyle).FillForegroundColorColor.RGB);
             var rows = Items(screen, "SummaryPercentageRecycler");
@@ -132,13 +132,6 @@ namespace ALNERA.Tests
             for (int i = 0; i < rows.Count; i++)
                 Assert.Equal(rows[i], Row(sheet, 2 + i, 5));
             Assert.Null(sheet.GetRow(2 + rows.Count));
-        }
-
-        User ServiceLogin()
-        {
-            var user = service.AuthenticateUser(new User { UserName = "manager", Password = "manager1", SerialKey = Company }).Result;
-            Assert.True(user.IsValid, user.Message);
-            return user;
         }
 
         // A diary entry for yesterday, added through the server route the Add diary screen calls.
@@ -157,7 +150,7 @@ namespace ALNERA.Tests
             {
                 var (from, to) = Srv.Server.Period(p);
                 var sum = data.Sum(node.Id, from, to);
-                return new[] { Label(p) }.Concat(measures.Select(m => Srv.Server.Value(m.Type, sum))).ToList();
+                return new[] { server.Label(p) }.Concat(measures.Select(m => Srv.Server.Value(m.Type, sum))).ToList();
             });
             Assert.Equal(expected, Items(screen, "summaryrecyclerView"));
         }
@@ -172,19 +165,9 @@ namespace ALNERA.Tests
                 .Select((x, i) => new List<string> { (i + 1).ToString(), x.Name, Srv.Server.Value("ConversionRate", x.Sum), Srv.Server.Value("Traffic", x.Sum), Srv.Server.Value("ATV_GBP", x.Sum) }).ToList();
         }
 
-        string Label(string key)
-        {
-            return data.Labels["1"].First(kv => string.Equals(kv.Key, key, StringComparison.OrdinalIgnoreCase)).Value;
-        }
-
         string CommentText(int id)
         {
             return data.DiaryCategories.SelectMany(c => c.Comments).Single(c => c.Id == id).Name["1"];
-        }
-
-        static string Text(string screen, string id)
-        {
-            return Regex.Match(screen, "^" + id + " \\w+ \"(.*)\"", RegexOptions.Multiline).Groups[1].Value;
         }
 
         // The quoted texts of each item of a list, as the screen prints them.
