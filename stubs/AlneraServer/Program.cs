@@ -156,7 +156,7 @@ namespace AlneraServer
                 new { ShowOrder = 1, Name = (NodeFor(s, q.StoreId) ?? data.Node(s.User.Root)).Name },
                 new { ShowOrder = 2, Name = DateTime.Today.ToString("dd-MMM-yyyy", Inv) }
             });
-            Mobile(app, "RequestCallBack", (s, q, r) => new[] { new { ID = (data.Companies.IndexOf(s.Company) + 1).ToString(Inv), Email = s.Company.Email, Subject = Text(s.Company.Subject, Lang(q, s)), LanguageID = Lang(q, s).ToString(Inv), Client = s.Company.Client } });
+            Mobile(app, "RequestCallBack", (s, q, r) => new[] { new { ID = (data.Companies.IndexOf(s.Company) + 1).ToString(Inv), Email = s.Company.Email, Subject = Text(s.Company.Subject, Lang(q, s)), LanguageID = Lang(q, s).ToString(Inv), Client = s.Company.Client } }.Where(c => c.Email != null));
             Mobile(app, "GetAppSettings", (s, q, r) => data.Settings.Where(x => string.IsNullOrEmpty(q.UserName) || Same(x.Name, q.UserName)).Select(x => new { SETTINGSID = x.Id, SETTINGSNAME = x.Name, SETTINGSVALUE = x.Value }));
             Mobile(app, "PageVisit", (s, q, r) =>
             {

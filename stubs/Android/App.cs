@@ -38,7 +38,7 @@ namespace Android.App
         /// <summary>The application context of the running device.</summary>
         public static Context Context { get { return Device.Current == null ? null : Device.Current.ApplicationContext; } }
 
-        public void OnCreate() { }
+        public virtual void OnCreate() { }
     }
 
     public class Activity : Context

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using AlneraServer;
-using Microsoft.AspNetCore.Builder;
-using Microsoft.Extensions.Hosting;
 using Android.StandIn;
 using Xunit;
 
@@ -61,25 +59,18 @@ namespace ALNERA.Tests
         /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
         protected void WithServer(Action<Data> change, Action<string> test)
         {
-            string path = server.FreshDataCopy();
-            Data data = Data.Load(path);
-            change(data);
-            data.Save(path);
-            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
-            other.Start();
-            try
+            server.WithServer(change, path =>
             {
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
-                test(path);
-            }
-            finally
-            {
-                device?.Stop();
-                device = null;
-                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", server.Url);
-                other.StopAsync().Wait();
-                File.Delete(path);
-            }
+                try
+                {
+                    test(path);
+                }
+                finally
+                {
+                    device?.Stop();
+                    device = null;
+                }
+            });
         }
 
         public void Dispose()

@@ -94,7 +94,8 @@ namespace ALNERA.Tests
             Assert.Contains("No internet connection please try again later!", device.Run("tap actionBtn"));
             device.Run("dialog OK");
             device.Run("network on");
-            Assert.Contains("== FussionhuburlActivity ==", device.Run("tap actionBtn"));
+            // Retry, with the launch languages already loaded, leaves the screen as Refresh does
+            Assert.Contains("== FussionhuburlActivity ==", device.Run("tap retryButton"));
 
             device.Run("type fussionhuburlEdt " + Company);
             device.Run("tap submitBtn");
@@ -123,9 +124,12 @@ namespace ALNERA.Tests
             Login("manager", "manager1");
             string screen = device.Run(VoiceSearch + "today");
             Assert.Contains("== TodaysStatsActivity ==", screen);
+            // the answer is spoken once the figures have arrived
+            Assert.Contains("-- speech \"Todays Stats for " + Shown(screen, "locationFooterValue") + "  Traffic is " + Shown(screen, "trafficTopMeasureValue") + "\"", screen);
             screen = device.Run(VoiceSearch + "yesterday");
             Assert.Contains("== YesterdaystatActivity ==", screen);
             Assert.DoesNotContain("-- crash", screen);
+            Assert.Contains("-- speech \"Yesterdays Stats for " + Shown(screen, "locationValueTv") + ".\"\n-- speech \"Traffic is " + Shown(screen, "tvvalue1") + ".\"", screen.Replace("\r", ""));
 
             device.Run("option action_language");
             screen = device.Run(VoiceSearch + "today");

@@ -136,7 +136,7 @@ namespace ALNERA.Tests
             Assert.Contains("edtValue1 Button \"0\"", screen);
             Assert.Contains("topTv1 TextView \"" + currency + " 0.00\"", screen);
 
-            device.Run("tap edtValue1");
+            Assert.Contains("-- dialog title \"" + L(data.Measures.First(m => m.Id == 1).Label) + "\" message \"" + L("PLEASEENTERAVALUE") + "\"", device.Run("tap edtValue1"));
             Assert.Contains("EditText \"10005\"", device.Run("type dialog 1000.5"));
             device.Run("dialog Ok");
             device.Run("tap edtValue2");
@@ -153,6 +153,15 @@ namespace ALNERA.Tests
             Assert.Contains(L("ENTERBETWEEN0_100"), screen);
             Assert.Contains("edtValue2 Button \"0\"", screen);
             Assert.Contains("topTv1 TextView \"" + currency + " 0.00\"", screen);
+
+            // a device whose locale writes decimals with a comma reads the values the same way
+            device.Run("dialog OK");
+            new global::Android.OS.Handler().PostDelayed(() => CultureInfo.CurrentCulture = new CultureInfo("de-DE"), 0);
+            device.Run("tap edtValue2");
+            device.Run("type dialog 25,5");
+            screen = device.Run("dialog Ok");
+            Assert.DoesNotContain(L("ENTERBETWEEN0_100"), screen);
+            Assert.Contains("topTv1 TextView \"" + currency + " " + Math.Round(10005 * 0.255 * 1234.56, 2).ToString("0.00", new CultureInfo("de-DE")) + "\"", screen);
         }
 
         [Fact]

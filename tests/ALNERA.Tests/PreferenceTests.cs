@@ -136,6 +136,8 @@ namespace ALNERA.Tests
                 device.Run("dialog OK");
                 string store = data.Node(13).Name;
                 Assert.Contains("StoreName \"" + store + "\"", Pick("preferenceInitialRecyclerView", 2, "pickerPrefRecyclerView", 2, "pickerPrefDone"));
+                // another level's picker, an item tapped and cancelled, does not change the store that is saved
+                Pick("preferenceInitialRecyclerView", 1, "pickerPrefRecyclerView", 0, "pickerPrefCancel");
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap locationUpdate"));
                 Assert.Equal(13, user().PreferredStore);

@@ -61,6 +61,28 @@ namespace ALNERA.Tests
             return user;
         }
 
+        /// <summary>Runs the test against a second replacement on a fresh data copy changed first; points the app back afterwards.</summary>
+        public void WithServer(Action<Data> change, Action<string> test)
+        {
+            string path = FreshDataCopy();
+            Data data = Data.Load(path);
+            change(data);
+            data.Save(path);
+            WebApplication other = Server.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", path });
+            other.Start();
+            try
+            {
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", other.Urls.First().TrimEnd('/'));
+                test(path);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("ALNERA_SERVICE_URL", Url);
+                other.StopAsync().Wait();
+                File.Delete(path);
+            }
+        }
+
         public void Dispose()
         {
             app.StopAsync().Wait();

@@ -283,6 +283,7 @@ namespace ALNERA.Tests
             user.StoreId = 11;
             var zones = service.GetZoneDetails(user, 11).Result.Zones;
             Assert.Equal(new[] { 1, 2 }, zones.Select(z => z.OrdId));
+            Assert.Equal(data.Zones.Where(z => z.Store == 13).Select(z => z.Code), service.GetZoneDetails(user, 13).Result.Zones.Select(z => z.ZoneCode));
             var zone = data.Zones.First(z => z.Code == zones[0].ZoneCode);
             var occ = service.GetOccupansiDetails(user, 11, zone.Code).Result;
             int latest = zone.Readings.Last();
@@ -338,6 +339,14 @@ namespace ALNERA.Tests
             var callback = service.GetRequestCallBackData(server.ServiceLogin("leeds")).Result;
             Assert.True(callback.IsValid);
             Assert.Equal((data.Companies[0].Email, data.Companies[0].Subject["2"], data.Companies[0].Client), (callback.Email, callback.Subject, callback.Client));
+
+            // a company without a call-back contact: the server answers no row
+            server.WithServer(changed => changed.Companies[0].Email = null, path =>
+            {
+                var none = new ALNERAService().GetRequestCallBackData(server.ServiceLogin("leeds")).Result;
+                Assert.True(none.IsValid);
+                Assert.Null(none.Email);
+            });
         }
 
         [Fact]

@@ -123,6 +123,7 @@ namespace ALNERA.Tests
             Assert.Matches("intent android.intent.action.CHOOSER INTENT=\\(android.intent.action.SEND type=message/rfc822 .*SUBJECT=\"Alnera Retail Performance - League Table for this Week\" STREAM=\"content://[^\"]*/LEAGUE_[0-9-]+\\.xls\"", screen);
 
             ISheet sheet = Sheet(screen);
+            Assert.StartsWith(server.Label("this_Week") + " - ", Shown(screen, "filterText"));
             Assert.Equal(Shown(screen, "filterText"), Cell(sheet, 0, 0));
             Assert.Equal(new[] { server.Label("POSITION"), server.Label("STORE"), "CN_RATE", "COS_COUNT", "COS_VALUE" }, Row(sheet, 1, 5));
             for (int c = 0; c < 5; c++)

@@ -36,6 +36,7 @@ namespace ALNERA.Android.Activities
             filterButton = FindViewById<Button>(Resource.Id.filter_btn);
 
             filterContainerView.Visibility = ViewStates.Gone;
+            mLayoutManager = new global::Android.Support.V7.Widget.LinearLayoutManager(this);
             mRecyclerView.SetLayoutManager(mLayoutManager);
             mPickerRecyclerView.SetLayoutManager(new global::Android.Support.V7.Widget.LinearLayoutManager(this));
             pickerCancel.Click += delegate { pickerContainerView.Visibility = ViewStates.Gone; };

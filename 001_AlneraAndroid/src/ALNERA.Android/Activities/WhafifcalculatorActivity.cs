@@ -5,6 +5,7 @@ using Android.Text;
 using ALNERA.Android.Common;
 using ALNERA.Services;
 using System;
+using System.Globalization;
 using Android.Widget;
 using Android.Views;
 using System.Linq;
@@ -152,8 +153,9 @@ namespace ALNERA.Android.Activities
                 };
                 LoadDetails();
             }
-            catch
+            catch (Exception ex)
             {
+                alertService.ShowAlert(ex.Message, this);
             }
         }
 
@@ -204,7 +206,7 @@ namespace ALNERA.Android.Activities
 
                 });
                 }
-                ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()));
+                ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.PLEASEENTERAVALUE.ToString()));
                 ad.SetView(sender);
                 ad.SetCancelable(true);
                 sender.EditorAction += HandleEditorAction;
@@ -279,7 +281,7 @@ namespace ALNERA.Android.Activities
                     {
                         if (sender.Tag.ToString() == "2")// if it is conversion rate between 0 - 100 only allowed
                         {
-                            double d = Convert.ToDouble(sender.Text);
+                            double d = Convert.ToDouble(sender.Text, CultureInfo.InvariantCulture);
                             if (d > 100)
                             {
                                 AlertService ser = new AlertService();
@@ -446,7 +448,7 @@ namespace ALNERA.Android.Activities
                 {
                     val = "0";
                 }
-                if (double.TryParse(val, out returnValue))
+                if (double.TryParse(val, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out returnValue))
                 {
                     isSucceed = true;
                 }

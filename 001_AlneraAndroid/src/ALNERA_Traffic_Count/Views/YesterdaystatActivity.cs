@@ -77,6 +77,7 @@ namespace ALNERA.Android.Activities
         private string VoiceResponse;
         bool isVoiceStopped;
         bool isVoiceCompletedOnce;
+        bool isVoiceReady;
 
         private StoreDetails overallStoreDetails;
         private StoreDetails initialStoreDetails;
@@ -229,7 +230,8 @@ namespace ALNERA.Android.Activities
             if (status == OperationResult.Success)
             {
                 textToSpeech.SetLanguage(lang);
-                if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem))
+                isVoiceReady = true;
+                if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem) && VoiceResponse != null)
                 {
                     speak1(VoiceResponse);
                     App.GoogleAssitantMenuItem = string.Empty;
@@ -381,7 +383,7 @@ namespace ALNERA.Android.Activities
             tvvalue3.SetTextColor(Color.White);
         }
 
-        private void YesterdayProgressing()
+        private void YesterdayProgressing(Action loaded = null)
         {
             var progress = ProgressDialog.Show(this, "", "Please wait...", true);
             progress.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -412,6 +414,7 @@ namespace ALNERA.Android.Activities
                             else
                                 LoadStores(AppSession.User.FilterData.HierarchyID, AppSession.User.FilterData.LevelID);
                         }
+                        loaded?.Invoke();
                         progress.Dismiss();
                     }
                     catch (Exception)
@@ -427,59 +430,62 @@ namespace ALNERA.Android.Activities
             base.OnResume();
             try
             {
-                YesterdayProgressing();
-
-                var storeID = AppSession.User.StoreId;
-                var levelID = 1;
-                if (AppSession.User.LevelId != 0)
+                // the spoken text is built once the figures have arrived
+                YesterdayProgressing(() =>
                 {
-                    levelID = AppSession.User.LevelId;
-                }
-                else
-                {
-                    storeID = AppSession.User.FilterData.HierarchyID;
-                    levelID = AppSession.User.FilterData.LevelID;
-
-                }
-
-                if (isVoiceCompletedOnce)
-                {
-                    var traffic = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "Traffic").ToList();
-                    var traffic1 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ATV_GBP").ToList();
-                    var traffic2 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ConversionRate").ToList();
-
-                    var traffictext = "None";
-                    var traffic1text = "None";
-                    var traffic2text = "None";
-
-                    if (traffic != null && traffic.Count > 0)
+                    var storeID = AppSession.User.StoreId;
+                    var levelID = 1;
+                    if (AppSession.User.LevelId != 0)
                     {
-                        if (traffic[0].measurevalue != null)
+                        levelID = AppSession.User.LevelId;
+                    }
+                    else
+                    {
+                        storeID = AppSession.User.FilterData.HierarchyID;
+                        levelID = AppSession.User.FilterData.LevelID;
+
+                    }
+
+                    if (isVoiceCompletedOnce)
+                    {
+                        var traffic = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "Traffic").ToList();
+                        var traffic1 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ATV_GBP").ToList();
+                        var traffic2 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ConversionRate").ToList();
+
+                        var traffictext = "None";
+                        var traffic1text = "None";
+                        var traffic2text = "None";
+
+                        if (traffic != null && traffic.Count > 0)
                         {
-                            traffictext = traffic[0].measurevalue;
+                            if (traffic[0].measurevalue != null)
+                            {
+                                traffictext = traffic[0].measurevalue;
+                            }
+                        }
+                        if (traffic1 != null && traffic1.Count > 0)
+                        {
+                            if (traffic1[0].measurevalue != null)
+                            {
+                                traffic1text = traffic1[0].measurevalue;
+                            }
+                        }
+                        if (traffic2 != null && traffic2.Count > 0)
+                        {
+                            if (traffic2[0].measurevalue != null)
+                            {
+                                traffic2text = traffic2[0].measurevalue;
+                            }
+                        }
+                        VoiceResponse = "Yesterdays Stats for " + locationValueTv.Text + ".| " + "Traffic is " + (traffictext) + ".| A,T,V is " + (traffic1text) + ".| Conversion Rate is " + (traffic2text);
+
+                        if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem) && isVoiceReady)
+                        {
+                            speak1(VoiceResponse);
+                            App.GoogleAssitantMenuItem = string.Empty;
                         }
                     }
-                    if (traffic1 != null && traffic1.Count > 0)
-                    {
-                        if (traffic1[0].measurevalue != null)
-                        {
-                            traffic1text = traffic1[0].measurevalue;
-                        }
-                    }
-                    if (traffic2 != null && traffic2.Count > 0)
-                    {
-                        if (traffic2[0].measurevalue != null)
-                        {
-                            traffic2text = traffic2[0].measurevalue;
-                        }
-                    }
-                    VoiceResponse = "Yesterdays Stats for " + locationValueTv.Text + ".| " + "Traffic is " + (traffictext) + ".| A,T,V is " + (traffic1text) + ".| Conversion Rate is " + (traffic2text);
-
-                    if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem))
-                    {
-                        speak1(VoiceResponse);
-                    }
-                }
+                });
             }
             catch (Exception) { }
         }
@@ -766,11 +772,7 @@ namespace ALNERA.Android.Activities
                     {
                         if ((AppSession.User.PreferredSelectedMeasure > 0 || AppSession.User.PreferredSelectedMeasure == -1))
                         {
-                            if (CurrentPageNumber == 0)
-                            {
-                                await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount].imageurl, imageView1);
-                               
-                            }
+                            await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount].imageurl, imageView1);
                             tvheading1.Text = statusList[startCount].measuretext;
                             tvvalue1.Text = statusList[startCount].measurevalue;
                             if (TabName == ALNERAService.EnumResourceLabels.yesterday)
@@ -787,11 +789,7 @@ namespace ALNERA.Android.Activities
                     }
                     if (loopCount > 1)
                     {
-                        if (CurrentPageNumber == 0)
-                        {
-                            await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount + 1].imageurl, imageView2);
-                            
-                        }
+                        await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount + 1].imageurl, imageView2);
                         tvheading2.Text = statusList[startCount + 1].measuretext;
                         tvvalue2.Text = statusList[startCount + 1].measurevalue;
                     }
@@ -802,11 +800,7 @@ namespace ALNERA.Android.Activities
                     }
                     if (loopCount > 2)
                     {
-                        if (CurrentPageNumber == 0)
-                        {
-                            await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount + 2].imageurl, imageView3);
-                            
-                        }
+                        await ALNERA.Android.Common.DownloadManager.FromUrlImage(statusList[startCount + 2].imageurl, imageView3);
                         tvheading3.Text = statusList[startCount + 2].measuretext;
                         tvvalue3.Text = statusList[startCount + 2].measurevalue;
                     }

@@ -47,6 +47,7 @@ namespace ALNERA.Android.Activities
         string VoiceResponse;
         bool isVoiceStopped;
         bool isVoiceCompletedOnce;
+        bool isVoiceReady;
         #endregion Fields
 
         #region Methods
@@ -90,7 +91,8 @@ namespace ALNERA.Android.Activities
             if (status == OperationResult.Success)
             {
                 textToSpeech.SetLanguage(lang);
-                if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem))
+                isVoiceReady = true;
+                if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem) && VoiceResponse != null)
                 {
                     speak(VoiceResponse);
                     App.GoogleAssitantMenuItem = string.Empty;
@@ -115,7 +117,7 @@ namespace ALNERA.Android.Activities
         }
 
         #region Widget
-        private void TodaysProgressing()
+        private void TodaysProgressing(Action loaded = null)
         {
             var progressDialog = ProgressDialog.Show(this, "", "Please wait...", true);
             progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -128,6 +130,7 @@ namespace ALNERA.Android.Activities
                     {
                         LoadDetails(AppSession.User.StoreId);
                         LoadTodaysStatsDetails();                      
+                        loaded?.Invoke();
                         progressDialog.Dismiss();
                     }
                     catch (Exception ex)
@@ -264,18 +267,22 @@ namespace ALNERA.Android.Activities
 
             try
             {
-                TodaysProgressing();
-                if (isVoiceCompletedOnce)
+                // the spoken text is built once the figures have arrived
+                TodaysProgressing(() =>
                 {
-
-                    string measureValue = trafficTopMeasureValue.Text.Length > 0 ? trafficTopMeasureValue.Text : "None";
-                    VoiceResponse = "Todays Stats for " + locationFooterValue.Text + "  Traffic is " + measureValue;
-                    if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem))
+                    if (isVoiceCompletedOnce)
                     {
-                        speak(VoiceResponse);
+
+                        string measureValue = trafficTopMeasureValue.Text.Length > 0 ? trafficTopMeasureValue.Text : "None";
+                        VoiceResponse = "Todays Stats for " + locationFooterValue.Text + "  Traffic is " + measureValue;
+                        if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem) && isVoiceReady)
+                        {
+                            speak(VoiceResponse);
+                            App.GoogleAssitantMenuItem = string.Empty;
+                        }
+                        isVoiceCompletedOnce = false;
                     }
-                    isVoiceCompletedOnce = false;
-                }
+                });
             }
             catch (Exception exp) { }
 

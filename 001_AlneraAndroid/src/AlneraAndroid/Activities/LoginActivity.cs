@@ -346,7 +346,10 @@ namespace ALNERA.Android.Activities
                     RunOnUiThread(() => new AlertService().ShowAlert(user.Message, this));
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                RunOnUiThread(() => new AlertService().ShowAlert(ex.Message, this));
+            }
         }
     }
 }

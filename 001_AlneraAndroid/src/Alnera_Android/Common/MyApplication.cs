@@ -7,7 +7,7 @@ namespace ALNERA.Android.Common
     {
         static  Context context;
 
-        public void onCreate()
+        public override void OnCreate()
         {
             base.OnCreate();
             context = Application.Context;

@@ -63,14 +63,15 @@ namespace ALNERA.Android.Activities
             {
                 if (negative)
                 {
+                    ALNERAService sercice = new ALNERAService();
+                    var launchLanguageDetail = AppSession.LaunchLanguageDetail == null ? sercice.GetInitialLanguage().Result : null;
                     RunOnUiThread(() =>
                     {                        
-                        ALNERAService sercice = new ALNERAService();
                         try
                         {
                             if (AppSession.LaunchLanguageDetail == null)
                             {
-                                var launchLanguageDetail = sercice.GetInitialLanguage().Result;
+                                progressDialog.Dismiss();
                                 if (service.ValidateObject(launchLanguageDetail, this))
                                 {
                                     if (launchLanguageDetail.Languages.Count > 0)
@@ -99,6 +100,7 @@ namespace ALNERA.Android.Activities
                             {
                                 Debug.WriteLine(AppSession.LaunchLanguageDetail.Message);
                                 progressDialog.Dismiss();
+                                StartActivity(new Intent(Application.Context, typeof(SplashscreenActivity)).AddFlags(ActivityFlags.ClearTop));
                                 return;
                             }
                             

@@ -1380,7 +1380,7 @@ namespace ALNERA.Services
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
                 if (response.IsSuccessStatusCode)
                 {
-                    requestCallBack = JsonConvert.DeserializeObject<List<RequestCallBack>>(response.Content.ReadAsStringAsync().Result).FirstOrDefault();
+                    requestCallBack = JsonConvert.DeserializeObject<List<RequestCallBack>>(response.Content.ReadAsStringAsync().Result).FirstOrDefault() ?? requestCallBack;
                 }
                 FillResponseDetails(requestCallBack, response, EnumResourceLabels.ERRORFETCHREQUESTACALLBACK.ToString());
             }
@@ -1583,7 +1583,7 @@ namespace ALNERA.Services
                 CommentsHeader commentsHeader = new CommentsHeader()
                 {
                     UserName = user.UserName,
-                    StoreId = user.StoreId,
+                    StoreId = storeId,
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, commentsHeader, fullURL, HttpMethod.Post);

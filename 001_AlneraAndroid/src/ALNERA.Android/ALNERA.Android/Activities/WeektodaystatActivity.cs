@@ -575,10 +575,7 @@ namespace ALNERA.Android.Activities
                     {
                         if (AppSession.User.PreferredSelectedMeasure > 0 || AppSession.User.PreferredSelectedMeasure == -1)
                         {
-                            if (this.CurrentPageNumber == 0)
-                            {
-                                await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure].imageurl, imageView1);
-                            }
+                            await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure].imageurl, imageView1);
                             tvheading1.Text = filteredStatus[startPrefferedMeasure].measuretext;
                             tvvalue1.Text = filteredStatus[startPrefferedMeasure].measurevalue;
                             DateTime todayDate = DateTime.Today.AddDays(-1);
@@ -594,10 +591,7 @@ namespace ALNERA.Android.Activities
                     }
                     if (preferredMeasureCount > 1)
                     {
-                        if (this.CurrentPageNumber == 0)
-                        {
-                            await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure + 1].imageurl, imageView2);
-                        }
+                        await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure + 1].imageurl, imageView2);
                         tvheading2.Text = filteredStatus[startPrefferedMeasure + 1].measuretext;
                         tvvalue2.Text = filteredStatus[startPrefferedMeasure + 1].measurevalue;
                     }
@@ -609,10 +603,7 @@ namespace ALNERA.Android.Activities
 
                     if (preferredMeasureCount > 2)
                     {
-                        if (this.CurrentPageNumber == 0)
-                        {
-                            await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure + 2].imageurl, imageView3);
-                        }
+                        await DownloadManager.FromUrlImage(filteredStatus[startPrefferedMeasure + 2].imageurl, imageView3);
                         tvheading3.Text = filteredStatus[startPrefferedMeasure + 2].measuretext;
                         tvvalue3.Text = filteredStatus[startPrefferedMeasure + 2].measurevalue;
                     }

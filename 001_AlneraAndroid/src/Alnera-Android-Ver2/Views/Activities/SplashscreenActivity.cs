@@ -63,34 +63,40 @@ namespace ALNERA.Android.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            AppSession.LaunchLanguageDetail = service.GetInitialLanguage().Result;
-            if (App.LastLoggedInLanguage != null && !string.IsNullOrEmpty(App.LastLoggedInLanguage))
+            // the launch languages and labels load off the UI thread
+            new System.Threading.Thread(() =>
             {
-                AppSession.ResourceDetail = service.GetInitialResources(Convert.ToInt32(App.LastLoggedInLanguage)).Result;
-            }
-            else
-            {
-                AppSession.ResourceDetail = service.GetInitialResources(1).Result;
-            }
-
-
-            // set launch setting language by default
-            // check of language id is available is session
-            if (AppSession.LaunchLanguageDetail != null)
-            {
-                string langID = "1";
+                AppSession.LaunchLanguageDetail = service.GetInitialLanguage().Result;
                 if (App.LastLoggedInLanguage != null && !string.IsNullOrEmpty(App.LastLoggedInLanguage))
                 {
-                    langID = App.LastLoggedInLanguage;
+                    AppSession.ResourceDetail = service.GetInitialResources(Convert.ToInt32(App.LastLoggedInLanguage)).Result;
                 }
-                var outlookMenu = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
-                AppSession.SelectedLanguageID = outlookMenu.LanguageID.ToString();
-            }
-            if (!CheckForUpdateAvailable())
-            {
-                Task startupWork = new Task(() => { SimulateStartup(); });
-                startupWork.Start();
-            }
+                else
+                {
+                    AppSession.ResourceDetail = service.GetInitialResources(1).Result;
+                }
+
+                RunOnUiThread(() =>
+                {
+                    // set launch setting language by default
+                    // check of language id is available is session
+                    if (AppSession.LaunchLanguageDetail != null)
+                    {
+                        string langID = "1";
+                        if (App.LastLoggedInLanguage != null && !string.IsNullOrEmpty(App.LastLoggedInLanguage))
+                        {
+                            langID = App.LastLoggedInLanguage;
+                        }
+                        var outlookMenu = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
+                        AppSession.SelectedLanguageID = outlookMenu.LanguageID.ToString();
+                    }
+                    if (!CheckForUpdateAvailable())
+                    {
+                        Task startupWork = new Task(() => { SimulateStartup(); });
+                        startupWork.Start();
+                    }
+                });
+            }).Start();
         }
         protected override void OnPause()
         {
@@ -284,8 +290,9 @@ namespace ALNERA.Android.Activities
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                RunOnUiThread(() => alertService.ShowAlert(ex.Message, this));
             }
         }
         private string GetMenuValue(string text)

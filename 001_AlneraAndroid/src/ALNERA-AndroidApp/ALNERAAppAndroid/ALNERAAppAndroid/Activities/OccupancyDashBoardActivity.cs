@@ -203,7 +203,7 @@ namespace ALNERA.Android.Activities
                     if (occupansiDetails.occHeader.Count > 0)
                     {
                         NoDataMesg = occupansiDetails.occHeader[0].nODATAMESSAGE.ToString();
-                        noDataMessageLbl.Text = NoDataMesg;
+                        RunOnUiThread(() => noDataMessageLbl.Text = NoDataMesg);
                         showPageData = occupansiDetails.occHeader[0].ShowPage;
 
                         if(showPageData == 0)
@@ -288,6 +288,16 @@ namespace ALNERA.Android.Activities
                 LoadDetails();
             }
             catch { }
+        }
+
+        protected override void OnPause()
+        {
+            if (timerRuns)
+            {
+                timerOcc.Stop();
+                timerRuns = false;
+            }
+            base.OnPause();
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace ALNERA.Android.Activities
 				{
 					service.UpdatePreferableStore(AppSession.User, SelectedStore.hierarchyID);
 					/// Update user storeid with preferred value
-					AppSession.User.StoreId = mPickerAdapter != null ? mPickerAdapter.SelectedItem.hierarchyID : SelectedStore.hierarchyID;
+					AppSession.User.StoreId = SelectedStore.hierarchyID;
 					ISharedPreferences preferences = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
 					preferences.Edit().PutString("StoreId", AppSession.User.StoreId.ToString()).Commit();
 					preferences.Edit().PutString("LevelId", SelectedStore.levelID.ToString()).Commit();

@@ -117,7 +117,10 @@ namespace ALNERA.Android.Activities
 				pickerCancel.TransformationMethod = null;
 				pickerDone.TransformationMethod = null;
 			}
-			catch { }
+			catch (Exception ex)
+			{
+				new AlertService().ShowAlert(ex.Message, this);
+			}
         }
 
         private PreferenceMenuMeasureAdapter getSourceFromLength(int length)

@@ -263,11 +263,13 @@ namespace ALNERA.Android.Activities
                 }
                 else
                 {
-                    this.alertService.ShowAlert(EnumResourceLabels.NOSTORESFOUND.ToString(), this);
+                    this.alertService.ShowAlert(this.service.GetResourceValue(EnumResourceLabels.NOSTORESFOUND.ToString()), this);
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                this.alertService.ShowAlert(ex.Message, this);
+            }
         }
 
         /// <summary>
@@ -450,7 +452,7 @@ namespace ALNERA.Android.Activities
                 {
                     StoreDetails storeDetails = this.service.UpdatePreferableStore(AppSession.User, this.SelectedStore.hierarchyID);
                     this.service.ValidateObject(storeDetails, this);
-                    AppSession.User.StoreId = this.mPickerAdapter.SelectedItem.hierarchyID;
+                    AppSession.User.StoreId = this.SelectedStore.hierarchyID;
                     this.service.NavigateToLandingPage(global::Android.App.Application.Context, this, string.Empty);
                 }
                 else

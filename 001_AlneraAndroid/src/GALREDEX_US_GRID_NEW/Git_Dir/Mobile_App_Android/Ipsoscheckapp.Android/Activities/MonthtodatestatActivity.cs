@@ -472,10 +472,7 @@ namespace ALNERA.Android.Activities
                     if (statusList.Count>0) {
                         if (AppSession.User.PreferredSelectedMeasure > 0 || AppSession.User.PreferredSelectedMeasure == -1)
                         {
-                            if (CurrentPageNumber == 0)
-                            {
-                                await DownloadManager.FromUrlImage(statusList[startCount].imageurl, imageView1);
-                            }
+                            await DownloadManager.FromUrlImage(statusList[startCount].imageurl, imageView1);
                             tvheading1.Text = statusList[startCount].measuretext;
                             tvvalue1.Text = statusList[startCount].measurevalue;
                             var yesterday = DateTime.Today.AddDays(-1);
@@ -492,10 +489,7 @@ namespace ALNERA.Android.Activities
                  
                     if (loopCount > 1)
                     {
-                        if (CurrentPageNumber == 0)
-                        {
-                            await DownloadManager.FromUrlImage(statusList[startCount + 1].imageurl, imageView2);
-                        }
+                        await DownloadManager.FromUrlImage(statusList[startCount + 1].imageurl, imageView2);
                         tvheading2.Text = statusList[startCount + 1].measuretext;
                         tvvalue2.Text = statusList[startCount + 1].measurevalue;
                     }
@@ -507,10 +501,7 @@ namespace ALNERA.Android.Activities
 
                     if (loopCount > 2)
                     {
-                        if (CurrentPageNumber == 0)
-                        {
-                            await DownloadManager.FromUrlImage(statusList[startCount + 2].imageurl, imageView3);
-                        }
+                        await DownloadManager.FromUrlImage(statusList[startCount + 2].imageurl, imageView3);
                         tvheading3.Text = statusList[startCount + 2].measuretext;
                         tvvalue3.Text = statusList[startCount + 2].measurevalue;
                     }

@@ -158,7 +158,7 @@ namespace ALNERA.Android
                 {
                     hierarchyName = "All";
                 }
-                var last7Days = uiService.GetResourceValue(EnumResourceLabels.Last_7_Days.ToString());
+                var last7Days = uiService.GetResourceValue(TabName.ToString());
 
                 if (prefName != null)
                 {
@@ -303,7 +303,7 @@ namespace ALNERA.Android
             {
                 if (leagueDetails.leagueMeasure != null && leagueDetails.leagueHeader != null)
                 {
-                    var last7Days = uiService.GetResourceValue(EnumResourceLabels.Last_7_Days.ToString());
+                    var last7Days = uiService.GetResourceValue(CurrentTabName.ToString());
 
                     var preferredName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                     string prefName = (preferredName != null) ? preferredName.Name : string.Empty;
