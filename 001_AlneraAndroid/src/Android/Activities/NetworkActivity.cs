@@ -88,7 +88,6 @@ namespace ALNERA.Android.Activities
                                             var obj = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32("1")).FirstOrDefault();
                                             AppSession.SelectedLanguageID = obj.LanguageID.ToString();
                                         }
-                                        progressDialog.Dismiss();
                                         Intent intent = new Intent(Application.Context, typeof(SplashscreenActivity));
                                         intent.AddFlags(ActivityFlags.ClearTop);
                                         StartActivity(intent);
