@@ -1,121 +1,68 @@
-using System;
-using System.Linq;
-using System.Threading;
 using Android.App;
 using Android.Content;
-using Android.Content.PM;
-using Android.OS;
-using Android.Views;
 using Android.Widget;
-using ALNERA.Android.Common;
-using ALNERA.Services;
+using Android.OS;
 using ALNERA.Services.Common;
-using Debug = System.Diagnostics.Debug;
+using Android.Content.PM;
+using Android.Support.V4.App;
+using Android.Support.V4.Content;
+using Android.Views;
+using Android.Runtime;
 
 namespace ALNERA.Android.Activities
 {
+    [Activity(Label = "NetworkActivity", ScreenOrientation = ScreenOrientation.Portrait)]
     public partial class NetworkActivity : Activity
     {
-        private Button retryButton;
+        Button refreshBtn;
+        IInternetAvailability internetAvailability;
+        IAlertService alertService;
+        bool doubleBackToExitPressedOnce;
 
-        private Button multilinguaButton;
-
-        private TextView networkErrorTv;
-
-        private TextView networkMessageTv;
-
-        private void LoadControlDetails()
+        #region Methods     
+        protected override void OnCreate(Bundle savedInstanceState)
         {
-            UIService service = new UIService();
-            retryButton = FindViewById<Button>(Resource.Id.retryButton);
-            multilinguaButton = FindViewById<Button>(Resource.Id.multilguaButton);
-            multilinguaButton.Visibility = AppSession.LaunchLanguageDetail != null ? ViewStates.Visible : ViewStates.Gone;
-            this.networkErrorTv = FindViewById<TextView>(Resource.Id.networkErrorTv);
-            this.networkMessageTv = FindViewById<TextView>(Resource.Id.networkMessageTv);
-            networkErrorTv.SetCenterAligned();
-            networkMessageTv.SetCenterAligned();
-            this.retryButton.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_RetryConnectButton.ToString());
-            this.multilinguaButton.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_ChangeMultilingualConnectButton.ToString());
-            this.networkErrorTv.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_UnableToConnectionMessage.ToString());
-            this.networkMessageTv.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_ConnectProperlyMessage.ToString());
+            Window.AddFlags(WindowManagerFlags.Fullscreen |
+                            WindowManagerFlags.TurnScreenOn);
 
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.NetworkView);
 
-            retryButton.Click += (o, e) =>
+            internetAvailability = new InternetAvailability();
+            refreshBtn = FindViewById<Button>(Resource.Id.actionBtn);
+            refreshBtn.Click += (sender, e) =>
             {
-                BackButtonHandler(true);
-            };
-            this.multilinguaButton.Click += (o, e) =>
-            {
-                BackButtonHandler(true);
-            };
-        }
-
-        private void BackButtonHandler(bool negative)
-        {
-            if (!this.internetAvailability.IsHostReachable())
-            {
-                return;
-            }
-            UIService service = new UIService();
-            var progressDialog = ProgressDialog.Show(this, "", service.GetResourceValue(ALNERAService.EnumResourceLabels.Progress_Please_Wait.ToString()), true);
-            progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
-            new Thread(new ThreadStart(delegate
-            {
-                if (negative)
+                if (internetAvailability.IsHostReachable())
                 {
-                    ALNERAService sercice = new ALNERAService();
-                    var launchLanguageDetail = AppSession.LaunchLanguageDetail == null ? sercice.GetInitialLanguage().Result : null;
-                    RunOnUiThread(() =>
-                    {                        
-                        try
-                        {
-                            if (AppSession.LaunchLanguageDetail == null)
-                            {
-                                progressDialog.Dismiss();
-                                if (service.ValidateObject(launchLanguageDetail, this))
-                                {
-                                    if (launchLanguageDetail.Languages.Count > 0)
-                                    {
-
-                                        AppSession.LaunchLanguageDetail = launchLanguageDetail;
-                                        if (App.LastLoggedInLanguage != null && !String.IsNullOrEmpty(App.LastLoggedInLanguage))
-                                        {
-                                            var obj = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(App.LastLoggedInLanguage)).FirstOrDefault();
-                                            AppSession.SelectedLanguageID = obj.LanguageID.ToString();
-                                        }
-                                        else
-                                        {
-                                            var obj = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32("1")).FirstOrDefault();
-                                            AppSession.SelectedLanguageID = obj.LanguageID.ToString();
-                                        }
-                                        Intent intent = new Intent(Application.Context, typeof(SplashscreenActivity));
-                                        intent.AddFlags(ActivityFlags.ClearTop);
-                                        StartActivity(intent);
-                                        OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
-                                    }
-                                }
-                            }
-                            else
-                            {
-                                Debug.WriteLine(AppSession.LaunchLanguageDetail.Message);
-                                progressDialog.Dismiss();
-                                StartActivity(new Intent(Application.Context, typeof(SplashscreenActivity)).AddFlags(ActivityFlags.ClearTop));
-                                return;
-                            }
-                            
-                        }
-                        catch (Exception ex)
-                        {
-                            progressDialog.Dismiss();
-                        }
-
-                    });
+                    StartActivity(new Intent(global::Android.App.Application.Context, typeof(SplashscreenActivity)));
                 }
                 else
                 {
-                    RunOnUiThread(() => progressDialog.Dismiss());
+                    alertService = new AlertService();
+                    alertService.ShowAlert("No internet connection please try again later!", this);
                 }
-            })).Start();
+            };
+            LoadControlDetails();
         }
+
+        /// <summary>
+        /// This method is used to set setting of back press
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            if (doubleBackToExitPressedOnce)
+            {
+                base.OnBackPressed();
+
+                Finish();
+                return;
+            }
+
+            this.doubleBackToExitPressedOnce = true;
+            Toast.MakeText(this, "Press to exit", ToastLength.Short).Show();
+
+            new Handler().PostDelayed(() => { doubleBackToExitPressedOnce = false; }, 2000);
+        }
+        #endregion
     }
 }
