@@ -111,18 +111,18 @@ namespace ALNERA.Services
         private string GetHeaderValue(System.Net.Http.Headers.HttpResponseHeaders headers, string key)
         {
             string sReturn = string.Empty;
-            IEnumerable<string> IEnumerable = null;
+            IEnumerable<string> values = null;
             try
             {
                 // GetValues throws if the header value is not present
-                IEnumerable = headers.GetValues(key);
+                values = headers.GetValues(key);
             }
             catch
             {
             }
 
-            if (IEnumerable != null)
-                sReturn = IEnumerable.Select(x => x).ToArray()[0];
+            if (values != null)
+                sReturn = values.ToArray()[0];
 
             return sReturn;
         }
@@ -187,7 +187,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = user.StoreId,
-                    LanguageId = user.DescLanguageId // Summary Today Changes
+                    LanguageId = user.DescLanguageId
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
@@ -228,7 +228,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    LanguageId = user.DescLanguageId // Summary Today Changes
+                    LanguageId = user.DescLanguageId
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
@@ -252,7 +252,6 @@ namespace ALNERA.Services
             StoreDetails storeDetails = new StoreDetails();
             storeDetails.IsValid = false;
 
-            // This is the latest route
             var route = "/api/Mobile/HierarchyAPPStores_V1";
             var fullURL = ServiceURL + route;
 
@@ -266,7 +265,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    DescLanguageId = user.DescLanguageId, // Summary Today Changes
+                    DescLanguageId = user.DescLanguageId,
                     StoreId = storeId
                 };
 
@@ -308,7 +307,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    LanguageId = user.DescLanguageId, // Summary Today Changes
+                    LanguageId = user.DescLanguageId,
                     StoreId = storeId
                 };
 
@@ -712,11 +711,11 @@ namespace ALNERA.Services
             var fullURL = this.ServiceURL + route;
 
 
-            LaunchAppHeader launchAppHeader = new LaunchAppHeader();
+            LaunchAppHeader launchAppHeader = new LaunchAppHeader()
             {
-                launchAppHeader.VersionNo = versionNo;
-                launchAppHeader.MobilePlatform = platform;
-            }
+                VersionNo = versionNo,
+                MobilePlatform = platform
+            };
 
 
             try
@@ -736,10 +735,9 @@ namespace ALNERA.Services
 
             return appInfo;
         }
-        public async Task<User> SavePreference(User user, string Ids, string routing, string ErrorMessage)
+        public async Task<User> SavePreference(User user, string Ids, string route, string ErrorMessage)
         {
             user.IsValid = false;
-            var route = routing;
             var fullURL = this.ServiceURL + route;
 
             try
@@ -769,22 +767,17 @@ namespace ALNERA.Services
         {
             var route = "/api/Mobile/AllWeekToDateStats";
 
-            StatusDetails Details = new StatusDetails();
             return await GetStatus(user, storeId, route, EnumResourceLabels.ERRORFETCHINGWEEKTODATE.ToString());
         }
         public async Task<StatusDetails> GetMonthToDateStats(User user, int storeId)
         {
             var route = "/api/Mobile/AllMonthToDateStats";
 
-            StatusDetails Details = new StatusDetails();
-
             return await GetStatus(user, storeId, route, EnumResourceLabels.ERRORFETCHINGWEEKTODATE.ToString());
         }
         public async Task<StatusDetails> GetYesterdaysStatus(User user, int storeId)
         {
             var route = "/api/Mobile/AllYesterdayStats";
-
-            StatusDetails Details = new StatusDetails();
 
             return await GetStatus(user, storeId, route, EnumResourceLabels.ERRORFETCHINGYESTERDAY.ToString());
         }
@@ -794,16 +787,13 @@ namespace ALNERA.Services
         {
             var route = "/api/Mobile/YesterdayStatsWIC";
 
-            StatusDetails Details = new StatusDetails();
-
             return await GetStatus(user, storeId, route, EnumResourceLabels.ERRORFETCHINGYESTERDAY.ToString());
         }
 
-        private async Task<StatusDetails> GetStatus(User user, int storeId, string routing, string ErrorMessage)
+        private async Task<StatusDetails> GetStatus(User user, int storeId, string route, string ErrorMessage)
         {
             StatusDetails Details = new StatusDetails();
             Details.IsValid = false;
-            var route = routing;
             var fullURL = this.ServiceURL + route;
 
             try
@@ -817,7 +807,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = storeId,
-                    LanguageId = user.DescLanguageId, // Summary Today Changes
+                    LanguageId = user.DescLanguageId,
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
@@ -863,29 +853,29 @@ namespace ALNERA.Services
             }
             return user;
         }
-        private void FillResponseDetails(IServiceDetails header, HttpResponseMessage response, string ErrorMessage)
+        private void FillResponseDetails(IServiceDetails details, HttpResponseMessage response, string ErrorMessage)
         {
 
-            header.Message = response.ReasonPhrase.Trim();
+            details.Message = response.ReasonPhrase.Trim();
 
             if (response.IsSuccessStatusCode)
             {
-                header.IsValid = true;
+                details.IsValid = true;
                 return;
             }
             else
             {
-                if (header.Message == "Invalid Token")
+                if (details.Message == "Invalid Token")
                 {
-                    header.Message = GetResourceValue(EnumResourceLabels.SESSIONEXPIRED.ToString());
-                    header.IsValidToken = false;
-                    header.IsValid = false;
+                    details.Message = GetResourceValue(EnumResourceLabels.SESSIONEXPIRED.ToString());
+                    details.IsValidToken = false;
+                    details.IsValid = false;
                     return;
                 }
                 else
                 {
-                    header.Message = GetResourceValue(ErrorMessage);
-                    header.IsValid = false;
+                    details.Message = GetResourceValue(ErrorMessage);
+                    details.IsValid = false;
                     return;
                 }
             }
@@ -926,7 +916,7 @@ namespace ALNERA.Services
 
             return Details;
         }
-        public async Task<OutlookForTodayDetails> GetOutlookForToday(User user, int session)
+        public async Task<OutlookForTodayDetails> GetOutlookForToday(User user, int dayOffset)
         {
             var route = "/api/Mobile/AllOutLookForToday_V1";
             OutlookForTodayDetails Details = new OutlookForTodayDetails();
@@ -944,7 +934,7 @@ namespace ALNERA.Services
                     UserName = user.UserName,
                     StoreId = user.StoreId,
                     LanguageId = user.DescLanguageId,
-                    CategoryId = session.ToString()
+                    CategoryId = dayOffset.ToString()
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, commentsHeader, fullURL, HttpMethod.Post);
@@ -983,7 +973,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = user.StoreId,
-                    LanguageId = user.LanguageId // Diary text Changes
+                    LanguageId = user.LanguageId
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
@@ -1019,7 +1009,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = user.StoreId,
-                    LanguageId = user.LanguageId, // Comments Changes
+                    LanguageId = user.LanguageId,
                     CategoryId = categoryId.ToString()
                 };
 
@@ -1095,15 +1085,15 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = user.StoreId,
-                    LanguageId = user.LanguageId, // Diary text Changes
+                    LanguageId = user.LanguageId,
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, commentsHeader, fullURL, HttpMethod.Post);
                 if (response.IsSuccessStatusCode)
                 {
-                    int prefercedMeasure = -1;
-                    if (int.TryParse(response.Content.ReadAsStringAsync().Result, out prefercedMeasure))
-                        user.PreferredSelectedMeasure = prefercedMeasure;
+                    int preferredMeasure = -1;
+                    if (int.TryParse(response.Content.ReadAsStringAsync().Result, out preferredMeasure))
+                        user.PreferredSelectedMeasure = preferredMeasure;
                     else
                         user.PreferredSelectedMeasure = -1;
                 }
@@ -1163,7 +1153,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    LanguageId = user.DescLanguageId // Summary Today Changes
+                    LanguageId = user.DescLanguageId
                 };
 
                 HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
@@ -1297,13 +1287,13 @@ namespace ALNERA.Services
                     Token = user.Token
                 };
 
-                StoresHeader preferenceHeader = new StoresHeader()
+                StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
                     LanguageId = user.LanguageId,
                     DescLanguageId = user.DescLanguageId
                 };
-                HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, preferenceHeader, fullURL, HttpMethod.Post);
+                HttpResponseMessage response = await httpClient.HttpClientRequest(serviceHeader, storesHeader, fullURL, HttpMethod.Post);
                 if (response.IsSuccessStatusCode)
                 {
                     menuDetails.Menus = JsonConvert.DeserializeObject<List<MenuModel>>(response.Content.ReadAsStringAsync().Result);
@@ -1325,7 +1315,6 @@ namespace ALNERA.Services
         {
             PreferenceNames preferredNames = new PreferenceNames();
             preferredNames.IsValid = false;
-            // This is the latest route
             var route = "/api/Mobile/GetPreferredNames_V1";
             var fullURL = ServiceURL + route;
             try
@@ -1339,7 +1328,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = storeId,
-                    LanguageId = user.DescLanguageId // Summary Today Changes
+                    LanguageId = user.DescLanguageId
                 };
 
 
@@ -1361,7 +1350,6 @@ namespace ALNERA.Services
         {
             RequestCallBack requestCallBack = new RequestCallBack();
             requestCallBack.IsValid = false;
-            // This is the latest route
             var route = "/api/Mobile/RequestCallBack";
             var fullURL = ServiceURL + route;
             try
@@ -1395,7 +1383,6 @@ namespace ALNERA.Services
         {
             AppSettingsDetails appSettingsDetails = new AppSettingsDetails();
             appSettingsDetails.IsValid = false;
-            // This is the latest route
             var route = "/api/Mobile/GetAppSettings";
             var fullURL = ServiceURL + route;
             try
@@ -1430,7 +1417,6 @@ namespace ALNERA.Services
             TodaysStatsDetails todaysStatsDetails = new TodaysStatsDetails();
             todaysStatsDetails.IsValid = false;
 
-            // This is the latest route
             var route = "/api/Mobile/NearTimeTodaysStats";
             var fullURL = ServiceURL + route;
             try
@@ -1444,7 +1430,7 @@ namespace ALNERA.Services
                 {
                     UserName = user.UserName,
                     StoreId = storeId,
-                    LanguageId = user.DescLanguageId, // Summary Today Changes
+                    LanguageId = user.DescLanguageId,
                     RepDate=DateTime.Now.ToString("yyyyMMdd")
                 };
 
@@ -1531,7 +1517,6 @@ namespace ALNERA.Services
         {
             OccupansiDetails occupansiDetails = new OccupansiDetails();
             occupansiDetails.IsValid = false;
-            // This is the latest route
             var route = "/api/Mobile/OccDashBoard_V1";
             var fullURL = ServiceURL + route;
             try
@@ -1610,8 +1595,6 @@ namespace ALNERA.Services
             StoreDetails storeDetails = new StoreDetails();
             storeDetails.IsValid = false;
 
-            // This is the latest route
-
             var route = "/api/Mobile/HierarchyAPPStoresOcc_V1";
             var fullURL = ServiceURL + route;
 
@@ -1625,7 +1608,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    DescLanguageId = user.DescLanguageId, // Summary Today Changes
+                    DescLanguageId = user.DescLanguageId,
                     StoreId = storeId
                 };
 
@@ -1667,7 +1650,7 @@ namespace ALNERA.Services
                 StoresHeader storesHeader = new StoresHeader()
                 {
                     UserName = user.UserName,
-                    DescLanguageId = user.DescLanguageId, // Summary Today Changes
+                    DescLanguageId = user.DescLanguageId,
                     StoreId = storeId
                 };
 

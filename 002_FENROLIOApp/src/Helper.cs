@@ -15,7 +15,7 @@ namespace ALNERA.Services
 
         public bool SubmitLogin(string UserName, string Password, ref string Message)
         {
-            bool __status=false;
+            bool isValid=false;
             if (UserName.Length == 0 || Password.Length == 0)
             {
                 Message = "Username or Password cannot be empty";
@@ -23,9 +23,9 @@ namespace ALNERA.Services
             else
             {
                 Message = "Login Successful!";
-                __status = true;
+                isValid = true;
             }
-            return __status;
+            return isValid;
         }
     }
 }

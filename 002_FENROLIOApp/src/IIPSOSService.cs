@@ -30,7 +30,7 @@ namespace ALNERA.Services
 
         Task<DiaryDetails> SaveDiaryNotes(User user, DiaryDetails Details);
 
-        Task<OutlookForTodayDetails> GetOutlookForToday(User user,int session);
+        Task<OutlookForTodayDetails> GetOutlookForToday(User user,int dayOffset);
         Task<SummaryDetails> GetSummaryDetails(User user);
         Task<StoreDetails> UpdatePreferableStore(User user, int storeId);
         Task<StoreModel> CheckPreferableStoreStorage(User user);
