@@ -120,7 +120,7 @@ namespace ALNERA
 
         private static string GetUserDefaults(enUserDefaults key)
         {
-            string treturn = string.Empty;
+            string value = string.Empty;
 
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Application.Context);
 
@@ -129,19 +129,19 @@ namespace ALNERA
                 string sKey = prefs.GetString(key.ToString(), "");
                 AppSession.SerialKey = sKey;
 
-                treturn = sKey;
+                value = sKey;
             }
 
             else if (key == enUserDefaults.Token)
             {
-                treturn = AppSession.User.Token = prefs.GetString(key.ToString(), "");
+                value = AppSession.User.Token = prefs.GetString(key.ToString(), "");
             }
             else
             {
-                treturn = prefs.GetString(key.ToString(), "");
+                value = prefs.GetString(key.ToString(), "");
             }
 
-            return treturn;
+            return value;
         }
         public static string LastLoggedInLanguage
         {

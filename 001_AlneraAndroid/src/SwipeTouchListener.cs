@@ -12,9 +12,9 @@ namespace ALNERA
     {
         public GestureDetector gestureDetector;
 
-        public OnSwipeTouchListener (Context ctx, GestureListener listner)
+        public OnSwipeTouchListener (Context ctx, GestureListener listener)
         {
-            gestureDetector = new GestureDetector(ctx, listner);
+            gestureDetector = new GestureDetector(ctx, listener);
         }
 
         public bool OnTouch(View v, MotionEvent e)
@@ -43,7 +43,7 @@ namespace ALNERA
 
         public override bool OnFling(MotionEvent e1, MotionEvent e2, float velocityX, float velocityY)
         {
-            bool treturn = false;
+            bool handled = false;
 
             try {
                 float diffY = e2.GetY() - e1.GetY();
@@ -58,7 +58,7 @@ namespace ALNERA
                         else
                             onSwipeLeft();
 
-                        treturn = true;
+                        handled = true;
                     }
                 }
                 else if (System.Math.Abs(diffY) > SWIPE_THRESHOLD && System.Math.Abs(velocityY) > SWIPE_VELOCITY_THRESHOLD)
@@ -67,7 +67,7 @@ namespace ALNERA
                         onSwipeBottom();
                     else
                         onSwipeTop();
-                    treturn = true;
+                    handled = true;
                 }
             }
             catch (System.Exception)
@@ -75,7 +75,7 @@ namespace ALNERA
             }
 
 
-            return treturn;
+            return handled;
         }
 
         public void onSwipeRight()

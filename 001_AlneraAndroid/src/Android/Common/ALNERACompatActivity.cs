@@ -173,8 +173,7 @@ namespace ALNERA.Android.Common
 
         protected override void OnResume()
         {
-            var q = Intent.GetStringExtra("query");
-            queryString = q;
+            queryString = Intent.GetStringExtra("query");
           
             Task.Delay(300);
             base.OnResume(); 
@@ -182,8 +181,7 @@ namespace ALNERA.Android.Common
 
         protected override void OnPause()
         {
-            var q = Intent.GetStringExtra("query");
-            queryString = q;
+            queryString = Intent.GetStringExtra("query");
           
             Task.Delay(300);
             base.OnPause(); 
@@ -207,7 +205,6 @@ namespace ALNERA.Android.Common
                             int menuIndex = -1;
                             if (App.AppMenuDetails != null)
                             {
-                                MenuDetails menuDetails = new MenuDetails();
                                 var list = App.AppMenuDetails.Menus.Where(arg => arg.IsEnabled).ToList();
                                 MenuModel foundItem = list.Where(arg => arg.MenuValue == App.selectedMenuItem).FirstOrDefault();
 
@@ -241,7 +238,6 @@ namespace ALNERA.Android.Common
                             int menuIndex = -1;
                             if (App.AppMenuDetails != null)
                             {
-                                MenuDetails menuDetails = new MenuDetails();
                                 var list = App.AppMenuDetails.Menus.Where(arg => arg.IsEnabled).ToList();
                                 MenuModel foundItem = list.Where(arg => arg.MenuValue == App.selectedMenuItem).FirstOrDefault();
 
@@ -321,11 +317,11 @@ namespace ALNERA.Android.Common
         private bool ForceToUpdate(AppInfoDetail appInfo, string existingAppVersion, string packageName)
         {
             var isForceToUpdate = false;
-            bool versionExist = appInfo.versionNo != existingAppVersion;
+            bool isOtherVersion = appInfo.versionNo != existingAppVersion;
 
             if (appInfo.isForceUpdate)
             {
-                if (versionExist)
+                if (isOtherVersion)
                 {
                     isForceToUpdate = true;
                     global::Android.App.AlertDialog.Builder builder = new global::Android.App.AlertDialog.Builder(this);
@@ -393,12 +389,12 @@ namespace ALNERA.Android.Common
 
                     if (App.RememberPassword == "true")
                     {
-                        var user1 = new User();
-                        user1.UserName = App.Username;
-                        user1.Password = App.Password;
-                        user1.SerialKey = App.SerialKey;
+                        var userToLogin = new User();
+                        userToLogin.UserName = App.Username;
+                        userToLogin.Password = App.Password;
+                        userToLogin.SerialKey = App.SerialKey;
 
-                        var user = service.AuthenticateUser(user1);
+                        var user = service.AuthenticateUser(userToLogin);
                         if (user.IsValid)
                         {
                             AppSession.User = user;
@@ -543,14 +539,14 @@ namespace ALNERA.Android.Common
         {
             SelectedStore = storeModel;
 
-            var strRecentSEletedHeierchyName = mPickerAdapter.SelectedItem.hierarchyName;
+            var selectedLocationName = mPickerAdapter.SelectedItem.hierarchyName;
             if (mPickerAdapter.SelectedItem.hierarchyName != service.GetResourceValue(ALNERAService.EnumResourceLabels.strno_stores_found.ToString()))
             {
                 if (SelectedStore.hierarchyID == defaultHierarchyID)
                 {
                     if (AppSession.RequestCallback != null)
                     {
-                        strRecentSEletedHeierchyName = AppSession.RequestCallback.Client;
+                        selectedLocationName = AppSession.RequestCallback.Client;
                     }
                 }
                 else
@@ -558,7 +554,7 @@ namespace ALNERA.Android.Common
                     var storemodel = filteredStoreDetails.Stores.Where(arg => arg.hierarchyID == SelectedStore.hierarchyID).FirstOrDefault();
                     if (storemodel != null)
                     {
-                        strRecentSEletedHeierchyName = storemodel.hierarchyName;
+                        selectedLocationName = storemodel.hierarchyName;
                     }
                 }
             }
@@ -672,7 +668,7 @@ namespace ALNERA.Android.Common
         {
             try
             {
-                var strRecentSEletedHeierchyName = mPickerAdapter.SelectedItem.hierarchyName;
+                var selectedLocationName = mPickerAdapter.SelectedItem.hierarchyName;
                 StoreModel storeModel = mPickerAdapter.SelectedItem;
                 if (mPickerAdapter.SelectedItem.hierarchyName == service.GetResourceValue(ALNERAService.EnumResourceLabels.strno_stores_found.ToString()))
                 {
@@ -687,19 +683,19 @@ namespace ALNERA.Android.Common
                             {
                                 isHierarchyExist = true;
                                 storeModel.hierarchyID = dictionary[i.ToString()].hierarchyID;
-                                strRecentSEletedHeierchyName = dictionary[i.ToString()].hierarchyName;
+                                selectedLocationName = dictionary[i.ToString()].hierarchyName;
                                 i = -1;
                             }
                         }
 
                         if (!isHierarchyExist)
                         {
-                            storeModel.hierarchyID = 1;
+                            storeModel.hierarchyID = defaultHierarchyID;
                         }
                     }
                     else
                     {
-                        storeModel.hierarchyID = 1;
+                        storeModel.hierarchyID = defaultHierarchyID;
                     }
                 }
 
@@ -710,7 +706,7 @@ namespace ALNERA.Android.Common
                 preferences.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
                 preferences.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
                 LoadPreferredNameInSession();
-                locationFooterValue.Text = strRecentSEletedHeierchyName;
+                locationFooterValue.Text = selectedLocationName;
                 var key = pickerSelection.ToString();
 
                 if (dictionary.ContainsKey(key))
@@ -821,12 +817,11 @@ namespace ALNERA.Android.Common
             var tempLevelID = AppSession.User.FilterData.LevelID;
             if (AppSession.User.LevelId != 0)
             {
-                tempLevelID = Convert.ToInt32(AppSession.User.LevelId);
+                tempLevelID = AppSession.User.LevelId;
             }
             foreach (StoreModel model in selectedStoreDetails.Stores)
             {
-                var tempModel = model as StoreModel;
-                dictionary.Add(i.ToString(), tempModel);
+                dictionary.Add(i.ToString(), model);
                 i++;
             }
 
@@ -843,7 +838,7 @@ namespace ALNERA.Android.Common
             {
                 pickerContainerView.Visibility = ViewStates.Visible;
                 pickerSelection = position;
-                var filteredPickerAdapter = filteredDictionary[storeLevels[position].ToString()];
+                var levelStores = filteredDictionary[storeLevels[position].ToString()];
 
                 int index = 0;
 
@@ -853,11 +848,11 @@ namespace ALNERA.Android.Common
 
                     if (selectedItemModel != null)
                     {
-                        index = filteredPickerAdapter.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
+                        index = levelStores.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
                     }
                 }
 
-                mPickerAdapter = new PickerModelAdapterStore(filteredPickerAdapter, index);
+                mPickerAdapter = new PickerModelAdapterStore(levelStores, index);
                 mPickerAdapter.ItemClick += OnPickerItemClick;
                 mPickerRecyclerView.SetAdapter(mPickerAdapter);
                 mPickerRecyclerView.BringToFront();
@@ -940,8 +935,6 @@ namespace ALNERA.Android.Common
 
                 if (App.AppMenuDetails != null)
                 {
-                    MenuDetails menuDetails = new MenuDetails();
-
                     var list = App.AppMenuDetails.Menus.Where(arg => arg.IsEnabled).ToList();
                     MenuModel foundItem = list.Where(arg => arg.MenuValue == App.selectedMenuItem).FirstOrDefault();
 
@@ -1081,7 +1074,7 @@ namespace ALNERA.Android.Common
             SerialKey serialKey = service.AuthenticateSerialKey(App.SerialKey);
             if (serialKey.IsValid)
             {
-                CheckModel();
+                CheckPreferableStoreStorage();
             }
             else
             {
@@ -1090,11 +1083,11 @@ namespace ALNERA.Android.Common
             }
         }
 
-        private void CheckModel()
+        private void CheckPreferableStoreStorage()
         {
             try
             {
-                var MMModel = service.CheckPreferableStoreStorage(AppSession.User);
+                service.CheckPreferableStoreStorage(AppSession.User);
             }
             catch
             {
@@ -1239,12 +1232,11 @@ namespace ALNERA.Android.Common
             var tempLevelID = AppSession.User.FilterData.LevelID;
             if (AppSession.User.LevelId != 0)
             {
-                tempLevelID = Convert.ToInt32(AppSession.User.LevelId);
+                tempLevelID = AppSession.User.LevelId;
             }
             foreach (StoreModel model in selectedStoreDetails.Stores)
             {
-                var tempModel = model as StoreModel;
-                dictionary.Add(i.ToString(), tempModel);
+                dictionary.Add(i.ToString(), model);
                 i++;
             }
 
@@ -1259,14 +1251,14 @@ namespace ALNERA.Android.Common
         {
             SelectedStore = storeModel;
 
-            var strRecentSEletedHeierchyName = mPickerAdapter.SelectedItem.hierarchyName;
+            var selectedLocationName = mPickerAdapter.SelectedItem.hierarchyName;
             if (mPickerAdapter.SelectedItem.hierarchyName != service.GetResourceValue(ALNERAService.EnumResourceLabels.strno_stores_found.ToString()))
             {
                 if (SelectedStore.hierarchyID == defaultHierarchyID)
                 {
                     if (AppSession.RequestCallback != null)
                     {
-                        strRecentSEletedHeierchyName = AppSession.RequestCallback.Client;
+                        selectedLocationName = AppSession.RequestCallback.Client;
                     }
                 }
                 else
@@ -1274,7 +1266,7 @@ namespace ALNERA.Android.Common
                     var storemodel = filteredStoreDetails.Stores.Where(arg => arg.hierarchyID == SelectedStore.hierarchyID).FirstOrDefault();
                     if (storemodel != null)
                     {
-                        strRecentSEletedHeierchyName = storemodel.hierarchyName;
+                        selectedLocationName = storemodel.hierarchyName;
                     }
                 }
             }

@@ -33,7 +33,7 @@ namespace ALNERA.Android.Common
 
         StatusDetails GetYesterdaysStatusWIC(User user, int StoreId);
 
-        OutlookForTodayDetails GetOutlookForToday(User user, int session);
+        OutlookForTodayDetails GetOutlookForToday(User user, int dayOffset);
 
         SummaryDetails GetSummaryDetails(User user);
 

@@ -299,11 +299,11 @@ namespace ALNERA.Android.Common
             }
         }
 
-        public OutlookForTodayDetails GetOutlookForToday(User user,int session)
+        public OutlookForTodayDetails GetOutlookForToday(User user,int dayOffset)
         {
             if (this.internetAvailability.IsHostReachable())
             {
-                return this.alneraService.GetOutlookForToday(user,session).Result;
+                return this.alneraService.GetOutlookForToday(user,dayOffset).Result;
             }
             else
             {
@@ -540,27 +540,27 @@ namespace ALNERA.Android.Common
         {
             try
             {
-                string SelectedMenu = string.Empty;
-                MenuDetails MenuData = new MenuDetails();
-                MenuData = GetMenus(ALNERA.Services.AppSession.User);
+                string defaultMenuName = string.Empty;
+                MenuDetails menuDetails = new MenuDetails();
+                menuDetails = GetMenus(ALNERA.Services.AppSession.User);
 
-                if (ValidateObject(MenuData, activity))
+                if (ValidateObject(menuDetails, activity))
                 {
-                    App.AppMenuDetails = MenuData;
+                    App.AppMenuDetails = menuDetails;
 
-                    MenuData.Menus = MenuData.Menus.Where(arg => arg.IsEnabled).ToList();
-                    SelectedMenu = MenuData.Menus[0].MenuName == "REQUESTACALLBACK" ? MenuData.Menus[1].MenuName : MenuData.Menus[0].MenuName;
+                    menuDetails.Menus = menuDetails.Menus.Where(arg => arg.IsEnabled).ToList();
+                    defaultMenuName = menuDetails.Menus[0].MenuName == "REQUESTACALLBACK" ? menuDetails.Menus[1].MenuName : menuDetails.Menus[0].MenuName;
 
                     if (string.IsNullOrEmpty(menuTitle))
                     {
-                        menuTitle = SelectedMenu;
+                        menuTitle = defaultMenuName;
                     }
                     else
                     {
-                        menuTitle = MenuData.Menus.Where(x => x.MenuValue == menuTitle).Select(x => x.MenuName).FirstOrDefault();
+                        menuTitle = menuDetails.Menus.Where(x => x.MenuValue == menuTitle).Select(x => x.MenuName).FirstOrDefault();
                     }
 					
-                App.SelectedMenuValue = MenuData.Menus.Where(x => x.MenuName == menuTitle).Select(x => x.MenuValue).FirstOrDefault();
+                App.SelectedMenuValue = menuDetails.Menus.Where(x => x.MenuName == menuTitle).Select(x => x.MenuValue).FirstOrDefault();
                 InsertPageVisit(ALNERA.Services.AppSession.User, menuTitle, "");
                 global::Android.Content.Intent intent = null;
                 
@@ -660,8 +660,8 @@ namespace ALNERA.Android.Common
 		
 		private void SendRequestCallbackEmail(Context context)
         {
-			var firstOrDefault = ALNERA.Services.AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
-            string ClientManager = firstOrDefault != null ? firstOrDefault.Name : string.Empty;
+			var firstPreferredName = ALNERA.Services.AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
+            string storeName = firstPreferredName != null ? firstPreferredName.Name : string.Empty;
             ALNERA.Services.RequestCallBack requestCallback = ALNERA.Services.AppSession.RequestCallback;
 
             Intent emailIntent = new Intent(global::Android.Content.Intent.ActionSend);
@@ -669,7 +669,7 @@ namespace ALNERA.Android.Common
             string[] email = { requestCallback != null ? requestCallback.Email : string.Empty };
             emailIntent.PutExtra(global::Android.Content.Intent.ExtraEmail, email);
             emailIntent.PutExtra(global::Android.Content.Intent.ExtraSubject, requestCallback != null ? requestCallback.Subject : string.Empty);
-            emailIntent.PutExtra(global::Android.Content.Intent.ExtraText, string.Format("{0} - {1} - {2}", requestCallback != null ? requestCallback.Client : string.Empty, ALNERA.Services.AppSession.User.UserName, ClientManager));
+            emailIntent.PutExtra(global::Android.Content.Intent.ExtraText, string.Format("{0} - {1} - {2}", requestCallback != null ? requestCallback.Client : string.Empty, ALNERA.Services.AppSession.User.UserName, storeName));
             emailIntent.SetType("message/rfc822");
 
             context.StartActivity(emailIntent);

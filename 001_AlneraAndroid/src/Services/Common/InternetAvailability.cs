@@ -31,8 +31,7 @@ namespace ALNERA.Services.Common
         public bool IsConnected { get; set; }
         public bool IsHostReachable()
         {
-            bool flag = this.CheckNetworkConnection();
-            if (!flag)
+            if (!this.CheckNetworkConnection())
                 return false;
             return true;
         }
