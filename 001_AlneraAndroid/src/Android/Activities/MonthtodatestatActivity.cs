@@ -395,7 +395,7 @@ namespace ALNERA.Android.Activities
             int count = 0;
             int levelIDDefault = AppSession.User.FilterData.LevelID;
             if (AppSession.User.LevelId != 0) {
-                levelIDDefault = Convert.ToInt32(AppSession.User.LevelId);
+                levelIDDefault = AppSession.User.LevelId;
             }
             foreach (var store in selectedStoreDetails.Stores)
             {
@@ -459,16 +459,16 @@ namespace ALNERA.Android.Activities
         {
             try
             {
-                var newPageSize = 3;
+                var pageSize = 3;
 
                 CurrentTabName = TabName;
                 if (statusDetails.StatusList != null && statusDetails.StatusList.Count > 0 && AppSession.User.PreferredSelectedMeasure > 0)
                 {
                     List<StatusModel> statusList = statusDetails.StatusList.Where(i => i.name == TabName.ToString()).ToList();
-                    double PageValue = Convert.ToDouble(Math.Ceiling((double)AppSession.User.PreferredSelectedMeasure / newPageSize));
-                    TotalPageNumber = Convert.ToInt32(PageValue);
-                    int loopCount = ((TotalPageNumber - 1) == CurrentPageNumber) ? (AppSession.User.PreferredSelectedMeasure % newPageSize == 0 ? newPageSize : (AppSession.User.PreferredSelectedMeasure % newPageSize)) : newPageSize;
-                    int startCount = CurrentPageNumber * newPageSize;
+                    double pageCount = Math.Ceiling((double)AppSession.User.PreferredSelectedMeasure / pageSize);
+                    TotalPageNumber = Convert.ToInt32(pageCount);
+                    int loopCount = ((TotalPageNumber - 1) == CurrentPageNumber) ? (AppSession.User.PreferredSelectedMeasure % pageSize == 0 ? pageSize : (AppSession.User.PreferredSelectedMeasure % pageSize)) : pageSize;
+                    int startCount = CurrentPageNumber * pageSize;
                     if (statusList.Count>0) {
                         if (AppSession.User.PreferredSelectedMeasure > 0 || AppSession.User.PreferredSelectedMeasure == -1)
                         {
@@ -595,11 +595,11 @@ namespace ALNERA.Android.Activities
                             }
                         }
                         if (!found)
-                            storeModel.hierarchyID = 1;
+                            storeModel.hierarchyID = defaultHierarchyID;
                     }
                     else
                     {
-                        storeModel.hierarchyID = 1;
+                        storeModel.hierarchyID = defaultHierarchyID;
                     }
                 }
                 

@@ -42,7 +42,7 @@ namespace ALNERA.Android.Activities
         TextView locationFooterValue;
         Button filterButton;
         Button refreshButton;
-        RecyclerView todaysStatsRecyclerView;
+        RecyclerView headerRecyclerView;
         Java.Util.Locale lang;
         string VoiceResponse;
         bool isVoiceStopped;
@@ -58,7 +58,7 @@ namespace ALNERA.Android.Activities
             #region Stats
             isVoiceCompletedOnce = true;
             isVoiceStopped = false;
-            testProgress();
+            InitializeView();
             #endregion Stats
         }
 
@@ -100,7 +100,7 @@ namespace ALNERA.Android.Activities
             }
         }
 
-        private void testProgress()
+        private void InitializeView()
         {
             TodaysStatsDetails = new TodaysStatsDetails();
             uiService = new UIService();
@@ -229,18 +229,18 @@ namespace ALNERA.Android.Activities
                         mTodaysStatsRecyclerView.SetAdapter(adapterTodaysStats);
                         mTodaysStatsRecyclerView.RefreshDrawableState();
 
-                        todaysStatsRecyclerView = FindViewById<RecyclerView>(Resource.Id.horizotalScrollHeader);
+                        headerRecyclerView = FindViewById<RecyclerView>(Resource.Id.horizotalScrollHeader);
                         LinearLayoutManager horizontalLayoutManager = new LinearLayoutManager(this, LinearLayoutManager.Horizontal, false);
-                        todaysStatsRecyclerView.SetLayoutManager(horizontalLayoutManager);
-                        todaysStatsRecyclerView.Focusable = false;
+                        headerRecyclerView.SetLayoutManager(horizontalLayoutManager);
+                        headerRecyclerView.Focusable = false;
                         List<string> attributes = new List<string>();
                         attributes.Add(uiService.GetResourceValue(EnumResourceLabels.Measure.ToString()));
                         attributes.Add(uiService.GetResourceValue(EnumResourceLabels.TopTraffic.ToString()));
                         TodaysStatsHorizotalAdapter todaysStatsHorizotalAdapter = new TodaysStatsHorizotalAdapter(attributes, 0, true);
-                        todaysStatsRecyclerView.SetAdapter(todaysStatsHorizotalAdapter);
-                        todaysStatsRecyclerView.AddOnScrollListener(new CustomScrollTodaysStatsListener());
-                        offSet.headerRecyclerView = todaysStatsRecyclerView;
-                        todaysStatsRecyclerView.HorizontalScrollBarEnabled = false;
+                        headerRecyclerView.SetAdapter(todaysStatsHorizotalAdapter);
+                        headerRecyclerView.AddOnScrollListener(new CustomScrollTodaysStatsListener());
+                        offSet.headerRecyclerView = headerRecyclerView;
+                        headerRecyclerView.HorizontalScrollBarEnabled = false;
                         await Task.Delay(400);
                         scrollView.FullScroll(FocusSearchDirection.Up);
 

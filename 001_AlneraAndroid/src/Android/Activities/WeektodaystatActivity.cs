@@ -310,8 +310,8 @@ namespace ALNERA.Android.Activities
 
         private void WeekToDaysProgressing()
         {
-            var pdia = ProgressDialog.Show(this, "", "Please wait...", true);
-            pdia.SetProgressStyle(ProgressDialogStyle.Spinner);
+            var progressDialog = ProgressDialog.Show(this, "", "Please wait...", true);
+            progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
             new System.Threading.Thread(new ThreadStart(delegate
             {
                 statusDetails = service.GetWeekToDateStats(AppSession.User, AppSession.User.StoreId);
@@ -345,11 +345,11 @@ namespace ALNERA.Android.Activities
                             }
 
                         }
-                        pdia.Dismiss();
+                        progressDialog.Dismiss();
                     }
                     catch (Exception)
                     {
-                        pdia.Dismiss();
+                        progressDialog.Dismiss();
                     }
                 });
             })).Start();
@@ -436,7 +436,7 @@ namespace ALNERA.Android.Activities
 
             if (selectedStoreDetails.Stores.Count == 1)
             {
-                storeModel = (StoreModel)this.selectedStoreDetails.Stores.FirstOrDefault();
+                storeModel = this.selectedStoreDetails.Stores.FirstOrDefault();
             }
             else if (this.selectedStoreDetails.Stores.Count == 0 && AppSession.RequestCallback != null)
             {
@@ -450,7 +450,7 @@ namespace ALNERA.Android.Activities
                 {
                     locationValueTv.Text = SelectedStore.hierarchyName;
                 }
-                else if (SelectedStore.hierarchyID == 1)
+                else if (SelectedStore.hierarchyID == defaultHierarchyID)
                 {
                     if (AppSession.RequestCallback != null)
                     {
@@ -491,7 +491,7 @@ namespace ALNERA.Android.Activities
             int draggingLevelID = AppSession.User.FilterData.LevelID;
             if (AppSession.User.LevelId != 0)
             {
-                draggingLevelID = Convert.ToInt32(AppSession.User.LevelId);
+                draggingLevelID = AppSession.User.LevelId;
             }
             foreach (StoreModel storeItemModel in selectedStoreDetails.Stores)
             {
@@ -511,7 +511,7 @@ namespace ALNERA.Android.Activities
             {
                 pickerContainerView.Visibility = ViewStates.Visible;
                 pickerSelection = position;
-                List<StoreModel> storeModel = this.filteredDictionary[this.storeLevels[position].ToString()];
+                List<StoreModel> levelStores = this.filteredDictionary[this.storeLevels[position].ToString()];
                 int selectedIndex = 0;
 
                 if (dictionary.ContainsKey(position.ToString()))
@@ -520,10 +520,10 @@ namespace ALNERA.Android.Activities
                     arg1.hierarchyID == dictionary[position.ToString()].hierarchyID && dictionary[position.ToString()].hierarchyName != service.GetResourceValue(EnumResourceLabels.AllStore.ToString())).FirstOrDefault();
                     if (selectedItemModel != null)
                     {
-                        selectedIndex = storeModel.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
+                        selectedIndex = levelStores.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
                     }
                 }
-                mPickerAdapter = new PickerModelAdapterStore(storeModel, selectedIndex);
+                mPickerAdapter = new PickerModelAdapterStore(levelStores, selectedIndex);
                 mPickerAdapter.ItemClick += OnPickerItemClick;
                 this.mPickerRecyclerView.SetAdapter(mPickerAdapter);
                 mPickerRecyclerView.GetLayoutManager().ScrollToPosition(selectedIndex);
@@ -566,8 +566,8 @@ namespace ALNERA.Android.Activities
                 {
                     var filteredStatus = this.statusDetails.StatusList.Where(i => i.name == TabName.ToString()).ToList();
 
-                    double doubleValue = System.Math.Ceiling((double)AppSession.User.PreferredSelectedMeasure / (double)maximumMeasureCountToDisplay);
-                    TotalPageNumber = Convert.ToInt32(doubleValue);
+                    double pageCount = System.Math.Ceiling((double)AppSession.User.PreferredSelectedMeasure / maximumMeasureCountToDisplay);
+                    TotalPageNumber = Convert.ToInt32(pageCount);
 
                     int preferredMeasureCount = TotalPageNumber - 1 == CurrentPageNumber ? AppSession.User.PreferredSelectedMeasure % maximumMeasureCountToDisplay == 0 ? maximumMeasureCountToDisplay : AppSession.User.PreferredSelectedMeasure % maximumMeasureCountToDisplay : maximumMeasureCountToDisplay;
                     int startPrefferedMeasure = CurrentPageNumber * maximumMeasureCountToDisplay;
@@ -585,7 +585,7 @@ namespace ALNERA.Android.Activities
                             }
                             else if (TabName == EnumResourceLabels.Last28Days || TabName == EnumResourceLabels.WeekToDate)
                             {
-                                datevalueTv.Text = filteredStatus[startPrefferedMeasure].sdate + " vs " + filteredStatus[startPrefferedMeasure].edate; ;
+                                datevalueTv.Text = filteredStatus[startPrefferedMeasure].sdate + " vs " + filteredStatus[startPrefferedMeasure].edate;
                             }
                         }
                     }
@@ -692,7 +692,7 @@ namespace ALNERA.Android.Activities
             {
                 locationValueTv.Text = locationName;
             }
-            else if (SelectedStore.hierarchyID == 1)
+            else if (SelectedStore.hierarchyID == defaultHierarchyID)
             {
                 if (AppSession.RequestCallback != null)
                 {

@@ -94,11 +94,11 @@ namespace ALNERA.Android.Activities
 
                 CurrentTabName = ALNERAService.EnumResourceLabels.yesterday;
 
-                FrameLayout fl0 = (FrameLayout)FindViewById(Resource.Id.includebodyID);
-                LayoutInflater.Inflate(Resource.Layout.YesterdaystatActivity, fl0);
+                FrameLayout bodyContainer = (FrameLayout)FindViewById(Resource.Id.includebodyID);
+                LayoutInflater.Inflate(Resource.Layout.YesterdaystatActivity, bodyContainer);
 
-                FrameLayout stausampLayout = FindViewById<FrameLayout>(Resource.Id.statusViewpickerParentContainerView);
-                stausampLayout.Click += delegate
+                FrameLayout statusPickerParentLayout = FindViewById<FrameLayout>(Resource.Id.statusViewpickerParentContainerView);
+                statusPickerParentLayout.Click += delegate
                 {
                     HideFilterandPickerView();
                 };
@@ -449,12 +449,12 @@ namespace ALNERA.Android.Activities
                     if (isVoiceCompletedOnce)
                     {
                         var traffic = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "Traffic").ToList();
-                        var traffic1 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ATV_GBP").ToList();
-                        var traffic2 = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ConversionRate").ToList();
+                        var atvStats = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ATV_GBP").ToList();
+                        var conversionRateStats = statusDetails.StatusList.Where(i => i.name == ALNERAService.EnumResourceLabels.yesterday.ToString() && i.storeid == storeID && i.measuretype == "ConversionRate").ToList();
 
                         var traffictext = "None";
-                        var traffic1text = "None";
-                        var traffic2text = "None";
+                        var atvText = "None";
+                        var conversionRateText = "None";
 
                         if (traffic != null && traffic.Count > 0)
                         {
@@ -463,21 +463,21 @@ namespace ALNERA.Android.Activities
                                 traffictext = traffic[0].measurevalue;
                             }
                         }
-                        if (traffic1 != null && traffic1.Count > 0)
+                        if (atvStats != null && atvStats.Count > 0)
                         {
-                            if (traffic1[0].measurevalue != null)
+                            if (atvStats[0].measurevalue != null)
                             {
-                                traffic1text = traffic1[0].measurevalue;
+                                atvText = atvStats[0].measurevalue;
                             }
                         }
-                        if (traffic2 != null && traffic2.Count > 0)
+                        if (conversionRateStats != null && conversionRateStats.Count > 0)
                         {
-                            if (traffic2[0].measurevalue != null)
+                            if (conversionRateStats[0].measurevalue != null)
                             {
-                                traffic2text = traffic2[0].measurevalue;
+                                conversionRateText = conversionRateStats[0].measurevalue;
                             }
                         }
-                        VoiceResponse = "Yesterdays Stats for " + locationValueTv.Text + ".| " + "Traffic is " + (traffictext) + ".| A,T,V is " + (traffic1text) + ".| Conversion Rate is " + (traffic2text);
+                        VoiceResponse = "Yesterdays Stats for " + locationValueTv.Text + ".| " + "Traffic is " + (traffictext) + ".| A,T,V is " + (atvText) + ".| Conversion Rate is " + (conversionRateText);
 
                         if (!string.IsNullOrEmpty(App.GoogleAssitantMenuItem) && isVoiceReady)
                         {
@@ -550,7 +550,7 @@ namespace ALNERA.Android.Activities
                 }
                 else
                 {
-                    if (SelectedStore.hierarchyID == 1)
+                    if (SelectedStore.hierarchyID == defaultHierarchyID)
                     {
                         if (AppSession.RequestCallback != null)
                             locationValueTv.Text = AppSession.RequestCallback.Client;
@@ -585,12 +585,11 @@ namespace ALNERA.Android.Activities
             int count = 0, selectedLevelID = AppSession.User.FilterData.LevelID;
             if(AppSession.User.LevelId != 0)
             {
-                selectedLevelID = Convert.ToInt32(AppSession.User.LevelId);
+                selectedLevelID = AppSession.User.LevelId;
             }
-            foreach (StoreModel stream in selectedStoreDetails.Stores)
+            foreach (StoreModel store in selectedStoreDetails.Stores)
             {
-                var tempModel = stream;
-                dictionary.Add(count.ToString(), tempModel);
+                dictionary.Add(count.ToString(), store);
                 count++;
             }
             UpdateStoreInitial(selectedStoreDetails.Stores.FirstOrDefault());
@@ -606,16 +605,16 @@ namespace ALNERA.Android.Activities
             {
                 pickerContainerView.Visibility = ViewStates.Visible;
                 pickerSelection = position;
-                var arr = filteredDictionary[storeLevels[position].ToString()];
+                var levelStores = filteredDictionary[storeLevels[position].ToString()];
                 var pickerIndex = 0;
                 if (dictionary.ContainsKey(position.ToString()))
                 {
                     var selectedItemModel = filteredStoreDetails.Stores.Where(arg1 => arg1.hierarchyID == dictionary[position.ToString()].hierarchyID && dictionary[position.ToString()].hierarchyName != service.GetResourceValue(ALNERAService.EnumResourceLabels.selectStore.ToString())).FirstOrDefault();
                     if (selectedItemModel != null)
-                        pickerIndex = arr.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
+                        pickerIndex = levelStores.FindIndex(a => a.hierarchyName == selectedItemModel.hierarchyName);
                 }
 
-                mPickerAdapter = new PickerModelAdapterStore(arr, pickerIndex);
+                mPickerAdapter = new PickerModelAdapterStore(levelStores, pickerIndex);
                 (mPickerAdapter as PickerModelAdapterStore).ItemClick += OnPickerItemClick;
                 mPickerRecyclerView.SetAdapter(mPickerAdapter);
                 mPickerRecyclerView.BringToFront();
@@ -641,7 +640,7 @@ namespace ALNERA.Android.Activities
             }
             else
             {
-                if (SelectedStore.hierarchyID == 1)
+                if (SelectedStore.hierarchyID == defaultHierarchyID)
                 {
                     if (AppSession.RequestCallback != null)
                         locationValueTv.Text = AppSession.RequestCallback.Client;
@@ -825,28 +824,28 @@ namespace ALNERA.Android.Activities
                     if (dictionary.ContainsKey(Convert.ToString(pickerSelection - 1)))
                     {
                         int i = pickerSelection - 1;
-                        bool flag = false;
+                        bool found = false;
                         while (i >= 0)
                         {
                             if (dictionary[i.ToString()].hierarchyName != service.GetResourceValue(ALNERAService.EnumResourceLabels.selectStore.ToString()))
                             {
-                                flag = true;
+                                found = true;
                                 selectedItem.hierarchyID = dictionary[i.ToString()].hierarchyID;
 
                                 locationName = dictionary[i.ToString()].hierarchyName;
                                 i = 0;
                             }
                             i--;
-                            if (flag == false)
+                            if (found == false)
                             {
-                                selectedItem.hierarchyID = 1;
+                                selectedItem.hierarchyID = defaultHierarchyID;
                             }
                         }
 
                     }
                     else
                     {
-                        selectedItem.hierarchyID = 1;
+                        selectedItem.hierarchyID = defaultHierarchyID;
                     }
                 }
 
