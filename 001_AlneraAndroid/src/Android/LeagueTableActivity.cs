@@ -132,7 +132,7 @@ namespace ALNERA.Android
             try
             {
                 CurrentTabName = TabName;
-                RecyclerviewOffSet recyclerviewOffSettance = RecyclerviewOffSet.Instance;
+                RecyclerviewOffSet recyclerviewOffSet = RecyclerviewOffSet.Instance;
                 var leagueData = SortedLeagueData(TabName);
 
                 TextView filterText = FindViewById<TextView>(Resource.Id.filterText);
@@ -158,12 +158,12 @@ namespace ALNERA.Android
                 {
                     hierarchyName = "All";
                 }
-                var last7Days = uiService.GetResourceValue(TabName.ToString());
+                var tabLabel = uiService.GetResourceValue(TabName.ToString());
 
                 if (prefName != null)
                 {
                     filterText.Text = string.Format(
-                        "{0} - {1} - {2}", last7Days, hierarchyName,
+                        "{0} - {1} - {2}", tabLabel, hierarchyName,
                         DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"));
                 }
                 if (leagueData.leagueHeader != null)
@@ -171,8 +171,8 @@ namespace ALNERA.Android
                     note.Text = uiService.GetResourceValue(EnumResourceLabels.NOTE.ToString());
                 }
 
-                recyclerviewOffSettance.recyclerView = mSummaryRecyclerView;
-                adapterSummary = new SummaryAdapter("League", leagueData.leagueMeasure.Count, leagueData, this, recyclerviewOffSettance, EnumResourceLabels.SummaryView.ToString());
+                recyclerviewOffSet.recyclerView = mSummaryRecyclerView;
+                adapterSummary = new SummaryAdapter("League", leagueData.leagueMeasure.Count, leagueData, this, recyclerviewOffSet, EnumResourceLabels.SummaryView.ToString());
                 mSummaryRecyclerView.SetAdapter(adapterSummary);
                 mSummaryRecyclerView.RefreshDrawableState();
 
@@ -212,7 +212,7 @@ namespace ALNERA.Android
                 var headerAddapter = new SummaryHorizotalAdapter(headerList, 0, true);
                 horizontalHeaderRecyclerView.SetAdapter(headerAddapter);
                 horizontalHeaderRecyclerView.AddOnScrollListener(new CustomScrollListener());
-                recyclerviewOffSettance.headerRecyclerView = horizontalHeaderRecyclerView;
+                recyclerviewOffSet.headerRecyclerView = horizontalHeaderRecyclerView;
 
                 horizontalHeaderRecyclerView.HorizontalScrollBarEnabled = false;
                 scrollView.FullScroll(FocusSearchDirection.Up);
@@ -303,7 +303,7 @@ namespace ALNERA.Android
             {
                 if (leagueDetails.leagueMeasure != null && leagueDetails.leagueHeader != null)
                 {
-                    var last7Days = uiService.GetResourceValue(CurrentTabName.ToString());
+                    var tabLabel = uiService.GetResourceValue(CurrentTabName.ToString());
 
                     var preferredName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                     string prefName = (preferredName != null) ? preferredName.Name : string.Empty;
@@ -332,7 +332,7 @@ namespace ALNERA.Android
 
                     var headerCell = cells["A1"];
                     headerCell.Value = string.Format(
-                        "{0} - {1} - {2}", last7Days, headerName,
+                        "{0} - {1} - {2}", tabLabel, headerName,
                         DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy"));
                     headerCell.HorizontalAlignment = HAlign.Left;
                     headerCell.VerticalAlignment = VAlign.Center;
@@ -380,32 +380,32 @@ namespace ALNERA.Android
                     string filePath = Path.Combine(GetExternalCacheDirs()[0].AbsolutePath, string.Format("LEAGUE_{0}.xls", DateTime.Now.ToString("ddMMyyyy-hhmm")));
                     workbook.SaveAs(filePath, FileFormat.Excel8);
 
-                    Java.IO.File file1 = new Java.IO.File(filePath);
-                    global::Android.Net.Uri uri = FileProvider.GetUriForFile(global::Android.App.Application.Context, global::Android.App.Application.Context.PackageName + ".fileprovider", file1);
-                    var i2 = new Intent(Intent.ActionSend);
-                    i2.SetType("message/rfc822");
-                    i2.AddFlags(ActivityFlags.NewTask);
-                    string[] CC = { "" };
-                    i2.PutExtra(Intent.ExtraEmail, CC);
+                    Java.IO.File file = new Java.IO.File(filePath);
+                    global::Android.Net.Uri uri = FileProvider.GetUriForFile(global::Android.App.Application.Context, global::Android.App.Application.Context.PackageName + ".fileprovider", file);
+                    var emailIntent = new Intent(Intent.ActionSend);
+                    emailIntent.SetType("message/rfc822");
+                    emailIntent.AddFlags(ActivityFlags.NewTask);
+                    string[] recipients = { "" };
+                    emailIntent.PutExtra(Intent.ExtraEmail, recipients);
                     if (CurrentTabName == EnumResourceLabels.Last_7_days)
-                        i2.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table");
+                        emailIntent.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table");
                     else if (CurrentTabName == EnumResourceLabels.this_Week)
-                        i2.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table for this Week");
+                        emailIntent.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table for this Week");
                     else if (CurrentTabName == EnumResourceLabels.this_month)
-                        i2.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League  Table for this Month");
+                        emailIntent.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League  Table for this Month");
                     else
-                        i2.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table");
-                    i2.PutExtra(Intent.ExtraStream, uri);
+                        emailIntent.PutExtra(Intent.ExtraSubject, $"Alnera Retail Performance - League Table");
+                    emailIntent.PutExtra(Intent.ExtraStream, uri);
                     if (CurrentTabName == EnumResourceLabels.Last_7_days)
-                        i2.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table");
+                        emailIntent.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table");
                     else if (CurrentTabName == EnumResourceLabels.this_Week)
-                        i2.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table for this Week");
+                        emailIntent.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table for this Week");
                     else if (CurrentTabName == EnumResourceLabels.this_month)
-                        i2.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League  Table for this Month");
+                        emailIntent.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League  Table for this Month");
                     else
-                        i2.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table");
-                    i2.AddFlags(ActivityFlags.GrantReadUriPermission);
-                    StartActivityForResult(Intent.CreateChooser(i2, "Send Email"), 12);
+                        emailIntent.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table");
+                    emailIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
+                    StartActivityForResult(Intent.CreateChooser(emailIntent, "Send Email"), 12);
                     workbook.Close();
                 }
             }

@@ -88,10 +88,10 @@ namespace ALNERA.Android.Activities
         protected override void OnResume()
         {
             base.OnResume();
-            AddDiaryrogressing();
+            AddDiaryProgressing();
         }
 
-        void AddDiaryrogressing()
+        void AddDiaryProgressing()
         {
             var progressDialog = ProgressDialog.Show(this, "", "Please wait...", true);
             progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
@@ -396,11 +396,11 @@ namespace ALNERA.Android.Activities
             {
                 return false;
             }
-            if (this.categorayAdapter == null || this.categorayAdapter.SelectedItem == null || this.categorayAdapter.SelectedItem == null)
+            if (this.categorayAdapter == null || this.categorayAdapter.SelectedItem == null)
             {
                 return false;
             }
-            if (this.commentAdapter == null || this.commentAdapter.SelectedItem == null || this.commentAdapter.SelectedItem == null)
+            if (this.commentAdapter == null || this.commentAdapter.SelectedItem == null)
             {
                 return false;
             }  
@@ -506,14 +506,14 @@ namespace ALNERA.Android.Activities
         {
             base.LoadStoreDetails(storeModel);
             LoadDiaryDetails();
-            this.AddDiaryrogressing();
+            this.AddDiaryProgressing();
         }
 
         private void LoadDiaryDetails()
         {
-            PreferenceName firstOrDefault = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
-            string str = (firstOrDefault != null ? firstOrDefault.Name : string.Empty);
-            storeTv.Text = str;
+            PreferenceName preferredName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
+            string storeName = (preferredName != null ? preferredName.Name : string.Empty);
+            storeTv.Text = storeName;
             locationFooterValue.Text = storeTv.Text;
             dayFooterValue.Text = DateTime.Today.AddDays(-1).ToString("dd-MMM-yyyy");
 

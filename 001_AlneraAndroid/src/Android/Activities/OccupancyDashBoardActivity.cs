@@ -35,7 +35,7 @@ namespace ALNERA.Android.Activities
 
         private int showPageData { get; set; }
 
-        private int HideBarValue { get; set; }
+        private int ShowBarValue { get; set; }
         private bool timerRuns { get; set; }
 
         private ImageView imageViewToday;
@@ -77,20 +77,20 @@ namespace ALNERA.Android.Activities
                 WindowManagerFlags.TurnScreenOn);
 
             base.OnCreate(savedInstanceState);            
-            HideBarValue = 0;
+            ShowBarValue = 0;
             timerRuns = false;
 
             uiService = new UIService();
             CurrentOrdNo = 1;
 
             GetZonesList();
-            testProgress();
+            InitializeView();
         }
 
         /// <summary>
         /// This menthod is used to progress
         /// </summary>
-        private void testProgress()
+        private void InitializeView()
         {
             occupansiDetails = new OccupansiDetails();
             uiService = new UIService();
@@ -434,11 +434,11 @@ namespace ALNERA.Android.Activities
             if (occDet.occGraph.Count>0)
             {
                 Microcharts.Droid.ChartView chartView = FindViewById<Microcharts.Droid.ChartView>(Resource.Id.chartView);
-                List<Microcharts.Entry> obj = new List<Microcharts.Entry>();
+                List<Microcharts.Entry> entries = new List<Microcharts.Entry>();
                 for (int i = 0; i < occDet.occGraph.Count; i++)
                 {                  
                     
-                        if (HideBarValue == 1)
+                        if (ShowBarValue == 1)
                         {
                             tdDesc = occDet.occGraph[i].occupancy.ToString();
                         }
@@ -447,7 +447,7 @@ namespace ALNERA.Android.Activities
                             tdDesc = " ";
                         }
 
-                        obj.Add(new Microcharts.Entry(occDet.occGraph[i].occupancy)
+                        entries.Add(new Microcharts.Entry(occDet.occGraph[i].occupancy)
                         {
                             Color = SkiaSharp.SKColor.Parse(occDet.occGraph[i].barColour.ToString()),
                             Label = occDet.occGraph[i].atTime.ToString(),
@@ -457,7 +457,7 @@ namespace ALNERA.Android.Activities
                 }
                 var tmp1 = new Microcharts.BarChart
                 {
-                    Entries = obj,
+                    Entries = entries,
                     BackgroundColor = SkiaSharp.SKColors.Transparent,
                     LabelTextSize = 40f,
                     LabelColor = SkiaSharp.SKColor.Parse(occDet.occGraph[0].barColour.ToString()),
@@ -508,14 +508,14 @@ namespace ALNERA.Android.Activities
 
         private void ShowHideBarValue()
         {
-            if (HideBarValue == 0)
+            if (ShowBarValue == 0)
             {
-                HideBarValue = 1;
+                ShowBarValue = 1;
                 LoadDetails();
             }
-            else if (HideBarValue == 1)
+            else if (ShowBarValue == 1)
             {
-                HideBarValue = 0;
+                ShowBarValue = 0;
                 LoadDetails();
             }
         }
@@ -578,7 +578,6 @@ namespace ALNERA.Android.Activities
             bool status = validationservice.IsHostReachable();
             if (status)
             {
-                CurrentOrdNo = CurrentOrdNo;
                 SetZoneCode();
                 LoadDetails();
             }

@@ -50,8 +50,8 @@ namespace ALNERA.Android.Activities
             uiService = new UIService();
             alertService = new AlertService();
 
-            FrameLayout drawer = (FrameLayout)FindViewById(Resource.Id.content_frame);
-            LayoutInflater.Inflate(Resource.Layout.Summary, drawer);
+            FrameLayout contentFrame = (FrameLayout)FindViewById(Resource.Id.content_frame);
+            LayoutInflater.Inflate(Resource.Layout.Summary, contentFrame);
             LoadFilterControlDetails(this);
 
             filterButton = FindViewById<Button>(Resource.Id.filter_btn);
@@ -346,13 +346,13 @@ namespace ALNERA.Android.Activities
                         commentColumn++;
                     }
                     currentRow = currentRow + 1;
-                    foreach (var obj in summaryDetails.summarydiary)
+                    foreach (var diaryEntry in summaryDetails.summarydiary)
                     {
                         commentColumn = 0;
                         for (int i = 0; i < info.Count() + 1; i++)
                         {
                             IRange rangeComment = range[string.Format("{0}:{1}", GetCellAddress(currentRow, commentColumn + 1), GetCellAddress(currentRow, commentColumn + 1))];
-                            string commentData = obj != null ? (i < info.Count() ? obj.GetType().GetProperty(info[i].Name).GetValue(obj, null).ToString() : string.Empty) : string.Empty;
+                            string commentData = diaryEntry != null ? (i < info.Count() ? diaryEntry.GetType().GetProperty(info[i].Name).GetValue(diaryEntry, null).ToString() : string.Empty) : string.Empty;
                             rangeComment.Value = commentData;
                             rangeComment.HorizontalAlignment = commentColumn == 0 ? HAlign.Center : HAlign.Right;
                             rangeComment.VerticalAlignment = VAlign.Center;

@@ -168,61 +168,61 @@ namespace ALNERA.Android.Activities
         /// based on condition
         /// </summary>
         /// <param name="btn">Button object</param>
-        /// <param name="sender">EditText object</param>
-        /// <param name="message">string Message</param>
-        private void ShowAlert(Button btn, EditText sender, string message)
+        /// <param name="input">EditText object</param>
+        /// <param name="title">string Title</param>
+        private void ShowAlert(Button btn, EditText input, string title)
         {
             global::Android.App.AlertDialog.Builder ad = new global::Android.App.AlertDialog.Builder(this);
-            ad.SetTitle(message);
+            ad.SetTitle(title);
             try
             {
-                sender.SetRawInputType(InputTypes.ClassNumber | InputTypes.NumberFlagDecimal);
-                sender.EditorAction += HandleEditorAction;
-                sender.SetSingleLine();
-                if (sender.Tag.ToString() == "1")
+                input.SetRawInputType(InputTypes.ClassNumber | InputTypes.NumberFlagDecimal);
+                input.EditorAction += HandleEditorAction;
+                input.SetSingleLine();
+                if (input.Tag.ToString() == "1")
                 {
-                    inputMethodManager.ShowSoftInput(sender, ShowFlags.Implicit);
-                    sender.SetFilters(new global::Android.Text.IInputFilter[]{
+                    inputMethodManager.ShowSoftInput(input, ShowFlags.Implicit);
+                    input.SetFilters(new global::Android.Text.IInputFilter[]{
                           new global::Android.Text.InputFilterLengthFilter(7),
                         new DecimalDigitsInputFilter(0)
 
                 });
                 }
-                else if (sender.Tag.ToString() == "2")
+                else if (input.Tag.ToString() == "2")
                 {
-                    inputMethodManager.ShowSoftInput(sender, ShowFlags.Implicit);
-                    sender.SetFilters(new global::Android.Text.IInputFilter[]{
+                    inputMethodManager.ShowSoftInput(input, ShowFlags.Implicit);
+                    input.SetFilters(new global::Android.Text.IInputFilter[]{
                           new global::Android.Text.InputFilterLengthFilter(7),
                         new DecimalDigitsInputFilter(1)
 
                 });
                 }
-                else if (sender.Tag.ToString() == "3")
+                else if (input.Tag.ToString() == "3")
                 {
-                    inputMethodManager.ShowSoftInput(sender, ShowFlags.Implicit);
-                    sender.SetFilters(new global::Android.Text.IInputFilter[]{
+                    inputMethodManager.ShowSoftInput(input, ShowFlags.Implicit);
+                    input.SetFilters(new global::Android.Text.IInputFilter[]{
                           new global::Android.Text.InputFilterLengthFilter(7),
                         new DecimalDigitsInputFilter(2)
 
                 });
                 }
                 ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.PLEASEENTERAVALUE.ToString()));
-                ad.SetView(sender);
+                ad.SetView(input);
                 ad.SetCancelable(true);
-                sender.EditorAction += HandleEditorAction;
+                input.EditorAction += HandleEditorAction;
                 ad.SetPositiveButton("Ok", (senderAlert, args) =>
                 {
                     // code for validation.
                     try
                     {
                         bool isValid = true;
-                        int textLength = sender.Text.Trim().Length;
+                        int textLength = input.Text.Trim().Length;
                         char commaChar = ',';
-                        int commaCharacters = GetNumberOfOccurances(sender.Text.ToLower().Trim(), commaChar);
+                        int commaCharacters = GetNumberOfOccurances(input.Text.ToLower().Trim(), commaChar);
                         char dotChar = '.';
-                        int dotCharacters = GetNumberOfOccurances(sender.Text.ToLower().Trim(), dotChar);
+                        int dotCharacters = GetNumberOfOccurances(input.Text.ToLower().Trim(), dotChar);
                         char dashChar = '-';
-                        int dashCharacters = GetNumberOfOccurances(sender.Text.ToLower().Trim(), dashChar);
+                        int dashCharacters = GetNumberOfOccurances(input.Text.ToLower().Trim(), dashChar);
                         if (commaCharacters > 1)
                         {
                             isValid = false;
@@ -248,21 +248,21 @@ namespace ALNERA.Android.Activities
                         }
                         if (textLength > 1)
                         {
-                            string firstChar = sender.Text.Trim().Substring(textLength - 1, 1);
-                            if (firstChar == ",")
+                            string lastChar = input.Text.Trim().Substring(textLength - 1, 1);
+                            if (lastChar == ",")
                             {
-                                sender.Text = sender.Text.Trim().Replace(",", "");
+                                input.Text = input.Text.Trim().Replace(",", "");
 
                             }
-                            else if (firstChar == ".")
+                            else if (lastChar == ".")
                             {
-                                sender.Text = sender.Text.Trim().Replace(".", "");
+                                input.Text = input.Text.Trim().Replace(".", "");
                             }
-                            sender.Text = sender.Text.Trim().Replace(",", ".");
-                            string lastChar = sender.Text.Trim().Substring(0, 1);
-                            if (lastChar == ".")
+                            input.Text = input.Text.Trim().Replace(",", ".");
+                            string firstChar = input.Text.Trim().Substring(0, 1);
+                            if (firstChar == ".")
                             {
-                                sender.Text = "0" + sender.Text.Trim();
+                                input.Text = "0" + input.Text.Trim();
                             }
                         }
                         if (!isValid)
@@ -277,11 +277,11 @@ namespace ALNERA.Android.Activities
                         return;
                     }
                     storeTv.Text = string.Empty;
-                    if (!string.IsNullOrEmpty(sender.Text))
+                    if (!string.IsNullOrEmpty(input.Text))
                     {
-                        if (sender.Tag.ToString() == "2")// if it is conversion rate between 0 - 100 only allowed
+                        if (input.Tag.ToString() == "2")// if it is conversion rate between 0 - 100 only allowed
                         {
-                            double d = Convert.ToDouble(sender.Text, CultureInfo.InvariantCulture);
+                            double d = Convert.ToDouble(input.Text, CultureInfo.InvariantCulture);
                             if (d > 100)
                             {
                                 AlertService ser = new AlertService();
@@ -290,12 +290,12 @@ namespace ALNERA.Android.Activities
                             }
                             else
                             {
-                                btn.Text = sender.Text.Trim();
+                                btn.Text = input.Text.Trim();
                             }
                         }
                         else
                         {
-                            btn.Text = sender.Text.Trim();
+                            btn.Text = input.Text.Trim();
                         }
                         Calculate();
                     }
@@ -386,7 +386,7 @@ namespace ALNERA.Android.Activities
                             break;
                     }
                 }
-                // latest changes in ui - footer data
+                // footer data
 
                 PreferenceName preferenceName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                 string location = preferenceName != null ? preferenceName.Name : string.Empty;
