@@ -49,8 +49,8 @@ namespace ALNERA.Android.Activities
                 {
                     langID = App.LastLoggedInLanguage;
                 }
-                var firstOrDefault = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
-                AppSession.SelectedLanguageID = firstOrDefault.LanguageID.ToString();
+                var language = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
+                AppSession.SelectedLanguageID = language.LanguageID.ToString();
 
             }
             this.submitBtn = FindViewById<Button>(Resource.Id.submitBtn);

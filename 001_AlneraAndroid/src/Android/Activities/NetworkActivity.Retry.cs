@@ -18,7 +18,7 @@ namespace ALNERA.Android.Activities
     {
         private Button retryButton;
 
-        private Button multilinguaButton;
+        private Button multilingualButton;
 
         private TextView networkErrorTv;
 
@@ -28,29 +28,29 @@ namespace ALNERA.Android.Activities
         {
             UIService service = new UIService();
             retryButton = FindViewById<Button>(Resource.Id.retryButton);
-            multilinguaButton = FindViewById<Button>(Resource.Id.multilguaButton);
-            multilinguaButton.Visibility = AppSession.LaunchLanguageDetail != null ? ViewStates.Visible : ViewStates.Gone;
+            multilingualButton = FindViewById<Button>(Resource.Id.multilguaButton);
+            multilingualButton.Visibility = AppSession.LaunchLanguageDetail != null ? ViewStates.Visible : ViewStates.Gone;
             this.networkErrorTv = FindViewById<TextView>(Resource.Id.networkErrorTv);
             this.networkMessageTv = FindViewById<TextView>(Resource.Id.networkMessageTv);
             networkErrorTv.SetCenterAligned();
             networkMessageTv.SetCenterAligned();
             this.retryButton.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_RetryConnectButton.ToString());
-            this.multilinguaButton.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_ChangeMultilingualConnectButton.ToString());
+            this.multilingualButton.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_ChangeMultilingualConnectButton.ToString());
             this.networkErrorTv.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_UnableToConnectionMessage.ToString());
             this.networkMessageTv.Text = service.GetResourceValue(ALNERAService.EnumResourceLabels.NA_ConnectProperlyMessage.ToString());
 
 
             retryButton.Click += (o, e) =>
             {
-                BackButtonHandler(true);
+                RetryConnection(true);
             };
-            this.multilinguaButton.Click += (o, e) =>
+            this.multilingualButton.Click += (o, e) =>
             {
-                BackButtonHandler(true);
+                RetryConnection(true);
             };
         }
 
-        private void BackButtonHandler(bool negative)
+        private void RetryConnection(bool reloadLanguages)
         {
             if (!this.internetAvailability.IsHostReachable())
             {
@@ -61,10 +61,10 @@ namespace ALNERA.Android.Activities
             progressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
             new Thread(new ThreadStart(delegate
             {
-                if (negative)
+                if (reloadLanguages)
                 {
-                    ALNERAService sercice = new ALNERAService();
-                    var launchLanguageDetail = AppSession.LaunchLanguageDetail == null ? sercice.GetInitialLanguage().Result : null;
+                    ALNERAService alneraService = new ALNERAService();
+                    var launchLanguageDetail = AppSession.LaunchLanguageDetail == null ? alneraService.GetInitialLanguage().Result : null;
                     RunOnUiThread(() =>
                     {                        
                         try
@@ -80,13 +80,13 @@ namespace ALNERA.Android.Activities
                                         AppSession.LaunchLanguageDetail = launchLanguageDetail;
                                         if (App.LastLoggedInLanguage != null && !String.IsNullOrEmpty(App.LastLoggedInLanguage))
                                         {
-                                            var obj = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(App.LastLoggedInLanguage)).FirstOrDefault();
-                                            AppSession.SelectedLanguageID = obj.LanguageID.ToString();
+                                            var language = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(App.LastLoggedInLanguage)).FirstOrDefault();
+                                            AppSession.SelectedLanguageID = language.LanguageID.ToString();
                                         }
                                         else
                                         {
-                                            var obj = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32("1")).FirstOrDefault();
-                                            AppSession.SelectedLanguageID = obj.LanguageID.ToString();
+                                            var language = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == 1).FirstOrDefault();
+                                            AppSession.SelectedLanguageID = language.LanguageID.ToString();
                                         }
                                         Intent intent = new Intent(Application.Context, typeof(SplashscreenActivity));
                                         intent.AddFlags(ActivityFlags.ClearTop);

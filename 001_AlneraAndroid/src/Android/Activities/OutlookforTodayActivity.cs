@@ -25,7 +25,7 @@ namespace ALNERA.Android.Activities
         private ImageView topImgView, middleImgView, bottomImgView;
         private Button moveRightButton, moveLeftButton, filterButton;
         private IUIService service;
-        private int session;
+        private int dayOffset;
         private LinearLayout parentLayout;
 
         protected override void OnResume()
@@ -44,11 +44,11 @@ namespace ALNERA.Android.Activities
             progressDialog.SetProgressStyle(global::Android.App.ProgressDialogStyle.Spinner);
             new global::System.Threading.Thread(new global::System.Threading.ThreadStart(delegate
             {
-                outlookForTodayList = service.GetOutlookForToday(AppSession.User, this.session);
+                outlookForTodayList = service.GetOutlookForToday(AppSession.User, this.dayOffset);
                 RunOnUiThread(() => {
                     try
                     {
-                        LoadDetails1(session);
+                        ShowOutlookDetails(dayOffset);
                         progressDialog.Dismiss();
                     }
                     catch (Exception ex)
@@ -108,7 +108,7 @@ namespace ALNERA.Android.Activities
             };
             try
             {
-                LoadDetails(this.session);
+                LoadDetails(this.dayOffset);
             }
             catch
             {
@@ -143,7 +143,6 @@ namespace ALNERA.Android.Activities
 
             bottomImgView = FindViewById<ImageView>(Resource.Id.bottomImageView);
 
-            //Filter Changes
             filterButton = FindViewById<Button>(Resource.Id.filterBtn);
             filterButton.Visibility = AppSession.User.FilterData.ShowFilter ? ViewStates.Visible : ViewStates.Gone;
             locationFooterHeader = base.FindViewById<TextView>(Resource.Id.locationFooterHeader);
@@ -226,32 +225,32 @@ namespace ALNERA.Android.Activities
 
         private void HandleSwipeRight()
         {
-            session--;
+            dayOffset--;
 
-            if (session < 0)
-                session = 6;
+            if (dayOffset < 0)
+                dayOffset = 6;
 
-            LoadDetails(session);
+            LoadDetails(dayOffset);
         }
 
         private void HandleSwipeLeft()
         {
-            session++;
+            dayOffset++;
 
-            if (session > 6)
-                session = 0;
+            if (dayOffset > 6)
+                dayOffset = 0;
 
-            LoadDetails(session);
+            LoadDetails(dayOffset);
         }
 
         /// <summary>
         /// Loads the details.
         /// </summary>
         /// <returns><c>true</c>, if details was loaded, <c>false</c> otherwise.</returns>
-        /// <param name="session">Session.</param>
-        private bool LoadDetails(int session)
+        /// <param name="dayOffset">Day offset.</param>
+        private bool LoadDetails(int dayOffset)
         {
-            this.outlookForTodayList = service.GetOutlookForToday(AppSession.User, session);
+            this.outlookForTodayList = service.GetOutlookForToday(AppSession.User, dayOffset);
 
             if (this.service.ValidateObject(outlookForTodayList, this))
             {
@@ -274,7 +273,7 @@ namespace ALNERA.Android.Activities
             return outlookForTodayList.IsValid;
         }
 
-        private bool LoadDetails1(int session)
+        private bool ShowOutlookDetails(int dayOffset)
         {
             if (this.service.ValidateObject(outlookForTodayList, this))
             {
@@ -309,21 +308,21 @@ namespace ALNERA.Android.Activities
             {
                 foreach (var measure in oft)
                 {
-                    if (measure.measurename == "TRAFFICOUTLOOKTODAY")
+                    if (measure.measurename == EnumResourceLabels.TRAFFICOUTLOOKTODAY.ToString())
                     {
                         //Top Custom Top Text
                         await DownloadManager.FromUrlImage(measure.ImageUrl, this.topImgView);
                         topNameTV.Text = measure.rtext;
                         topValueTv.Text = measure.measurevalue;
                     }
-                    else if (measure.measurename == "HIGHESTTRAFFICHOUR")
+                    else if (measure.measurename == EnumResourceLabels.HIGHESTTRAFFICHOUR.ToString())
                     {
                         await DownloadManager.FromUrlImage(measure.ImageUrl, this.bottomImgView);
                         bottomNameTV.Text = service.GetResourceValue(measure.measurename);
                         bottomValueTv.Text = measure.measurevalue;
                         bottomTimeTv.Text = measure.hourrange;
                     }
-                    else if (measure.measurename == "LOWESTCONVERSIONRATEHOUR")
+                    else if (measure.measurename == EnumResourceLabels.LOWESTCONVERSIONRATEHOUR.ToString())
                     {
                         //Checking LCR
                         double lcrValue = 0;
@@ -357,7 +356,7 @@ namespace ALNERA.Android.Activities
         public override void LoadStoreDetails(StoreModel storeModel)
         {
             base.LoadStoreDetails(storeModel);
-            LoadDetails(session);
+            LoadDetails(dayOffset);
         }
     }
 }

@@ -147,7 +147,6 @@ namespace ALNERA.Android.Activities
             this.filteredStoreDetails = new StoreDetails();
             this.dictionary = new Dictionary<string, StoreModel>();
             this.filteredDictionary = new Dictionary<string, List<StoreModel>>();
-            //Additions For New Level Hierarchy
             this.internetAvailability = new global::ALNERA.Services.Common.InternetAvailability();
 
             try
@@ -205,7 +204,6 @@ namespace ALNERA.Android.Activities
 
         private void checkNetWork()
         {
-            //Additions For New Level Hierarchy
             if (!internetAvailability.IsHostReachable())
             {
                 var internetIntent = new Intent(this, typeof(NetworkActivity));
@@ -238,7 +236,7 @@ namespace ALNERA.Android.Activities
 
                             filteredModels = storeDetails.Stores.Where(row => row.levelID == level).ToList();
 
-                            var firstAttemptModel = new StoreModel()
+                            var selectAllModel = new StoreModel()
                             {
                                 hierarchyID = 0,
                                 hierarchyName = this.service.GetResourceValue(EnumResourceLabels.SELECTALL.ToString()),
@@ -246,10 +244,10 @@ namespace ALNERA.Android.Activities
                                 levelID = filteredModels[0].levelID
                             };
 
-                            filteredModels.Insert(0, firstAttemptModel);
+                            filteredModels.Insert(0, selectAllModel);
 
                             this.filteredDictionary.Add(level.ToString(), filteredModels);
-                            this.dictionary.Add(count.ToString(), firstAttemptModel);
+                            this.dictionary.Add(count.ToString(), selectAllModel);
                             count++;
                         }
 
@@ -398,7 +396,7 @@ namespace ALNERA.Android.Activities
                 {
                     filteredModels = this.filteredStoreDetails.Stores.Where(row => row.levelID == level).ToList();
 
-                    var firstAttemptModel = new StoreModel()
+                    var selectAllModel = new StoreModel()
                     {
                         hierarchyID = 0,
                         hierarchyName = this.service.GetResourceValue(EnumResourceLabels.SELECTALL.ToString()),
@@ -406,7 +404,7 @@ namespace ALNERA.Android.Activities
                         levelID = filteredModels[0].levelID
                     };
 
-                    filteredModels.Insert(0, firstAttemptModel);
+                    filteredModels.Insert(0, selectAllModel);
 
                     this.filteredDictionary[level.ToString()] = filteredModels;
                 }
@@ -445,7 +443,6 @@ namespace ALNERA.Android.Activities
         {
             try
             {
-                //Additions For New Level Hierarchy
                 this.checkNetWork();
 
                 if ((this.SelectedStore != null) && (this.SelectedStore.levelOrderID == 6))

@@ -70,28 +70,28 @@ namespace ALNERA.Android.Activities
                 preferenceAdapter.selectedIndex = position;
                 preferenceAdapter.NotifyDataSetChanged();
 
-                if (preferenceAdapter.allStoreModels[position] == prfList[0])
+                if (preferenceAdapter.preferenceNames[position] == prfList[0])
                 {
                     Intent intent = new Intent(this, typeof(PreferenceMeasureActivity));
                     StartActivity(intent);
                     OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
                 }
 
-                else if (preferenceAdapter.allStoreModels[position] == prfList[1])
+                else if (preferenceAdapter.preferenceNames[position] == prfList[1])
                 {
                     Intent intent = new Intent(this, typeof(PreferenceOutlookActivity));
                     StartActivity(intent);
                     OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
                 }
 
-                else if (preferenceAdapter.allStoreModels[position] == prfList[2])
+                else if (preferenceAdapter.preferenceNames[position] == prfList[2])
                 {
                     Intent intent = new Intent(this, typeof(PreferenceMenuActivity));
                     StartActivity(intent);
                     OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
                 }
 
-                else if (preferenceAdapter.allStoreModels[position] == prfList[3])
+                else if (preferenceAdapter.preferenceNames[position] == prfList[3])
                 {
                     Intent intent = new Intent(this, typeof(PreferenceLocationActivity));
                     StartActivity(intent);

@@ -98,9 +98,9 @@ namespace ALNERA.Android.Activities
                 pickerDone.Click += delegate
                 {
                     pickerSelectionInex = mAdapter.LastSelectedIndex;
-                    bottomTv.Text = string.Format("{0} : {1}", service.GetResourceValue(ALNERAService.EnumResourceLabels.MeasuresLayoutBottomLabel.ToString()), Convert.ToInt32(pickerSelectionInex + 1));
+                    bottomTv.Text = string.Format("{0} : {1}", service.GetResourceValue(ALNERAService.EnumResourceLabels.MeasuresLayoutBottomLabel.ToString()), pickerSelectionInex + 1);
 					pickerContainerView.Visibility = ViewStates.Gone;
-					SelectDropDown(mAdapter.allStoreModels[pickerSelectionInex]);
+					SelectDropDown(mAdapter.measureNumbers[pickerSelectionInex]);
 
 				
 				};
@@ -112,7 +112,7 @@ namespace ALNERA.Android.Activities
 
 				update.Click += delegate
 				{
-					upadeMenuOrderAndMeasureOrder();
+					UpdateMeasureOrder();
 				};
 				pickerCancel.TransformationMethod = null;
 				pickerDone.TransformationMethod = null;
@@ -194,7 +194,7 @@ namespace ALNERA.Android.Activities
             catch { }
         }
 
-        void upadeMenuOrderAndMeasureOrder()
+        void UpdateMeasureOrder()
         {
             try
             {

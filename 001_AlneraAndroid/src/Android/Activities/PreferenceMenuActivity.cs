@@ -153,20 +153,20 @@ namespace ALNERA.Android.Activities
         }
         public string GetSortAndSelectedDetails()
         {
-            string strTenantidToUpdate = string.Empty;
+            string menuOrder = string.Empty;
             for (int i = 0; i < mAdapter.allMenuModels.Count; i++)
             {
                 if (mAdapter.allMenuModels[i].IsEnabled)
                 {
-                    strTenantidToUpdate = strTenantidToUpdate + mAdapter.allMenuModels[i].MenuID.ToString() + ":1" + ",";
+                    menuOrder = menuOrder + mAdapter.allMenuModels[i].MenuID.ToString() + ":1" + ",";
                 }
                 else
                 {
-                    strTenantidToUpdate = strTenantidToUpdate + mAdapter.allMenuModels[i].MenuID.ToString() + ":0" + ",";
+                    menuOrder = menuOrder + mAdapter.allMenuModels[i].MenuID.ToString() + ":0" + ",";
                 }
             }
-            strTenantidToUpdate = strTenantidToUpdate.Trim(',');
-            return strTenantidToUpdate;
+            menuOrder = menuOrder.Trim(',');
+            return menuOrder;
         }
         private bool SaveMenuDetails(string sMenuIds)
         {

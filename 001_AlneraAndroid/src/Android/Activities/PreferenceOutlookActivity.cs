@@ -32,7 +32,7 @@ namespace ALNERA.Android.Activities
         RecyclerView.LayoutManager mLayoutManager;
         OutlookForTodayPreferenceModel selectedType;
         int SelectedPosition;
-        public List<OutlookForTodayPreferenceModel> storeItems = new List<OutlookForTodayPreferenceModel>();
+        public List<OutlookForTodayPreferenceModel> outlookPreferences = new List<OutlookForTodayPreferenceModel>();
         OutlookForTodayDetails oft = new OutlookForTodayDetails();
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -62,16 +62,16 @@ namespace ALNERA.Android.Activities
                 {
                     if (GetOutlookFortodayPreference())
                     {
-                        storeItems = oft.Preferences;
+                        outlookPreferences = oft.Preferences;
                         mLayoutManager = new LinearLayoutManager(this);
-                        SelectedPosition = storeItems.FindIndex(a => a.IsDefault == 1);
-                        mAdapter = new PreferenceOutlookAdapter(storeItems, SelectedPosition);
+                        SelectedPosition = outlookPreferences.FindIndex(a => a.IsDefault == 1);
+                        mAdapter = new PreferenceOutlookAdapter(outlookPreferences, SelectedPosition);
                         mAdapter.ItemClickMenu += OnItemClick;
                         mPickerRecyclerView.SetAdapter(mAdapter);
                         mPickerRecyclerView.SetLayoutManager(mLayoutManager);
                         mPickerRecyclerView.SetLayoutManager(new LinearLayoutManager(this));
                     }
-                    var defaultItem = storeItems.Where(arg => arg.IsDefault == 1).FirstOrDefault();
+                    var defaultItem = outlookPreferences.Where(arg => arg.IsDefault == 1).FirstOrDefault();
                     if (defaultItem != null)
                     {
                         bottomTv.Text = defaultItem.Value;
@@ -154,7 +154,7 @@ namespace ALNERA.Android.Activities
 
         private void OnItemClick(object sender, int position)
         {
-            selectedType = mAdapter.storeItems[position];
+            selectedType = mAdapter.outlookItems[position];
             mAdapter.LastSelectedIndex = position;
             mAdapter.NotifyDataSetChanged();
         }

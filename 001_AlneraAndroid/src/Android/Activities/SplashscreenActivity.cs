@@ -87,8 +87,8 @@ namespace ALNERA.Android.Activities
                         {
                             langID = App.LastLoggedInLanguage;
                         }
-                        var outlookMenu = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
-                        AppSession.SelectedLanguageID = outlookMenu.LanguageID.ToString();
+                        var language = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
+                        AppSession.SelectedLanguageID = language.LanguageID.ToString();
                     }
                     if (!CheckForUpdateAvailable())
                     {
@@ -123,10 +123,10 @@ namespace ALNERA.Android.Activities
         bool ForceToUpdate(AppInfoDetail appInfo, string existingAppVersion, string packageName)
         {
             bool isUpdateapprequired = false;
-            bool a = appInfo.versionNo != existingAppVersion;
+            bool isOtherVersion = appInfo.versionNo != existingAppVersion;
             if (appInfo.isForceUpdate)
             {
-                if (a)
+                if (isOtherVersion)
                 {
                     isUpdateapprequired = true;
                     AlertDialog.Builder builder = new AlertDialog.Builder(this);
@@ -211,8 +211,8 @@ namespace ALNERA.Android.Activities
                                 {
                                     langID = App.LastLoggedInLanguage;
                                 }
-                                var outlookMenu = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
-                                AppSession.SelectedLanguageID = outlookMenu.LanguageID.ToString();
+                                var language = AppSession.LaunchLanguageDetail.Languages.Where(arg => arg.LanguageID == Convert.ToInt32(langID)).FirstOrDefault();
+                                AppSession.SelectedLanguageID = language.LanguageID.ToString();
                             }
 
                             User user = new User();

@@ -25,8 +25,8 @@ namespace ALNERA.Android.Activities
         {
             Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
             base.OnCreate(savedInstanceState);
-            FrameLayout drawer = (FrameLayout)FindViewById(Resource.Id.content_frame);
-            LayoutInflater.Inflate(Resource.Layout.StoreFilter, drawer);
+            FrameLayout contentFrame = (FrameLayout)FindViewById(Resource.Id.content_frame);
+            LayoutInflater.Inflate(Resource.Layout.StoreFilter, contentFrame);
             mRecyclerView = FindViewById<RecyclerView>(Resource.Id.filterrecyclerView);
             mPickerRecyclerView = FindViewById<RecyclerView>(Resource.Id.pickerrecyclerView);
             pickerContainerView = FindViewById<LinearLayout>(Resource.Id.pickerContainerView);

@@ -42,7 +42,7 @@ namespace ALNERA.Android.Common
                     return new String("");
                 }
             }
-            if (DecimalDigits == 0 && DecimalDigits == 0 && source.ToString().Contains ("."))
+            if (DecimalDigits == 0 && source.ToString().Contains ("."))
             {
                 return new String("");
             }

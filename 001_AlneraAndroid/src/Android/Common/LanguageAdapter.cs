@@ -35,9 +35,9 @@ namespace ALNERA.Android.Common
             }
         }
 
-        public LanguageAdapter(List<LaunchAppLanguageCode> CommentModels, int index)
+        public LanguageAdapter(List<LaunchAppLanguageCode> languageCodes, int index)
         {
-            this.languageModelList = CommentModels;
+            this.languageModelList = languageCodes;
             this.LastSelectedIndex = index;
         }
 

@@ -11,12 +11,12 @@ namespace ALNERA.Android.Common
     public class PreferenceAdapter : RecyclerView.Adapter
     {
         public event EventHandler<int> ItemClick;
-        public List<string> allStoreModels = new List<string>();
+        public List<string> preferenceNames = new List<string>();
         public int selectedIndex = 0;
 
-        public PreferenceAdapter(List<string> allStoreModels, int selectedIndex)
+        public PreferenceAdapter(List<string> preferenceNames, int selectedIndex)
         {
-            this.allStoreModels = allStoreModels;
+            this.preferenceNames = preferenceNames;
             this.selectedIndex = selectedIndex;
         }
 
@@ -44,13 +44,13 @@ namespace ALNERA.Android.Common
                 vh.preferenceLabel.SetTextColor(Color.ParseColor("#1F497D"));
             }
 
-            vh.preferenceLabel.Text = allStoreModels[position];
+            vh.preferenceLabel.Text = preferenceNames[position];
 
         }
 
         public override int ItemCount
         {
-            get { return allStoreModels.Count; }
+            get { return preferenceNames.Count; }
         }
 
         void OnClick(int position)

@@ -15,14 +15,14 @@ namespace ALNERA.Android.Common
     public class PreferenceMeasureAdapter : RecyclerView.Adapter
     {
         public event EventHandler<int> ItemClickMenu;
-        public List<int> allStoreModels = new List<int>();
+        public List<int> measureNumbers = new List<int>();
         private IUIService uiService;
         public int LastSelectedIndex;
 
-        public PreferenceMeasureAdapter(List<int> mallStoreModels, int index)
+        public PreferenceMeasureAdapter(List<int> measureNumbers, int index)
         {
             uiService = new UIService();
-            this.allStoreModels = mallStoreModels;
+            this.measureNumbers = measureNumbers;
             LastSelectedIndex = index;
         }
 
@@ -49,13 +49,13 @@ namespace ALNERA.Android.Common
             }
 
 
-            vh.pickerTV.Text = uiService.GetResourceValue(Convert.ToString(allStoreModels[position]));
+            vh.pickerTV.Text = uiService.GetResourceValue(Convert.ToString(measureNumbers[position]));
 
         }
 
         public override int ItemCount
         {
-            get { return allStoreModels.Count; }
+            get { return measureNumbers.Count; }
         }
 
 

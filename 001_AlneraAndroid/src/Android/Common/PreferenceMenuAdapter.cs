@@ -20,10 +20,10 @@ namespace ALNERA.Android.Common
         public List<MenuModel> allMenuModels = new List<MenuModel>();
         IUIService service;
 
-        public PreferenceMenuAdapter(List<MenuModel> mallMenuModels)
+        public PreferenceMenuAdapter(List<MenuModel> menuModels)
         {
             service = new UIService();
-            this.allMenuModels = mallMenuModels;
+            this.allMenuModels = menuModels;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

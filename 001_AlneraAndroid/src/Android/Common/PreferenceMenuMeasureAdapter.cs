@@ -21,10 +21,10 @@ namespace ALNERA.Android.Common
         int count = 0;
         public int maximumLimit;
 
-        public PreferenceMenuMeasureAdapter(List<MenuModel> mallMenuModels)
+        public PreferenceMenuMeasureAdapter(List<MenuModel> menuModels)
         {
             service = new UIService();
-            this.allMenuModels = mallMenuModels;
+            this.allMenuModels = menuModels;
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)

@@ -15,13 +15,13 @@ namespace ALNERA.Android.Common
     public class PreferenceOutlookAdapter : RecyclerView.Adapter
     {
         public event EventHandler<int> ItemClickMenu;
-        public List<OutlookForTodayPreferenceModel> storeItems = new List<OutlookForTodayPreferenceModel>();
+        public List<OutlookForTodayPreferenceModel> outlookItems = new List<OutlookForTodayPreferenceModel>();
         public int LastSelectedIndex;
         int count = 0;
 
-        public PreferenceOutlookAdapter(List<OutlookForTodayPreferenceModel> storeItem, int index)
+        public PreferenceOutlookAdapter(List<OutlookForTodayPreferenceModel> outlookItems, int index)
         {
-            storeItems = storeItem;
+            this.outlookItems = outlookItems;
             LastSelectedIndex = index;
         }
 
@@ -48,7 +48,7 @@ namespace ALNERA.Android.Common
             }
 
 
-            vh.pickerTV.Text = storeItems[position].Value;
+            vh.pickerTV.Text = outlookItems[position].Value;
 
 
 
@@ -56,7 +56,7 @@ namespace ALNERA.Android.Common
 
         public override int ItemCount
         {
-            get { return (storeItems.Count); }
+            get { return (outlookItems.Count); }
         }
 
 

@@ -30,8 +30,8 @@ namespace ALNERA.Android.Common
                 View itemView = LayoutInflater.From(parent.Context).
                              Inflate(Resource.Layout.cell_activitylogexecution, parent, false);
 
-                CellTopTodaysStatsViewHolder headerViewHolder = new CellTopTodaysStatsViewHolder(itemView, null);
-                return headerViewHolder;
+                CellTopTodaysStatsViewHolder cellViewHolder = new CellTopTodaysStatsViewHolder(itemView, null);
+                return cellViewHolder;
             }
             else
             {

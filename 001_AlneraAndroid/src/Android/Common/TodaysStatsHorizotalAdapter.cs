@@ -12,14 +12,14 @@ namespace ALNERA.Android.Common
     {
         public event EventHandler<int> ItemClick;
         private bool _isHeader = false;
-        public List<string> allStoreModels = new List<string>();
+        public List<string> cellTexts = new List<string>();
         public int selectedIndex;
-        public override int ItemCount => allStoreModels.Count;
+        public override int ItemCount => cellTexts.Count;
 
-        public TodaysStatsHorizotalAdapter(List<string> allStoreModels, int selectedIndex, bool isHeader = false)
+        public TodaysStatsHorizotalAdapter(List<string> cellTexts, int selectedIndex, bool isHeader = false)
         {
             _isHeader = isHeader;
-            this.allStoreModels = allStoreModels;
+            this.cellTexts = cellTexts;
             this.selectedIndex = selectedIndex;
         }
 
@@ -43,9 +43,9 @@ namespace ALNERA.Android.Common
             var vHolder = holder as TodaysStatsHorizotalViewHolder;
             if (_isHeader)
             {
-                vHolder.preferenceLabel.SetTextColor(global::Android.Graphics.Color.White);
+                vHolder.cellLabel.SetTextColor(global::Android.Graphics.Color.White);
             }
-            vHolder.preferenceLabel.Text = allStoreModels[position];
+            vHolder.cellLabel.Text = cellTexts[position];
         }
     }
 

@@ -10,12 +10,12 @@ namespace ALNERA.Android.Common
 {
     public class TodaysStatsHorizotalViewHolder : RecyclerView.ViewHolder
     {
-        public TextView preferenceLabel { get; private set; }
+        public TextView cellLabel { get; private set; }
         // Get references to the views of the cell layout
         public TodaysStatsHorizotalViewHolder(View itemView, Action<int> listener) : base(itemView)
         {
             // Locate and cache view references:
-            preferenceLabel = itemView.FindViewById<TextView>(Resource.Id.cellLabel);
+            cellLabel = itemView.FindViewById<TextView>(Resource.Id.cellLabel);
             itemView.Click += (sender, e) => listener(base.LayoutPosition);
         }
 
