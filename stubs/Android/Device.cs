@@ -97,6 +97,7 @@ namespace Android.StandIn
         {
             uiDevice = this;
             SynchronizationContext.SetSynchronizationContext(new UiContext(this));
+            Quiet.MarkUiThread();
             while (true)
             {
                 Action next;
@@ -191,7 +192,10 @@ namespace Android.StandIn
             return Quiet.Busy;
         }
 
-        /// <summary>Waits until the app is idle: UI queue empty, no progress dialog, no pending requests or delays, for a quiet moment.</summary>
+        /// <summary>
+        /// Waits until the app is idle for a quiet moment, as a person watching the screen would: UI queue empty, no progress dialog,
+        /// no pending thread-pool item, request or delay, and none of the threads or tasks the app started still at work (each counts until it ends, its waits included).
+        /// </summary>
         public void WaitIdle()
         {
             var watch = Stopwatch.StartNew();
@@ -810,11 +814,21 @@ namespace Android.StandIn
         }
     }
 
-    /// <summary>Watches the work the app leaves running off the UI thread: thread-pool items, HTTP requests, Task.Delay.</summary>
+    /// <summary>Watches the work the app leaves running off the UI thread: thread-pool items, HTTP requests, Task.Delay, and its running threads and tasks.</summary>
     internal class Quiet : EventListener
     {
         static Quiet instance;
         static long requests;
+        static int working;
+        [ThreadStatic]
+        static bool uiThread;
+        // Work the UI thread starts (threads, tasks, continuations, thread-pool items) carries this mark with its execution context;
+        // working counts the threads other than a UI thread that hold it: they gain it when they start running the app's work and lose it when that work ends.
+        static readonly AsyncLocal<bool> appWork = new AsyncLocal<bool>(e =>
+        {
+            if (!uiThread)
+                Interlocked.Add(ref working, e.CurrentValue ? 1 : -1);
+        });
         static MeterListener meters;
         readonly ConcurrentDictionary<int, long> delays = new ConcurrentDictionary<int, long>();
 
@@ -841,8 +855,15 @@ namespace Android.StandIn
             get
             {
                 long now = Environment.TickCount64;
-                return ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref requests) > 0 || instance.delays.Values.Any(t => now - t < 3000);
+                return ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref requests) > 0 || Volatile.Read(ref working) > 0 || instance.delays.Values.Any(t => now - t < 3000);
             }
+        }
+
+        /// <summary>Called on a device's UI thread: what it starts is the app's work.</summary>
+        public static void MarkUiThread()
+        {
+            uiThread = true;
+            appWork.Value = true;
         }
 
         protected override void OnEventSourceCreated(EventSource source)
