@@ -31,6 +31,14 @@ namespace Android.StandIn
         [ThreadStatic]
         static Device uiDevice;
         static Device latest;
+        static int working;
+        // Work a UI thread starts (threads, tasks, continuations, thread-pool items) carries this mark with its execution context;
+        // working counts the other threads that hold it: they gain it when they start running the app's work and lose it when that work ends.
+        static readonly AsyncLocal<bool> appWork = new AsyncLocal<bool>(e =>
+        {
+            if (uiDevice == null)
+                Interlocked.Add(ref working, e.CurrentValue ? 1 : -1);
+        });
 
         readonly Type launcher;
         readonly List<Activity> stack = new List<Activity>();
@@ -97,7 +105,7 @@ namespace Android.StandIn
         {
             uiDevice = this;
             SynchronizationContext.SetSynchronizationContext(new UiContext(this));
-            Quiet.MarkUiThread();
+            appWork.Value = true;
             while (true)
             {
                 Action next;
@@ -189,7 +197,7 @@ namespace Android.StandIn
             lock (dialogs)
                 if (dialogs.Any(d => d is ProgressDialog && !(d.Owner is Activity && ((Activity)d.Owner).Destroyed)))
                     return true;
-            return Quiet.Busy;
+            return Volatile.Read(ref working) > 0 || Quiet.Busy;
         }
 
         /// <summary>
@@ -814,21 +822,11 @@ namespace Android.StandIn
         }
     }
 
-    /// <summary>Watches the work the app leaves running off the UI thread: thread-pool items, HTTP requests, Task.Delay, and its running threads and tasks.</summary>
+    /// <summary>Watches the work the app leaves running off the UI thread: thread-pool items, HTTP requests, Task.Delay.</summary>
     internal class Quiet : EventListener
     {
         static Quiet instance;
         static long requests;
-        static int working;
-        [ThreadStatic]
-        static bool uiThread;
-        // Work the UI thread starts (threads, tasks, continuations, thread-pool items) carries this mark with its execution context;
-        // working counts the threads other than a UI thread that hold it: they gain it when they start running the app's work and lose it when that work ends.
-        static readonly AsyncLocal<bool> appWork = new AsyncLocal<bool>(e =>
-        {
-            if (!uiThread)
-                Interlocked.Add(ref working, e.CurrentValue ? 1 : -1);
-        });
         static MeterListener meters;
         readonly ConcurrentDictionary<int, long> delays = new ConcurrentDictionary<int, long>();
 
@@ -855,15 +853,8 @@ namespace Android.StandIn
             get
             {
                 long now = Environment.TickCount64;
-                return ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref requests) > 0 || Volatile.Read(ref working) > 0 || instance.delays.Values.Any(t => now - t < 3000);
+                return ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref requests) > 0 || instance.delays.Values.Any(t => now - t < 3000);
             }
-        }
-
-        /// <summary>Called on a device's UI thread: what it starts is the app's work.</summary>
-        public static void MarkUiThread()
-        {
-            uiThread = true;
-            appWork.Value = true;
         }
 
         protected override void OnEventSourceCreated(EventSource source)
