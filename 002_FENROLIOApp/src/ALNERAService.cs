@@ -156,11 +156,12 @@ namespace ALNERA.Services
                     else
                     {
                         user.Message = Message;
+                        user.IsValid = false;
                     }
                 }
                 else
                 {
-                    user.Message = Message;
+                    FillResponseDetails(user, response, EnumResourceLabels.ERRORWHILELOGOUT.ToString());
                 }
             }
             catch (Exception e)
@@ -1545,8 +1546,9 @@ namespace ALNERA.Services
 
                 FillResponseDetails(occupansiDetails, response, "Please select a store");
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                occupansiDetails.Message = e.Message;
             }
 
             return occupansiDetails;

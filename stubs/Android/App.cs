@@ -285,6 +285,7 @@ namespace Android.Speech.Tts
         public OperationResult SetSpeechRate(float speechRate) { return OperationResult.Success; }
         public OperationResult PlaySilence(long durationInMs, QueueMode queueMode, IDictionary<string, string> parameters) { return OperationResult.Success; }
         public OperationResult Stop() { return OperationResult.Success; }
+        public void Shutdown() { }
 
         public OperationResult Speak(string text, QueueMode queueMode, IDictionary<string, string> parameters)
         {

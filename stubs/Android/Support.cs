@@ -45,6 +45,7 @@ namespace Android.Support.V7.Widget
         public void SetLayoutManager(LayoutManager layout) { layoutManager = layout; }
 
         public void AddOnScrollListener(OnScrollListener listener) { }
+        public void ClearOnScrollListeners() { }
 
         public void ScrollToPosition(int position) { layoutManager?.ScrollToPosition(position); }
 

@@ -128,6 +128,7 @@ namespace Android.Widget
 
         public void SetImageResource(int resId) { image = Device.Of(Context).Package.Name("Drawable", resId) ?? Device.Of(Context).Package.Name("Mipmap", resId); }
         public void SetImageBitmap(Bitmap bitmap) { image = "bitmap " + bitmap.Width + "x" + bitmap.Height; }
+        public void SetImageDrawable(Android.Graphics.Drawables.Drawable drawable) { image = drawable == null ? null : "drawable"; }
 
         public override string Describe() { return image == null ? null : "image " + image; }
     }

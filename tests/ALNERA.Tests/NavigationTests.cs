@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ALNERA.Services;
@@ -125,7 +126,7 @@ namespace ALNERA.Tests
             string screen = device.Run(VoiceSearch + "today");
             Assert.Contains("== TodaysStatsActivity ==", screen);
             // the answer is spoken once the figures have arrived
-            Assert.Contains("-- speech \"Todays Stats for " + Shown(screen, "locationFooterValue") + "  Traffic is " + Shown(screen, "trafficTopMeasureValue") + "\"", screen);
+            Assert.Contains("-- speech \"Todays Stats for " + Shown(screen, "locationFooterValue") + "  Traffic is " + server.SavedData().Sum(1, DateTime.Today, DateTime.Today).Traffic + "\"", screen);
             screen = device.Run(VoiceSearch + "yesterday");
             Assert.Contains("== YesterdaystatActivity ==", screen);
             Assert.DoesNotContain("-- crash", screen);

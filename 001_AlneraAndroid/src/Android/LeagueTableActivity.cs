@@ -211,6 +211,7 @@ namespace ALNERA.Android
                 }
                 var headerAddapter = new SummaryHorizotalAdapter(headerList, 0, true);
                 horizontalHeaderRecyclerView.SetAdapter(headerAddapter);
+                horizontalHeaderRecyclerView.ClearOnScrollListeners();
                 horizontalHeaderRecyclerView.AddOnScrollListener(new CustomScrollListener());
                 recyclerviewOffSet.headerRecyclerView = horizontalHeaderRecyclerView;
 
@@ -223,8 +224,9 @@ namespace ALNERA.Android
                 }
                 dayFooterValue.Text = DateTime.Now.AddDays(-1).ToString("dd-MMM-yyyy");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                alertService.ShowAlert(ex.Message, this);
             }
         }
         private void Email_Click(object sender, EventArgs e)
@@ -299,6 +301,7 @@ namespace ALNERA.Android
         }
         private void SendEmail()
         {
+            IWorkbook workbook = null;
             try
             {
                 if (leagueDetails.leagueMeasure != null && leagueDetails.leagueHeader != null)
@@ -308,7 +311,7 @@ namespace ALNERA.Android
                     var preferredName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                     string prefName = (preferredName != null) ? preferredName.Name : string.Empty;
 
-                    IWorkbook workbook = Factory.GetWorkbook();
+                    workbook = Factory.GetWorkbook();
                     IWorksheet worksheet = workbook.Worksheets["Sheet1"];
                     IRange cells = worksheet.Cells;
                     var leagueData = SortedLeagueData(CurrentTabName);
@@ -406,11 +409,16 @@ namespace ALNERA.Android
                         emailIntent.PutExtra(Intent.ExtraText, $"Alnera Retail Performance - League Table");
                     emailIntent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     StartActivityForResult(Intent.CreateChooser(emailIntent, "Send Email"), 12);
-                    workbook.Close();
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
+            finally
+            {
+                workbook?.Close();
+            }
         }
         public override void LoadStoreDetails(StoreModel storeModel)
         {

@@ -197,9 +197,9 @@ namespace ALNERA.Android.Activities
                             }
                         }
                     }
-                    catch
+                    catch (Exception ex)
                     {
-
+                        alertService.ShowAlert(ex.Message, this);
                     }
                 };
 
@@ -210,9 +210,9 @@ namespace ALNERA.Android.Activities
                 LoadResourceLabels();
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                alertService.ShowAlert(ex.Message, this);
             }
         }
 
@@ -353,8 +353,9 @@ namespace ALNERA.Android.Activities
                     }
                 }                
             }
-            catch
+            catch (Exception ex)
             {
+                alertService.ShowAlert(ex.Message, this);
             }
         }
 
@@ -465,6 +466,10 @@ namespace ALNERA.Android.Activities
         {
             try
             {
+                // a comment of the category picked before is no longer the one chosen
+                commentAdapter = null;
+                commentIndex = 0;
+                this.commentTv.Text = this.service.GetResourceValue(ALNERAService.EnumResourceLabels.FIX_Category_Select.ToString());
                 this.diaryComments = service.GetDiaryComments(AppSession.User, categoryId);
                 if (service.ValidateObject(this.diaryComments, this))
                 {

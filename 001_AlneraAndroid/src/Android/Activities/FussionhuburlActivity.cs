@@ -69,7 +69,8 @@ namespace ALNERA.Android.Activities
             submitBtn.Click += (sender, e) =>
             {
 
-                this.checkNetWork();
+                if (!this.checkNetWork())
+                    return;
                 this.HideKeypad();
                 AuthenticateFusionHubURL();
             };
@@ -81,7 +82,7 @@ namespace ALNERA.Android.Activities
         }
 
       
-        private void checkNetWork()
+        private bool checkNetWork()
         {
             if (!internetAvailability.IsHostReachable())
             {
@@ -89,7 +90,9 @@ namespace ALNERA.Android.Activities
                 intent.AddFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask | ActivityFlags.ClearTask);
                 StartActivity(intent);
                 this.OverridePendingTransition(Resource.Animation.enter, Resource.Animation.exit);
+                return false;
             }
+            return true;
         }
 
         public override void OnBackPressed()
@@ -155,9 +158,9 @@ namespace ALNERA.Android.Activities
                     alertView.ShowAlert(authenticate.Message, this);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
 
         }

@@ -110,7 +110,10 @@ namespace ALNERA.Android.Activities
                 usernameEdt.EditorAction += UserNameEditorActionListener;
                 passwordEdt.SetImeActionLabel("Done", ImeAction.Done);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
         private void LoadControlsforLanguage()
@@ -176,14 +179,20 @@ namespace ALNERA.Android.Activities
                     {
                         if (languageAdapter.SelectedItem != null)
                         {
+                            var resourceDetail = service.GetInitialResources(languageAdapter.SelectedItem.LanguageID);
+                            if (!service.ValidateObject(resourceDetail, this))
+                                return;
                             languageNameTv.Text = languageAdapter.SelectedItem.DisplayName;
                             App.LastLoggedInLanguage = languageAdapter.SelectedItem.LanguageID.ToString();
-                            AppSession.ResourceDetail = service.GetInitialResources(languageAdapter.SelectedItem.LanguageID);
+                            AppSession.ResourceDetail = resourceDetail;
                             LoadControlsforLanguage();
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    new AlertService().ShowAlert(ex.Message, this);
+                }
             };
         }
 

@@ -375,7 +375,7 @@ namespace ALNERA.Android.Activities
                 }
 
             }
-            else
+            else if (selectedStoreDetails.Stores.Count != 0 || AppSession.RequestCallback == null)
             {
                 var selectedModel = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                 string locationSelected = selectedModel != null ? selectedModel.Name : string.Empty;
@@ -497,6 +497,7 @@ namespace ALNERA.Android.Activities
                     {
                         tvheading2.Text = string.Empty; 
                         tvvalue2.Text = string.Empty;
+                        imageView2.SetImageDrawable(null);
                     }
 
                     if (loopCount > 2)
@@ -508,13 +509,14 @@ namespace ALNERA.Android.Activities
                     else {
                         tvheading3.Text = string.Empty; 
                         tvvalue3.Text = string.Empty;
+                        imageView3.SetImageDrawable(null);
                     }
                   
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -545,7 +547,8 @@ namespace ALNERA.Android.Activities
 
             }
             filteredStoreDetails = service.GetHierarchyStores(AppSession.User, storeModel.hierarchyID);
-            service.ValidateObject(filteredStoreDetails, this);
+            if (!service.ValidateObject(filteredStoreDetails, this))
+                return false;
             foreach (var level in storeLevels)
             {
                 List<StoreModel> stores = new List<StoreModel>();
@@ -603,14 +606,13 @@ namespace ALNERA.Android.Activities
                     }
                 }
                 
-                AppSession.User.StoreId = storeModel.hierarchyID;
-                AppSession.User.LevelId = storeModel.levelID;
-                var prefs = this.GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
-                prefs.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
-                prefs.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
-               
                 if (this.UpdateStores(storeModel, locationName))
                 {
+                    AppSession.User.StoreId = storeModel.hierarchyID;
+                    AppSession.User.LevelId = storeModel.levelID;
+                    var prefs = this.GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
+                    prefs.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
+                    prefs.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
                     string key = pickerSelection.ToString();
                     if (dictionary.ContainsKey(key))
                     {
@@ -628,9 +630,9 @@ namespace ALNERA.Android.Activities
                     LoadDetails(CurrentTabName, storeModel.hierarchyID);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Content.PM;
 using Android.Graphics;
@@ -185,8 +186,9 @@ namespace ALNERA.Android.Activities
         }
 
         /// <summary>
-        /// Method to load details
+        /// Method to load details; one load at a time, so that the timer is stopped and started by one thread
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void LoadDetails()
         {
             if (timerRuns)
@@ -275,7 +277,10 @@ namespace ALNERA.Android.Activities
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    alertService.ShowAlert(ex.Message, this);
+                }
             });
         }
 
@@ -287,7 +292,10 @@ namespace ALNERA.Android.Activities
             {
                 LoadDetails();
             }
-            catch { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
         }
 
         protected override void OnPause()

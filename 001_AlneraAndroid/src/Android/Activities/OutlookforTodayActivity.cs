@@ -2,6 +2,7 @@ namespace ALNERA.Android.Activities
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using global::Android.App;
     using global::Android.OS;
@@ -110,9 +111,9 @@ namespace ALNERA.Android.Activities
             {
                 LoadDetails(this.dayOffset);
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -205,7 +206,7 @@ namespace ALNERA.Android.Activities
                         double lcrValue = 0;
                         if ((data.measurevalue != null) && (data.measurevalue != string.Empty))
                         {
-                            lcrValue = Convert.ToDouble(data.measurevalue.Replace("%", string.Empty));
+                            lcrValue = Convert.ToDouble(data.measurevalue.Replace("%", string.Empty), CultureInfo.InvariantCulture);
                         }
 
                         middleValueTv.Text = string.Empty;
@@ -328,7 +329,7 @@ namespace ALNERA.Android.Activities
                         double lcrValue = 0;
                         if ((measure.measurevalue!=null)  && (measure.measurevalue != string.Empty))
                         {
-                            lcrValue = Convert.ToDouble(measure.measurevalue.Replace("%",""));
+                            lcrValue = Convert.ToDouble(measure.measurevalue.Replace("%",""), CultureInfo.InvariantCulture);
                         }
 
                         middleTimeTv.Text = "";

@@ -198,7 +198,10 @@ namespace ALNERA.Android.Activities
                 this.pickerCancel.TransformationMethod = null;
                 this.pickerDone.TransformationMethod = null;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                this.alertService.ShowAlert(ex.Message, this);
+            }
         }
         
 
@@ -373,7 +376,10 @@ namespace ALNERA.Android.Activities
                     this.mAdapter.NotifyDataSetChanged();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                this.alertService.ShowAlert(ex.Message, this);
+            }
         }
 
         /// <summary>
@@ -386,7 +392,8 @@ namespace ALNERA.Android.Activities
             this.SelectedStore = storeModel;
 
             this.filteredStoreDetails = this.service.GetHierarchyStores(AppSession.User, storeModel.hierarchyID);
-            this.service.ValidateObject(this.filteredStoreDetails, this);
+            if (!this.service.ValidateObject(this.filteredStoreDetails, this))
+                return false;
 
             foreach (var level in this.storeLevels)
             {
@@ -448,7 +455,8 @@ namespace ALNERA.Android.Activities
                 if ((this.SelectedStore != null) && (this.SelectedStore.levelOrderID == 6))
                 {
                     StoreDetails storeDetails = this.service.UpdatePreferableStore(AppSession.User, this.SelectedStore.hierarchyID);
-                    this.service.ValidateObject(storeDetails, this);
+                    if (!this.service.ValidateObject(storeDetails, this))
+                        return;
                     AppSession.User.StoreId = this.SelectedStore.hierarchyID;
                     this.service.NavigateToLandingPage(global::Android.App.Application.Context, this, string.Empty);
                 }
@@ -457,7 +465,10 @@ namespace ALNERA.Android.Activities
                     this.alertService.ShowAlert(this.service.GetResourceValue(EnumResourceLabels.STORELEVELVALIDATION.ToString()), this);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                this.alertService.ShowAlert(ex.Message, this);
+            }
         }
     }
 }

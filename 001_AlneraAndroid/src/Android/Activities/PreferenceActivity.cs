@@ -60,7 +60,10 @@ namespace ALNERA.Android.Activities
                 preferenceAdapter.ItemClick += OnItemClick;
                 preferenceRecyclerView.SetAdapter(preferenceAdapter);
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
         void OnItemClick(object sender, int position)

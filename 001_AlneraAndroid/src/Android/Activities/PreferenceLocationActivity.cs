@@ -102,7 +102,8 @@ namespace ALNERA.Android.Activities
             {
 				if (SelectedStore != null && SelectedStore.levelOrderID == 6)
 				{
-					service.UpdatePreferableStore(AppSession.User, SelectedStore.hierarchyID);
+					if (!service.ValidateObject(service.UpdatePreferableStore(AppSession.User, SelectedStore.hierarchyID), this))
+						return;
 					/// Update user storeid with preferred value
 					AppSession.User.StoreId = SelectedStore.hierarchyID;
 					ISharedPreferences preferences = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
@@ -124,7 +125,10 @@ namespace ALNERA.Android.Activities
                     alertService.ShowAlert(service.GetResourceValue(ALNERAService.EnumResourceLabels.ApplicationPreferenceSelectLocationValidation.ToString()), this);
 				}
             }
-            catch { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
 
         }
 
@@ -170,7 +174,10 @@ namespace ALNERA.Android.Activities
                 mAdapter.ItemClick += OnItemClick;
                 mRecyclerView.SetAdapter(mAdapter);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
         }
         void OnItemClick(object sender, int position)
         {

@@ -204,10 +204,13 @@ namespace ALNERA.Android.Activities
                     Finish();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
-        void PreferenceSelectedMeasures(string sMeasureIds)
+        bool PreferenceSelectedMeasures(string sMeasureIds)
         {
             try
             {
@@ -219,10 +222,15 @@ namespace ALNERA.Android.Activities
                     Token = AppSession.User.Token
                 };
                 PreferenceMeasure savedPrefMeasureDetails = service.AddPreferredSelectedMeasure(user, noOfMeasures);
-                if (savedPrefMeasureDetails.IsValid)
+                if (this.service.ValidateObject(savedPrefMeasureDetails, this))
                     AppSession.User.PreferredSelectedMeasure = savedPrefMeasureDetails.PreferencesValue;
+                return savedPrefMeasureDetails.IsValid;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+                return false;
+            }
         }
 
         void OnPickerItemClick(object sender, int position)
@@ -262,7 +270,8 @@ namespace ALNERA.Android.Activities
 
         private bool SaveMeasureDetails(string sMeasureIds)
         {
-            PreferenceSelectedMeasures(sMeasureIds);
+            if (!PreferenceSelectedMeasures(sMeasureIds))
+                return false;
             User user = AppSession.User;
             user=service.SaveMeasures(user, sMeasureIds);
             this.service.ValidateObject(user, this);

@@ -63,7 +63,10 @@ namespace ALNERA.Android.Activities
                     upadeMenuOrder();
                 };
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
         private void OnItemClick(object sender, int position)
@@ -147,8 +150,9 @@ namespace ALNERA.Android.Activities
                     Finish();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
         public string GetSortAndSelectedDetails()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.OS;
@@ -114,8 +115,9 @@ namespace ALNERA.Android.Activities
                 pickerCancel.TransformationMethod = null;
                 pickerDone.TransformationMethod = null;
             }
-            catch
+            catch (Exception ex)
             {
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -126,13 +128,15 @@ namespace ALNERA.Android.Activities
                 if (selectedType != null)
                 {
                     bottomTv.Text = selectedType.Value;
-                    SaveOFTPreference(selectedType.Name);
+                    if (!SaveOFTPreference(selectedType.Name))
+                        return;
                     LoadPreferredNameInSession();
                     Finish();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -145,11 +149,11 @@ namespace ALNERA.Android.Activities
             }
         }
 
-        private void SaveOFTPreference(string SelectedName)
+        private bool SaveOFTPreference(string SelectedName)
         {
             User user = AppSession.User;
             user = service.SaveOutlookForTodayPreference(user, SelectedName);
-            service.ValidateObject(user, this);
+            return service.ValidateObject(user, this);
         }
 
         private void OnItemClick(object sender, int position)

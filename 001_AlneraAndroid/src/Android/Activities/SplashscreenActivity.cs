@@ -102,6 +102,11 @@ namespace ALNERA.Android.Activities
         {
             base.OnPause();
         }
+        protected override void OnDestroy()
+        {
+            textToSpeech.Shutdown();
+            base.OnDestroy();
+        }
         bool CheckForUpdateAvailable()
         {
             bool isUpdateAvailable = false;

@@ -190,6 +190,7 @@ namespace ALNERA.Android.Activities
                             }
                         SummaryHorizotalAdapter adapter = new SummaryHorizotalAdapter(headerData, 0, true);
                         horizontalHeaderRecyclerView.SetAdapter(adapter);
+                        horizontalHeaderRecyclerView.ClearOnScrollListeners();
                         horizontalHeaderRecyclerView.AddOnScrollListener(new CustomScrollListener());
                         /*   for horizontal scrolling of
                          *  first and second columns
@@ -209,7 +210,7 @@ namespace ALNERA.Android.Activities
             }
             catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
         private void Email_Click(object sender, EventArgs e)
@@ -256,11 +257,12 @@ namespace ALNERA.Android.Activities
         }
         private void SendEmail()
         {
+            IWorkbook workbook = null;
             try
             {
                 if (summaryDetails.summarydiary != null && summaryDetails.summaryMeasure != null && summaryDetails.summaryHeader != null)
                 {
-                    IWorkbook workbook = Factory.GetWorkbook();
+                    workbook = Factory.GetWorkbook();
                     var measureTitle = uiService.GetResourceValue(Convert.ToString(EnumResourceLabels.measure));
                     PreferenceName prefName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
                     string name = prefName != null ? prefName.Name : string.Empty;
@@ -378,11 +380,17 @@ namespace ALNERA.Android.Activities
 
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     StartActivityForResult(Intent.CreateChooser(intent, "Send Email"), 12);
-                    workbook.Close();
                     
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
+            finally
+            {
+                workbook?.Close();
+            }
         }
         public override void LoadStoreDetails(StoreModel storeModel)
         {

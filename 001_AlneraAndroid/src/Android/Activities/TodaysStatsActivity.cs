@@ -43,7 +43,7 @@ namespace ALNERA.Android.Activities
         Button filterButton;
         Button refreshButton;
         RecyclerView headerRecyclerView;
-        Java.Util.Locale lang;
+        Java.Util.Locale lang = Java.Util.Locale.Default;
         string VoiceResponse;
         bool isVoiceStopped;
         bool isVoiceCompletedOnce;
@@ -136,6 +136,9 @@ namespace ALNERA.Android.Activities
                     catch (Exception ex)
                     {
                         progressDialog.Dismiss();
+                        // a load that failed has shown its own message
+                        if (TodaysStatsDetails.IsValid)
+                            alertService.ShowAlert(ex.Message, this);
                     }
                 });
             })).Start();
@@ -238,6 +241,7 @@ namespace ALNERA.Android.Activities
                         attributes.Add(uiService.GetResourceValue(EnumResourceLabels.TopTraffic.ToString()));
                         TodaysStatsHorizotalAdapter todaysStatsHorizotalAdapter = new TodaysStatsHorizotalAdapter(attributes, 0, true);
                         headerRecyclerView.SetAdapter(todaysStatsHorizotalAdapter);
+                        headerRecyclerView.ClearOnScrollListeners();
                         headerRecyclerView.AddOnScrollListener(new CustomScrollTodaysStatsListener());
                         offSet.headerRecyclerView = headerRecyclerView;
                         headerRecyclerView.HorizontalScrollBarEnabled = false;
@@ -246,7 +250,10 @@ namespace ALNERA.Android.Activities
 
                     }
                 }
-                catch (Exception exp) { }
+                catch (Exception exp)
+                {
+                    alertService.ShowAlert(exp.Message, this);
+                }
             });
         }
 

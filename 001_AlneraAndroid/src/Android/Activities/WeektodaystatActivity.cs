@@ -195,9 +195,9 @@ namespace ALNERA.Android.Activities
                 pickerCancel.TransformationMethod = null;
                 pickerDone.TransformationMethod = null;
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -466,7 +466,7 @@ namespace ALNERA.Android.Activities
                     }
                 }
             }
-            else
+            else if (this.selectedStoreDetails.Stores.Count != 0 || AppSession.RequestCallback == null)
             {
 
                 PreferenceName preferenceName = AppSession.PreferredNames.Names.Where(arg => arg.ShowOrder == 1).FirstOrDefault();
@@ -599,6 +599,7 @@ namespace ALNERA.Android.Activities
                     {
                         tvheading2.Text = string.Empty;
                         tvvalue2.Text = string.Empty;
+                        imageView2.SetImageDrawable(null);
                     }
 
                     if (preferredMeasureCount > 2)
@@ -611,11 +612,14 @@ namespace ALNERA.Android.Activities
                     {
                         tvheading3.Text = string.Empty;
                         tvvalue3.Text = string.Empty;
+                        imageView3.SetImageDrawable(null);
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
 
@@ -653,14 +657,13 @@ namespace ALNERA.Android.Activities
                     }
                 }
 
-                AppSession.User.StoreId = storeModel.hierarchyID;
-                AppSession.User.LevelId = storeModel.levelID;
-                ISharedPreferences pref = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
-                pref.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
-                pref.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
-
                 if (this.UpdateStores(storeModel, selectedLocationName))
                 {
+                    AppSession.User.StoreId = storeModel.hierarchyID;
+                    AppSession.User.LevelId = storeModel.levelID;
+                    ISharedPreferences pref = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
+                    pref.Edit().PutString("StoreId", storeModel.hierarchyID.ToString()).Commit();
+                    pref.Edit().PutString("LevelId", storeModel.levelID.ToString()).Commit();
                     var currrentkey = this.pickerSelection.ToString();
                     if (dictionary.ContainsKey(currrentkey))
                     {
@@ -679,9 +682,9 @@ namespace ALNERA.Android.Activities
                     LoadDetails(this.CurrentTabName, storeModel.hierarchyID);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                new AlertService().ShowAlert(ex.Message, this);
             }
         }
 
@@ -710,7 +713,8 @@ namespace ALNERA.Android.Activities
 
             // get child
             this.filteredStoreDetails = service.GetHierarchyStores(AppSession.User, storeModel.hierarchyID);
-            service.ValidateObject(this.filteredStoreDetails, this);
+            if (!service.ValidateObject(this.filteredStoreDetails, this))
+                return false;
             foreach (int level in storeLevels)
             {
                 List<StoreModel> filteredModel = new List<StoreModel>();

@@ -267,13 +267,13 @@ namespace ALNERA.Android.Activities
                         }
                         if (!isValid)
                         {
-                            ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()));
+                            alertService.ShowAlert(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()), this);
                             return;
                         }
                     }
                     catch
                     {
-                        ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()));
+                        alertService.ShowAlert(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()), this);
                         return;
                     }
                     storeTv.Text = string.Empty;
@@ -312,7 +312,7 @@ namespace ALNERA.Android.Activities
             }
             catch
             {
-                ad.SetMessage(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()));
+                alertService.ShowAlert(service.GetResourceValue(ALNERAService.EnumResourceLabels.INVALIDVALUE.ToString()), this);
             }
         }
 
@@ -392,7 +392,10 @@ namespace ALNERA.Android.Activities
                 string location = preferenceName != null ? preferenceName.Name : string.Empty;
                 locationFooterValue.Text = location;
             }
-            catch { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
         }
         /// <summary>
         /// Do the calculation for what if button

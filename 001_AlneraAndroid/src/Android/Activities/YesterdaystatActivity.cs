@@ -73,7 +73,7 @@ namespace ALNERA.Android.Activities
         LinearLayout measureUpLayout;
         LinearLayout measureDownLayout;
         FrameLayout parentFrameLayout;
-        private Java.Util.Locale lang;
+        private Java.Util.Locale lang = Java.Util.Locale.Default;
         private string VoiceResponse;
         bool isVoiceStopped;
         bool isVoiceCompletedOnce;
@@ -563,7 +563,7 @@ namespace ALNERA.Android.Activities
                     }
                 }
             }
-            else
+            else if (selectedStoreDetails.Stores.Count != 0 || AppSession.RequestCallback == null)
             {
 
                 var defaultPref = AppSession.PreferredNames.Names.FirstOrDefault(arg => arg.ShowOrder == 1);
@@ -657,7 +657,8 @@ namespace ALNERA.Android.Activities
 
             filteredStoreDetails = service.GetHierarchyStores(AppSession.User, storeModel.hierarchyID);
 
-            service.ValidateObject(filteredStoreDetails, this);
+            if (!service.ValidateObject(filteredStoreDetails, this))
+                return false;
 
             foreach (var level in storeLevels)
             {
@@ -796,6 +797,7 @@ namespace ALNERA.Android.Activities
                     {
                         tvheading2.Text = string.Empty;
                         tvvalue2.Text = string.Empty;
+                        imageView2.SetImageDrawable(null);
                     }
                     if (loopCount > 2)
                     {
@@ -807,10 +809,14 @@ namespace ALNERA.Android.Activities
                     {
                         tvheading3.Text = string.Empty;
                         tvvalue3.Text = string.Empty;
+                        imageView3.SetImageDrawable(null);
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
 
         private void PickerDoneButtonPressed()
@@ -849,16 +855,15 @@ namespace ALNERA.Android.Activities
                     }
                 }
 
-                //sharedPreference save
-                AppSession.User.StoreId = selectedItem.hierarchyID;
-                AppSession.User.LevelId = selectedItem.levelID;
-
-                var prefs = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
-                prefs.Edit().PutString("StoreId", selectedItem.hierarchyID.ToString()).Commit();
-                prefs.Edit().PutString("LevelId", selectedItem.levelID.ToString()).Commit();
-
                 if (UpdateStores(selectedItem, locationName))
                 {
+                    //sharedPreference save
+                    AppSession.User.StoreId = selectedItem.hierarchyID;
+                    AppSession.User.LevelId = selectedItem.levelID;
+
+                    var prefs = GetSharedPreferences("Ipsosprefs_file", FileCreationMode.Private);
+                    prefs.Edit().PutString("StoreId", selectedItem.hierarchyID.ToString()).Commit();
+                    prefs.Edit().PutString("LevelId", selectedItem.levelID.ToString()).Commit();
                     var pickerKey = pickerSelection.ToString();
                     if (dictionary.ContainsKey(pickerKey))
                     {
@@ -877,7 +882,10 @@ namespace ALNERA.Android.Activities
                     LoadDetails(CurrentTabName, selectedItem.hierarchyID);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                new AlertService().ShowAlert(ex.Message, this);
+            }
         }
         #endregion
 

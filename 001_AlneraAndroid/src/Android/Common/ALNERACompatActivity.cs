@@ -165,10 +165,17 @@ namespace ALNERA.Android.Common
                     LoadPreferredNameInSession();
                     LoadRequestACallbackInSession();
                 }
-                catch
+                catch (Exception ex)
                 {
+                    new AlertService().ShowAlert(ex.Message, this);
                 }
             }
+        }
+
+        protected override void OnDestroy()
+        {
+            textToSpeech.Shutdown();
+            base.OnDestroy();
         }
 
         protected override void OnResume()
@@ -986,7 +993,7 @@ namespace ALNERA.Android.Common
                     try
                     {
                         AppSession.User = service.Logout(AppSession.User);
-                        if (AppSession.User.IsValid)
+                        if (AppSession.User.IsValid || !AppSession.User.IsValidToken)
                         {
                             App.Username = string.Empty;
                             App.Password = string.Empty;
@@ -1004,6 +1011,10 @@ namespace ALNERA.Android.Common
                             var intent1 = new Intent(global::Android.App.Application.Context, typeof(ALNERA.Android.Activities.LoginActivity));
                             intent1.AddFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask | ActivityFlags.ClearTask);
                             StartActivity(intent1);
+                        }
+                        else
+                        {
+                            new AlertService().ShowAlert(AppSession.User.Message, this);
                         }
                     }
                     catch (Exception)

@@ -34,6 +34,7 @@ namespace ALNERA.Android.Common
                     catch (Exception ex)
                     {
                     }
+                    webClient.Dispose();
                 };
                 var urlImage = new Uri(uri);
                 webClient.DownloadDataAsync(urlImage);
@@ -63,6 +64,7 @@ namespace ALNERA.Android.Common
                     catch (Exception ex)
                     {
                     }
+                    webClient.Dispose();
                 };
                 var urlImage = new Uri(uri);
                 webClient.DownloadDataAsync(urlImage);
@@ -94,6 +96,7 @@ namespace ALNERA.Android.Common
                     catch (Exception ex)
                     {
                     }
+                    webClient.Dispose();
                 };
                 var urlImage = new Uri(uri);
                 webClient.DownloadDataAsync(urlImage);

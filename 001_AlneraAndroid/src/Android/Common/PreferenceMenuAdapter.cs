@@ -31,6 +31,16 @@ namespace ALNERA.Android.Common
             View itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.PreferenceLayout, parent, false);
             itemView.SetOnLongClickListener(this);
             PreferenceMenuViewHolder vh = new PreferenceMenuViewHolder(itemView, OnMenuClick);
+            vh.menuChkbx.Click += (sender, e) => {
+                var chkbx = sender as CheckBox;
+
+                int menuid = Convert.ToInt32(chkbx.Tag);
+                var menuModel = allMenuModels.Where(t => t.MenuID == menuid).FirstOrDefault();
+                if (menuModel != null)
+                {
+                    menuModel.IsEnabled = chkbx.Checked;
+                }
+            };
             return vh;
         }
 
@@ -50,17 +60,6 @@ namespace ALNERA.Android.Common
             vh.menuChkbx.Checked = allMenuModels[position].IsEnabled;
             vh.menuLabel.Text = allMenuModels[position].MenuValue;
             vh.menuChkbx.Tag = allMenuModels[position].MenuID;
-
-            vh.menuChkbx.Click += (sender, e) => {
-                var chkbx = sender as CheckBox;
-
-                int menuid = Convert.ToInt32(chkbx.Tag);
-                var menuModel = allMenuModels.Where(t => t.MenuID == menuid).FirstOrDefault();
-                if (menuModel != null)
-                {
-                    menuModel.IsEnabled = chkbx.Checked;
-                }
-            };
 
         }
 
