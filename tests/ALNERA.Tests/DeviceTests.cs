@@ -12,6 +12,8 @@ namespace ALNERA.Tests
     public abstract class DeviceTests : IDisposable
     {
         protected const string Company = ServerFixture.Company;
+        /// <summary>What the app's service wrapper answers when the device has no network.</summary>
+        protected const string NoInternet = "No internet connection available!";
         protected readonly ServerFixture server;
         protected Device device;
 

@@ -78,7 +78,17 @@ namespace ALNERA.Tests
             device.Run("tap language_layout");
             int french = server.SavedData().Languages.FindIndex(l => l.Id == 2);
             device.Run("item language_mPickerRecyclerView " + french);
+            // labels that cannot be fetched leave the language and labels shown
+            device.Run("network off");
             string screen = device.Run("tap language_picker_done_button");
+            Assert.Contains(NoInternet, screen);
+            Assert.Contains("language_name TextView \"English\"", screen);
+            Assert.Contains("login_TitleTextView TextView \"" + server.Label("LOGIN_HEADER_DESCRIPTION") + "\"", screen);
+            device.Run("dialog OK");
+            device.Run("network on");
+            device.Run("tap language_layout");
+            device.Run("item language_mPickerRecyclerView " + french);
+            screen = device.Run("tap language_picker_done_button");
             Assert.Contains("login_TitleTextView TextView \"" + server.Label("LOGIN_HEADER_DESCRIPTION", "2") + "\"", screen);
             Assert.Contains("hint \"" + server.Label("USERNAME_LOGIN_DESCRIPTION", "2") + "\"", screen);
             Assert.Contains("newserverAddressBtn Button \"" + server.Label("CHANGE_URL", "2") + "\"", screen);

@@ -117,6 +117,11 @@ namespace ALNERA.Tests
             string screen = device.Run("drawer " + server.Label("YESTERDAYSSTATS"));
             Assert.Contains(server.Label("lblsessionexpire"), screen);
             Assert.Contains("== LoginActivity ==", device.Run("dialog OK"));
+
+            // logging out of a session the server has already ended still leaves it
+            Login("manager", "manager1");
+            new ALNERAService().Logout(AppSession.User).Wait();
+            Assert.Contains("== LoginActivity ==", device.Run("option action_language"));
         }
 
         [Fact]

@@ -153,6 +153,12 @@ namespace ALNERA.Tests
             Assert.Contains(L("ENTERBETWEEN0_100"), screen);
             Assert.Contains("edtValue2 Button \"0\"", screen);
             Assert.Contains("topTv1 TextView \"" + currency + " 0.00\"", screen);
+            device.Run("dialog OK");
+            device.Run("tap edtValue1");
+            device.Run("type dialog -5");
+            screen = device.Run("dialog Ok");
+            Assert.Contains(L("INVALIDVALUE"), screen);
+            Assert.Contains("edtValue1 Button \"10005\"", screen);
 
             // a device whose locale writes decimals with a comma reads the values the same way
             device.Run("dialog OK");
@@ -204,6 +210,16 @@ namespace ALNERA.Tests
                 Assert.Contains("radioTV \"" + c.Name[lang] + "\"", screen);
             device.Run("item mpickerList 1");
             Assert.Contains("commentTv TextView \"" + comment.Name[lang] + "\"", device.Run("tap pickerDone"));
+            // another category's comments: the comment shown is no longer chosen
+            device.Run("tap categoryLayout");
+            device.Run("item mpickerList 0");
+            Assert.Contains("commentTv TextView \"" + select + "\"", device.Run("tap pickerDone"));
+            device.Run("tap categoryLayout");
+            device.Run("item mpickerList 1");
+            device.Run("tap pickerDone");
+            device.Run("tap commentLayout");
+            device.Run("item mpickerList 1");
+            device.Run("tap pickerDone");
             device.Run("type addText <b>late</b>");
             Assert.Contains(L("DA_InvalidNote"), device.Run("tap addButton"));
             device.Run("dialog OK");

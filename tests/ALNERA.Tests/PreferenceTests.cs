@@ -73,6 +73,20 @@ namespace ALNERA.Tests
         }
 
         [Fact]
+        public void MeasuresUpdateBeforeACountIsPickedSaysWhyAndStays()
+        {
+            WithServer(data => data.Users.First(u => u.Name == "manager").MeasureCount = 0, path =>
+            {
+                Login("manager", "manager1");
+                device.Run("drawer " + server.Label("PREFERENCES"));
+                device.Run("item preferenceRecyclerView 0");
+                string screen = device.Run("tap measureOrderUpdate");
+                Assert.Contains("== PreferenceMeasureActivity ==", screen);
+                Assert.Contains("-- dialog", screen);
+            });
+        }
+
+        [Fact]
         public void OutlookChoiceIsSavedAndComesBackAsTheDefault()
         {
             OnFreshServer(user =>
@@ -85,6 +99,13 @@ namespace ALNERA.Tests
                 Assert.Contains("radiobtn \"\" checked, radioTV \"" + server.Label(user().Outlook) + "\"", screen);
                 device.Run("item pickerRecyclerView " + outlooks.IndexOf(picked));
                 Assert.Contains("bottomTv TextView \"" + server.Label(picked.Name) + "\"", device.Run("tap pickerDone"));
+                // a save that fails keeps the screen open and says why
+                device.Run("network off");
+                screen = device.Run("tap updateOutlook");
+                Assert.Contains("== PreferenceOutlookActivity ==", screen);
+                Assert.Contains(NoInternet, screen);
+                device.Run("dialog OK");
+                device.Run("network on");
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap updateOutlook"));
                 Assert.Equal(picked.Name, user().Outlook);
@@ -138,6 +159,14 @@ namespace ALNERA.Tests
                 Assert.Contains("StoreName \"" + store + "\"", Pick("preferenceInitialRecyclerView", 2, "pickerPrefRecyclerView", 2, "pickerPrefDone"));
                 // another level's picker, an item tapped and cancelled, does not change the store that is saved
                 Pick("preferenceInitialRecyclerView", 1, "pickerPrefRecyclerView", 0, "pickerPrefCancel");
+                // a save that fails keeps the screen open and the store that was saved before
+                device.Run("network off");
+                screen = device.Run("tap locationUpdate");
+                Assert.Contains("== PreferenceLocationActivity ==", screen);
+                Assert.Contains(NoInternet, screen);
+                device.Run("dialog OK");
+                device.Run("network on");
+                Assert.NotEqual(13, user().PreferredStore);
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap locationUpdate"));
                 Assert.Equal(13, user().PreferredStore);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using AlneraServer;
 using Xunit;
@@ -44,6 +45,9 @@ namespace ALNERA.Tests
             Assert.Equal(Math.Round(busiest.traffic / 4.0).ToString(), Shown(screen, "bottomValue"));
             Assert.StartsWith(busiest.h.ToString("00") + ":00", Shown(screen, "bottomTimeView"));
             Assert.Equal(data.Labels["1"]["CORRESPONDENTCONVERSIONHOUR"], Shown(device.Run("tap middleImageView"), "middleText"));
+            // a device whose locale writes decimals with a comma still reads the server's rates
+            new global::Android.OS.Handler().PostDelayed(() => CultureInfo.CurrentCulture = new CultureInfo("fr-FR"), 0);
+            Assert.Equal(data.Labels["1"]["LOWESTCONVERSIONRATEHOUR"], Shown(device.Run("tap middleImageView"), "middleText"));
             Assert.Equal(data.Labels["1"]["TRAFFICOUTLOOKTODAY"], Shown(device.Run("tap bottomImageView"), "bottomText"));
 
             // Back from today wraps to the sixth day ahead.
@@ -105,7 +109,9 @@ namespace ALNERA.Tests
                 var expected = Expected(3, "Last7Days", "4,1,5,2,3");
                 AssertMeasures(screen, expected.Take(3).ToArray());
                 Assert.Equal("Transactions", Shown(screen, "tvheading1"));
-                AssertMeasures(device.Run("swipe parentFrameLayout up"), expected[3], expected[4], string.Empty);
+                screen = device.Run("swipe parentFrameLayout up");
+                AssertMeasures(screen, expected[3], expected[4], string.Empty);
+                Assert.DoesNotContain("imageView3 ImageView image", screen);
 
                 screen = Pick("driveListView", 2, "pickerListView", 2, "pickerDone");
                 Assert.Equal("Bath Milsom Street", Shown(screen, "locationvalue"));
@@ -115,6 +121,14 @@ namespace ALNERA.Tests
                 var (from, to) = Server.Period("WeekToDate");
                 Assert.Equal(from.ToString("yyyy-MM-dd") + " vs " + to.ToString("yyyy-MM-dd"), Shown(screen, "datevalue"));
                 AssertMeasures(device.Run("swipe parentFrameLayout down"), Expected(14, "WeekToDate", "4,1,5,2,3").Take(3).ToArray());
+
+                // a store that cannot be loaded is not kept as the store of the session
+                device.Run("tap filterTopBtnButton");
+                device.Run("network off");
+                Assert.Contains(NoInternet, Pick("driveListView", 1, "pickerListView", 1, "pickerDone"));
+                device.Run("dialog OK");
+                device.Run("network on");
+                Assert.Equal("Bath Milsom Street", Shown(device.Run("drawer Yesterday's Stats"), "locationValueTv"));
             });
         }
 

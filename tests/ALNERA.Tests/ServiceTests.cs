@@ -402,6 +402,9 @@ namespace ALNERA.Tests
             var user = server.ServiceLogin("manager");
             string token = user.Token;
             service.Logout(user).Wait();
+            var again = service.Logout(user).Result;
+            Assert.False(again.IsValid);
+            Assert.False(again.IsValidToken);
             user.Token = token;
             var menus = service.GetMenus(user).Result;
             Assert.False(menus.IsValidToken);
@@ -428,6 +431,7 @@ namespace ALNERA.Tests
             var noServer = offline.GetMenus(user).Result;
             Assert.False(noServer.IsValid);
             Assert.False(string.IsNullOrEmpty(noServer.Message));
+            Assert.False(string.IsNullOrEmpty(offline.GetOccupansiDetails(user, 11, "Z1").Result.Message));
         }
     }
 }
