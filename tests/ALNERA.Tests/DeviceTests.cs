@@ -52,6 +52,17 @@ namespace ALNERA.Tests
             return device.Run("tap " + done);
         }
 
+        /// <summary>Runs the command with the network off and checks that the screen says so; dismisses that alert and turns the network back on.</summary>
+        protected string Offline(string command)
+        {
+            device.Run("network off");
+            string screen = device.Run(command);
+            Assert.Contains(NoInternet, screen);
+            device.Run("dialog OK");
+            device.Run("network on");
+            return screen;
+        }
+
         /// <summary>The text of the visible view with that id on a printed screen.</summary>
         protected static string Shown(string screen, string id)
         {

@@ -79,13 +79,9 @@ namespace ALNERA.Tests
             int french = server.SavedData().Languages.FindIndex(l => l.Id == 2);
             device.Run("item language_mPickerRecyclerView " + french);
             // labels that cannot be fetched leave the language and labels shown
-            device.Run("network off");
-            string screen = device.Run("tap language_picker_done_button");
-            Assert.Contains(NoInternet, screen);
+            string screen = Offline("tap language_picker_done_button");
             Assert.Contains("language_name TextView \"English\"", screen);
             Assert.Contains("login_TitleTextView TextView \"" + server.Label("LOGIN_HEADER_DESCRIPTION") + "\"", screen);
-            device.Run("dialog OK");
-            device.Run("network on");
             device.Run("tap language_layout");
             device.Run("item language_mPickerRecyclerView " + french);
             screen = device.Run("tap language_picker_done_button");

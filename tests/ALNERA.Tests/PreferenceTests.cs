@@ -100,12 +100,7 @@ namespace ALNERA.Tests
                 device.Run("item pickerRecyclerView " + outlooks.IndexOf(picked));
                 Assert.Contains("bottomTv TextView \"" + server.Label(picked.Name) + "\"", device.Run("tap pickerDone"));
                 // a save that fails keeps the screen open and says why
-                device.Run("network off");
-                screen = device.Run("tap updateOutlook");
-                Assert.Contains("== PreferenceOutlookActivity ==", screen);
-                Assert.Contains(NoInternet, screen);
-                device.Run("dialog OK");
-                device.Run("network on");
+                Assert.Contains("== PreferenceOutlookActivity ==", Offline("tap updateOutlook"));
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap updateOutlook"));
                 Assert.Equal(picked.Name, user().Outlook);
@@ -160,12 +155,7 @@ namespace ALNERA.Tests
                 // another level's picker, an item tapped and cancelled, does not change the store that is saved
                 Pick("preferenceInitialRecyclerView", 1, "pickerPrefRecyclerView", 0, "pickerPrefCancel");
                 // a save that fails keeps the screen open and the store that was saved before
-                device.Run("network off");
-                screen = device.Run("tap locationUpdate");
-                Assert.Contains("== PreferenceLocationActivity ==", screen);
-                Assert.Contains(NoInternet, screen);
-                device.Run("dialog OK");
-                device.Run("network on");
+                Assert.Contains("== PreferenceLocationActivity ==", Offline("tap locationUpdate"));
                 Assert.NotEqual(13, user().PreferredStore);
 
                 Assert.Contains("== PreferenceActivity ==", device.Run("tap locationUpdate"));

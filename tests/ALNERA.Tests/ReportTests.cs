@@ -124,10 +124,9 @@ namespace ALNERA.Tests
 
                 // a store that cannot be loaded is not kept as the store of the session
                 device.Run("tap filterTopBtnButton");
-                device.Run("network off");
-                Assert.Contains(NoInternet, Pick("driveListView", 1, "pickerListView", 1, "pickerDone"));
-                device.Run("dialog OK");
-                device.Run("network on");
+                device.Run("item driveListView 1");
+                device.Run("item pickerListView 1");
+                Offline("tap pickerDone");
                 Assert.Equal("Bath Milsom Street", Shown(device.Run("drawer Yesterday's Stats"), "locationValueTv"));
             });
         }
