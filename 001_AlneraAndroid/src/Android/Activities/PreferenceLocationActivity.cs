@@ -267,14 +267,18 @@ namespace ALNERA.Android.Activities
                     mAdapter.NotifyDataSetChanged();
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                alertService.ShowAlert(ex.Message, this);
+            }
         }
 
 		private bool UpdateStores(StoreModel storeModel)
 		{
 			SelectedStore = storeModel;
 			filteredStoreDetails = service.GetHierarchyStores(AppSession.User, storeModel.hierarchyID);
-			this.service.ValidateObject(filteredStoreDetails, this);
+			if (!this.service.ValidateObject(filteredStoreDetails, this))
+				return false;
 
 			foreach (var level in storeLevels)
 			{
