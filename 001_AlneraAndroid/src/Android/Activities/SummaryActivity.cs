@@ -380,7 +380,6 @@ namespace ALNERA.Android.Activities
 
                     intent.AddFlags(ActivityFlags.GrantReadUriPermission);
                     StartActivityForResult(Intent.CreateChooser(intent, "Send Email"), 12);
-                    
                 }
             }
             catch (Exception ex)

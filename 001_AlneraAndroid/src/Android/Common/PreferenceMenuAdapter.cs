@@ -60,7 +60,6 @@ namespace ALNERA.Android.Common
             vh.menuChkbx.Checked = allMenuModels[position].IsEnabled;
             vh.menuLabel.Text = allMenuModels[position].MenuValue;
             vh.menuChkbx.Tag = allMenuModels[position].MenuID;
-
         }
 
         public override int ItemCount
